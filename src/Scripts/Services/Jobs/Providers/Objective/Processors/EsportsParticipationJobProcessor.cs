@@ -1,0 +1,27 @@
+using Scripts.PlayerData.Jobs;
+using Scripts.Services.Jobs.Providers.Objective.Events;
+using Scripts.Services.Jobs.Providers.Objective.Processors.Abstract;
+
+namespace Scripts.Services.Jobs.Providers.Objective.Processors
+{
+    /// <summary>
+    /// Counts tournament starts where both the tournament id and the lineup fit the job.
+    /// </summary>
+    public class EsportsParticipationJobProcessor : BaseEsportObjectiveProcessor<EsportStartJobEvent>
+    {
+        public EsportsParticipationJobProcessor() : base(ObjectiveType.eSportsParticipation)
+        {
+        }
+
+        public override void ProccessEvent(BaseEvent eventToProcess)
+        {
+            EsportStartJobEvent battleStartJobEvent = (EsportStartJobEvent) eventToProcess;
+            if (battleStartJobEvent == null) return;
+            var activeJobs = GetActiveJobs();
+            // The id check runs first; a job with an empty eSport field matches any tournament.
+            activeJobs = EsportActorsFilter.Filter(activeJobs, battleStartJobEvent.ESportId);
+            activeJobs = EsportActorsFilter.Filter(activeJobs, battleStartJobEvent.Characters);
+            UpdateActiveJobs(activeJobs, battleStartJobEvent);
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+using Scripts.Core.Types;
+using Scripts.Models.Player.ESports;
+using Scripts.Models.Settings.LevelRestrictions;
+
+namespace Scripts.Services.LevelRestrictions
+{
+	public class EsportTabRestriction : BaseRestriction
+	{
+		public EsportTabRestriction()
+		{
+		}
+
+		/// <summary>
+		/// Passes when the current level is at least the level configured for the tab.
+		/// </summary>
+		protected override bool PassRestriction<TEnum>(TEnum element)
+		{
+			var temp = (ESportTabEnum)Enum.ToObject(typeof(EsportState), element);
+
+			return CurrentLevel >= Singleton<SettingsProvider>.Instance.LevelRestrictions.GetESportTabRequiredLevel(temp);
+		}
+	}
+}

@@ -1,0 +1,36 @@
+using Scripts.Extensions;
+using UnityEngine.UI;
+
+namespace Scripts.Services.PopUp
+{
+    public static class PopUpService
+    {
+        public static void CanUseCash(Cash cash, System.Action<Cash> successCallback, System.Action failCallback)
+        {
+            if (InventoryManager.HasCash(cash))
+            {
+                successCallback.SafeInvoke(cash);
+            }
+            else
+            {
+                ShowNotEnoughCash(cash);
+            }
+        }
+        
+        public static void ShowNotEnoughCash(Cash cash)
+        {
+            ConfirmPopupPanel confirmPanel = MainController.ShowConfirmPopup(LocalizationProvider.GetString(StringKey.NOT_ENOUGH_CASH_TITLE),
+                LocalizationProvider.GetString(StringKey.NOT_ENOUGH_CASH_DESCRIPTION, cash),
+                () =>
+                {
+                    ScreenController.Instance.Show<ShopPanel>(false).Init(ShopTabEnum.GoodiesTab);
+                },
+                LocalizationProvider.GetString(StringKey.NOT_ENOUGH_CASH_TO_SHOP),
+                () =>
+                {
+                    
+                }, LocalizationProvider.GetString(StringKey.CANCEL));
+            confirmPanel.SetupOnClickSoundState(false);
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using UnityEngine;
+
+/// <summary>
+/// Points at the start button of the selected esport tab.
+/// </summary>
+public class TutorialStepEsport2Sub2 : BaseTutorialSubStep
+{
+	private ESportPanelNew panel;
+
+	public TutorialStepEsport2Sub2()
+		: base()
+	{
+	}
+
+	public override void PrepareRequirements()
+	{
+		panel = ScreenController.Instance.GetExistPanel<ESportPanelNew>();
+		if (panel == null)
+		{
+			Logger.Log(LogMode.Error, LoggerLogType.Tutorial, new object[1]
+			{
+				"No city map panel"
+			});
+			mainStep.TutorialComplited();
+		}
+		else
+		{
+			base.PrepareRequirements();
+		}
+	}
+
+	public override void ProcessSubStep()
+	{
+		TutorialPanel panel = GetPanel();
+		GameObject startButtonGO = this.panel.SelectedESportTab.StartButtonGO;
+		ArrowPosition arrow = ArrowPosition.Top;
+		TutorialState state = TutorialState.StateB;
+		string text = LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_ESPORT2_SUB2_TEXT);
+		panel.Init(startButtonGO, CompliteSubStep, arrow, state, true, 0.2f, text);
+	}
+
+	public override void CompliteSubStep()
+	{
+		// The same 60-second duration goes to both the manager and the tab so the two timers
+		// agree.
+		TutorialManager.StartESport(60f);
+		this.panel.SelectedESportTab.StartEsportTutorial(60f);
+		base.CompliteSubStep();
+	}
+}

@@ -1,0 +1,15 @@
+/// <summary>
+/// Plain text sub-step that advances on confirm.
+/// </summary>
+public class TutorialStepEsport2Sub7 : BaseTutorialSubStep
+{
+	public TutorialStepEsport2Sub7()
+		: base()
+	{
+	}
+
+	public override void ProcessSubStep()
+	{
+		GetPanel().Init(LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_ESPORT2_SUB7_TEXT), base.CompliteSubStep, TutorialState.StateA);
+	}
+}
