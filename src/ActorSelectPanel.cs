@@ -4,9 +4,7 @@ using System.Linq;
 using Scripts.Core.Types;
 using UnityEngine;
 using UnityEngine.UI;
-using Logger = Scripts.Core.Utility.Logger;
 using Debug = System.Diagnostics.Debug;
-using Scripts.Core.Utility;
 
 /// <summary>
 /// Панель выбора персонажей.
@@ -387,7 +385,7 @@ public static class ActorsSelectionSorter
 {
     public static List<CharacterModel> SortList(List<CharacterModel> items, HashSet<CharacterModel> priorityCharacters, ActorOrderBySettings options)
     {
-        if (options.OrderBy == ActorOrderBySettings.ActorOrderBy.Alphabet)
+        if (options.OrderBy == ActorOrderBySettings.ActorOrderBy.Name)
         {
             if (options.Descending)
                 items = items.OrderByDescending(x => x.SettingsActorModel.GetName()).ToList();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Scripts.Core.Types;
-using Scripts.Providers.SettingsProvider;
 using Scripts.Utils;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Scripts.Providers.SettingsProvider;
 using Scripts.Core.Types;
 
 /// <summary>

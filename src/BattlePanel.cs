@@ -114,7 +114,7 @@ public class BattlePanel : BasePanel
     {
         if (GameManager.Instance == null)
         {
-            Scripts.Core.Utility.Logger.Log(Scripts.Core.Utility.LogMode.Error, Scripts.Core.Utility.LoggerLogType.GamePlay, "no game maneger in scene");
+            Logger.Log(LogMode.Error, LoggerLogType.GamePlay, "no game maneger in scene");
             this.Close();
         }
         else

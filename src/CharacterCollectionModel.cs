@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Scripts.Core.Localization;
 using Scripts.Core.Types;
 using UnityEngine;
 using UnityEngine.Networking;
-using Scripts.Core.Controller;
 
 [Serializable]
 public class CharacterCollectionModel

@@ -2,7 +2,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Scripts.Core.Types;
-using Scripts.Providers.SettingsProvider;
 
 /// <summary>
 /// Testing-only panel; its actions write straight to global variables and saved player data.

@@ -1,4 +1,3 @@
-using Scripts.Providers.SettingsProvider;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

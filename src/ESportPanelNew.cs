@@ -37,16 +37,16 @@ public class ESportPanelNew : BasePanel
   private TabButton ESportTabButton_3;
 
   [SerializeField]
-  private BaseTabPanel eSportTab_0;
+  private ESportTabElement eSportTab_0;
 
   [SerializeField]
-  private BaseTabPanel eSportTab_1;
+  private ESportTabElement eSportTab_1;
 
   [SerializeField]
-  private BaseTabPanel eSportTab_2;
+  private ESportTabElement eSportTab_2;
 
   [SerializeField]
-  private BaseTabPanel eSportTab_3;
+  private ESportTabElement eSportTab_3;
 
   [SerializeField]
   private GameObject leaderboardButton;
@@ -56,7 +56,7 @@ public class ESportPanelNew : BasePanel
 
   private LeaderboardTabEnum currentTab;
 
-  public BaseTabPanel SelectedESportTab { get; internal set; }
+  public ESportTabElement SelectedESportTab { get; internal set; }
 
   /// <summary>
   /// Maps each tier to its tab button. PassRestrictions reads it to set the lock icons.

@@ -11,8 +11,6 @@ using Scripts.Services.Achievements;
 using Scripts.Services.Achievements.Events;
 using Scripts.Services.Jobs.Providers.Objective.Events;
 using Scripts.Services.Jobs.Providers.Objective;
-using Scripts.Services.Booster;
-using Scripts.Models.Battle.Squads;
 using Scripts.Utils;
 
 /// <summary>
@@ -151,7 +149,7 @@ public class ESportsHolder
     /// With excludeMode set, the record whose ID equals modeId is skipped, so a tournament's own
     /// picks are not counted against it.
     /// </summary>
-    public List<string> GetSelectedCharacters(bool excludeMode, string modeId)
+    public List<string> GetSelectedCharacters(bool excludeMode, string modeId = null)
     {
         List<string> returnValue = new List<string>();
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Scripts.Services.Statistics;
 
 /// <summary>
 /// Sends events to the processors registered for each event type.

@@ -1,17 +1,13 @@
 using System.Collections.Generic;
 using Scripts.Services.AppsFlyer;
-using Scripts.Services.Cameras;
 using UnityEngine;
 using PlayFab.ClientModels;
-using Scripts.Core.Scenes;
 using Scripts.Core.Types;
 using Scripts.Services.Achievements;
 using Scripts.Services.ForceUpdate;
 using Scripts.Services.InternetReachability;
 using Scripts.Services.Jobs;
 using Scripts.Services.Privacy;
-using Scripts.Services.ServerConnection.PlayfabManagers;
-using Scripts.Services.Sounds;
 
 /// <summary>
 /// Persistent singleton that starts services, logs in to PlayFab, shows the map and counts games

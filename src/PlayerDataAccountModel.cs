@@ -1,5 +1,4 @@
 using System;
-using Scripts.Models.Achievement;
 using UnityEngine.Scripting;
 
 /// <summary>

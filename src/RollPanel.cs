@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Scripts.Core.Types;
-using Scripts.Gameplay.Levels;
-using Scripts.Models.SettingsModels;
 using Scripts.Services.LevelRestrictions;
 using TMPro;
 using UnityEngine;

@@ -74,7 +74,7 @@ public class SelectCharacterCardItem : MonoBehaviour, IScrollRectElementModel<Ch
     /// <summary>
     /// A null model is allowed and yields the Empty state.
     /// </summary>
-    public void InvalidateModel(CharacterCardItemModel _newModel, float _newXPosition, float _newYPosition)
+    public void InvalidateModel(CharacterCardItemModel _newModel, float _newXPosition = 0f, float _newYPosition = 0f)
     {
         characterCardItemModel = _newModel;
         if (IsScrollElelment)

@@ -1,7 +1,4 @@
 using Scripts.Core.Types;
-using Scripts.Game;
-using Scripts.Game.UI.Entries;
-using Scripts.GameFlow;
 using Scripts.Services.Achievements;
 using Scripts.Services.Achievements.Events;
 using Scripts.Services.AppsFlyer;

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
+using PlayFab;
 using PlayFab.ClientModels;
 using Scripts.Core.Types;
-using Scripts.Helpers;
 using Scripts.Models.Settings;
 using Scripts.Models.Settings.Jobs;
 using Scripts.Models.Settings.Parcels;
@@ -190,7 +190,7 @@ public class SettingsProvider : Singleton<SettingsProvider>
                         // The comparison runs even if parsing failed, against a default
                         // SettingsVersion. The serial check below keeps that result from being
                         // used.
-                        var streamsToUpdate = Version.Compare(settingsNumberFromServer);
+                        var streamsToUpdate = Version.Compare(settingsNumberFromServer, false);
                         Logger.Log(LogMode.Normal, LoggerLogType.Settings, "Playfab load settings complete. Success:", serial);
                         if (serial && streamsToUpdate.Count > 0)
                         {

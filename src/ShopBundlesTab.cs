@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Scripts.Game.Analytics;
 using Scripts.Core.Types;
 using PlayFab.ClientModels;
 using PlayFab;

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using Scripts.Core.Types;
 using Scripts.Services.LevelRestrictions;
-using Scripts.UI.Fragments.World.Requirements;
 using Scripts.Tutorial;
 using Scripts.Services.AppsFlyer;
-using Scripts.Council.Models;
 using Scripts.Extensions;
 
 /// <summary>

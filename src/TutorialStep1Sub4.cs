@@ -1,3 +1,4 @@
+using Scripts.Core.Types;
 public class TutorialStep1Sub4 : BaseTutorialSubStep
 {
     private RollPanel panel;

@@ -1,3 +1,4 @@
+using Scripts.Core.Types;
 using System.Collections.Generic;
 
 public class TutorialStep1Sub5 : BaseTutorialSubStep

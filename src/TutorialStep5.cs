@@ -1,9 +1,6 @@
 using System.Collections;
-using Core;
-using Core.Tutorial;
 using Scripts.Core.Types;
 using Scripts.UI.Rewards;
-using Scripts.Utils.Controls;
 using UnityEngine;
 
 /// <summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using RG.FireFeed;
 using Scripts.Core.Types;
 using Scripts.Extensions;
-using Scripts.Models.Settings.Settings;
 using Scripts.Models.Settings.XpLevels;
 
 #region cloudscripts
@@ -293,7 +292,7 @@ public class PlayerDataModel
     {
         foreach (string actorId in Singleton<SettingsProvider>.Instance.InitialSetting.InitialSquadMembers)
         {
-            Characters.OpenCharacter(actorId, sendCharacterChangeEvent: false);
+            Characters.OpenCharacter(actorId, postEvent: false);
         }
         // Adds to the current balance rather than setting it, so calling this twice doubles the
         // starting currency.
@@ -317,7 +316,7 @@ public class PlayerDataModel
     {
         foreach (ActorModel actor in Singleton<SettingsProvider>.Instance.Actors.ListOfActors)
         {
-            Characters.OpenCharacter(actor.ID, sendCharacterChangeEvent: true);
+            Characters.OpenCharacter(actor.ID, postEvent: true);
         }
         InventoryManager.AddTickets(TicketType.ESport_1, 100);
         InventoryManager.AddTickets(TicketType.ESport_2, 100);

@@ -1,6 +1,5 @@
 using System;
 using Scripts.Core.Types;
-using Scripts.Models.Settings.LevelRestrictions;
 
 namespace Scripts.Services.LevelRestrictions
 {

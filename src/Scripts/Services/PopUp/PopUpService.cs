@@ -5,7 +5,7 @@ namespace Scripts.Services.PopUp
 {
     public static class PopUpService
     {
-        public static void CanUseCash(Cash cash, System.Action<Cash> successCallback, System.Action failCallback)
+        public static void CanUseCash(Cash cash, System.Action<Cash> successCallback, System.Action failCallback = null)
         {
             if (InventoryManager.HasCash(cash))
             {

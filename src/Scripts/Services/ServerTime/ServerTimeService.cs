@@ -6,6 +6,7 @@ using UnityEngine;
 
 namespace Scripts.Services.ServerTime
 {
+    using PlayerData = global::PlayerData;
     public class ServerTimeService : Scripts.Core.Types.SingletonMonoBehaviour<ServerTimeService>
     {
         private TimeSpan correction = new TimeSpan(0);

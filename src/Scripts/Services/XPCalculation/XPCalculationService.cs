@@ -1,12 +1,9 @@
-using Scripts.Core.Providers;
 using Scripts.Core.Types;
-using Scripts.Models.PlayerData;
-using Scripts.Models.Settings.SettingsProvider;
 using Scripts.Models.Settings.XpLevels;
-using Scripts.Services.Ui;
 
 namespace Scripts.Services.XPCalculation
 {
+    using PlayerData = global::PlayerData;
     /// <summary>
     /// Static class whose constructor subscribes to level changes; the subscription exists only
     /// after something first touches this class.

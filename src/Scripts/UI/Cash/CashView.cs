@@ -3,6 +3,7 @@ using TMPro;
 
 namespace Scripts.UI.Cash
 {
+    using PlayerData = global::PlayerData;
     /// <summary>
     /// Coin, gem and ticket counters that follow the player wallet while enabled.
     /// </summary>

@@ -1,4 +1,3 @@
-using Scripts.Core.Cache;
 using System.Collections.Generic;
 using UnityEngine;
 

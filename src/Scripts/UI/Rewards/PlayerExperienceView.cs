@@ -12,6 +12,7 @@ using UnityEngine.UI;
 
 namespace Scripts.UI.Rewards
 {
+    using PlayerData = global::PlayerData;
     /// <summary>
     /// Experience bar: animates XP gains in steps, rolls over on level-up, and opens the level-up
     /// panel.

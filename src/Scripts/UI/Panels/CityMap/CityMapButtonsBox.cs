@@ -4,6 +4,7 @@ using UnityEngine.UI;
 
 namespace Scripts.UI.Panels.CityMap
 {
+    using PlayerData = global::PlayerData;
     /// <summary>
     /// Update  all related building buttons already it has been opened
     /// </summary>

@@ -3,6 +3,7 @@ using UnityEngine;
 
 namespace Scripts.UI.Panels.CityMap
 {
+    using PlayerData = global::PlayerData;
     /// <summary>
     /// switch JobsBuilding view (GO) according to jobs state 
     /// </summary>

@@ -1,7 +1,4 @@
 using Scripts.Core.Types;
-using Scripts.Services.PlayerData;
-using Scripts.Settings.UI;
-using Scripts.UI.Indicator;
 using Scripts.UI.Rewards.Fly;
 using Scripts.Utils;
 using UnityEngine;

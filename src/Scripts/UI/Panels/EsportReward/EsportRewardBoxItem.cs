@@ -1,7 +1,5 @@
 using System;
 using Scripts.Core.Types;
-using Scripts.Services.PlayerData;
-using Scripts.Settings.UI;
 using Scripts.UI.Rewards.Fly;
 using Scripts.Utils;
 using UnityEngine;

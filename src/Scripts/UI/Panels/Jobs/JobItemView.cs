@@ -1,10 +1,7 @@
 using Scripts.Extensions;
 using Scripts.Models.Player.Jobs;
-using Scripts.Models.Player.Products;
-using Scripts.Models.Settings.Countries;
 using Scripts.Models.Settings.Jobs.Slot;
 using Scripts.Services.Jobs;
-using Scripts.UI.Panels.Gameplay.InventoryPanels.Pets;
 using Scripts.Utils;
 using UnityEngine;
 

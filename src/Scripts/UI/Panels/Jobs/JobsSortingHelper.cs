@@ -8,6 +8,7 @@ using Scripts.Services.ServerTime;
 
 namespace Scripts.UI.Panels.Jobs
 {
+    using PlayerData = global::PlayerData;
     /// <summary>
     /// Splits hot jobs and slots into completed, active and expired lists, and records which jobs
     /// and slots vanished since the previous Initialize.

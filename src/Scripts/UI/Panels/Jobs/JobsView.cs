@@ -7,12 +7,11 @@ using Scripts.Models.Player.Jobs;
 using Scripts.Models.Settings.Jobs.Slot;
 using Scripts.Services.InternetReachability;
 using Scripts.Services.ServerTime;
-using Scripts.UI.Common;
-using Scripts.UI.Panels.Jobs.Promotion;
 using UnityEngine;
 
 namespace Scripts.UI.Panels.Jobs
 {
+    using PlayerData = global::PlayerData;
     /// <summary>
     /// Builds and orders the job rows, plays claim animations for removed entries, and greys rows
     /// until server time arrives.

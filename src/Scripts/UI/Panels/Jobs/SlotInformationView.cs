@@ -11,6 +11,7 @@ using UnityEngine;
 
 namespace Scripts.UI.Panels.Jobs
 {
+    using PlayerData = global::PlayerData;
     /// <summary>
     /// Shows one job slot in one of three states, chosen from the player's slot data: locked
     /// (unlock or level requirement), waiting for an ad, or cooling down (timer and skip-wait

@@ -1,4 +1,3 @@
-using Scripts.Models.Game;
 using Scripts.PlayerData.Jobs;
 using Scripts.Services.Jobs.Providers.Objective.Events;
 using Scripts.Services.Jobs.Providers.Objective.Processors.Abstract;

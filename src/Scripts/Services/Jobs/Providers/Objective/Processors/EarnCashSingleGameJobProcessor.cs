@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Scripts.Core.Types;
-using Scripts.Models.Game;
 using Scripts.Models.Player.Jobs;
 using Scripts.PlayerData.Jobs;
 using Scripts.Services.Jobs.Providers.Objective.Events;

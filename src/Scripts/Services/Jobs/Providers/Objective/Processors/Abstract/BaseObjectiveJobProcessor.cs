@@ -17,7 +17,7 @@ namespace Scripts.Services.Jobs.Providers.Objective.Processors.Abstract
     {
         protected ObjectiveType Type;
 
-        public BaseObjectiveJobProcessor(ObjectiveType type) : base(SystemEventType.Global)
+        public BaseObjectiveJobProcessor(ObjectiveType type) : base(SystemEventType.Global, null, null)
         {
             Type = type;
         }
