@@ -356,8 +356,8 @@ namespace Scripts.Services.Jobs.Providers
 				objectiveValue = jobPreset.Template.ObjectiveValue.GetRandom (coefficient);
 			} else if (jobPreset.Type == JobType.Regular) {
 				startTime = SingletonMonoBehaviour<ServerTimeService>.Instance.UtcCurrentTime;
-				// Zero duration makes EndTime equal StartTime for regular jobs.
-				duration = 0L;
+				// Regular jobs last the template's Timer, a random span within its Min and Max.
+				duration = jobPreset.Template.Timer.GetRandom ();
 				objectiveValue = jobPreset.Template.ObjectiveValue.GetValue (currentStep, objectiveScale, coefficient);
 			} else if (jobPreset.Type == JobType.Daily) {
 				startTime = SingletonMonoBehaviour<ServerTimeService>.Instance.UtcCurrentTime;
