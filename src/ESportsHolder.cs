@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using MObjects.Utilities.Stats;
 using Scripts.Core.Types;
 using TMPro;
 using Scripts.Services.Achievements;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RG.FireFeed;
 using Scripts.Core.Types;
 using Scripts.Extensions;
 using Scripts.Models.Settings.XpLevels;

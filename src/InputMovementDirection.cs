@@ -1,0 +1,10 @@
+/// <summary>
+/// The four directions a snake can move in.
+/// </summary>
+public enum InputMovementDirection
+{
+    Up,
+    Down,
+    Left,
+    Right
+}

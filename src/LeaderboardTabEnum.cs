@@ -1,0 +1,10 @@
+/// <summary>
+/// Leaderboard tab, one per esport tournament.
+/// </summary>
+public enum LeaderboardTabEnum
+{
+    ESport_1,
+    ESport_2,
+    ESport_3,
+    ESport_4
+}

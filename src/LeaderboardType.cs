@@ -1,0 +1,9 @@
+/// <summary>
+/// Period of a leaderboard.
+/// </summary>
+public enum LeaderboardType
+{
+    Daily,
+    Weekly,
+    AllTime
+}

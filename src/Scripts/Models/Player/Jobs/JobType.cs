@@ -1,0 +1,14 @@
+namespace Scripts.Models.Player.Jobs
+{
+    /// <summary>
+    /// Kind of job; saved as int with the player's jobs.
+    /// </summary>
+    public enum JobType
+    {
+        Regular,
+        Daily,
+        Weekly,
+        Hot,
+        Infelicity
+    }
+}

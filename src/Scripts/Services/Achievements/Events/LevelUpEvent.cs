@@ -1,0 +1,15 @@
+namespace Scripts.Services.Achievements.Events
+{
+    /// <summary>
+    /// The player reached a new level.
+    /// </summary>
+    public class LevelUpEvent : BaseEvent
+    {
+        public int Level;
+
+        public LevelUpEvent()
+        {
+            eventType = SystemEventType.Global;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Scroll list of CharacterModel shown by InventoryCharacterCardItem.
+/// </summary>
+public class ScrollRectExtentionInventoryCharacterModel : ScrollRectExtention<CharacterModel, InventoryCharacterCardItem>
+{
+}

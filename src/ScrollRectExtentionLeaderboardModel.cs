@@ -1,0 +1,6 @@
+/// <summary>
+/// Scroll list of LeaderboardItemModel shown by LeaderboardItemView.
+/// </summary>
+public class ScrollRectExtentionLeaderboardModel : ScrollRectExtention<LeaderboardItemModel, LeaderboardItemView>
+{
+}

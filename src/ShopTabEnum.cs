@@ -1,0 +1,8 @@
+/// <summary>
+/// Shop tab to open.
+/// </summary>
+public enum ShopTabEnum
+{
+    GoodiesTab,
+    ParcelTab
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// What a spawn zone of a tileset is for.
+/// </summary>
+public enum SpawnPointType
+{
+    Player,
+    Enemy,
+    SentrySnake,
+    Boss
+}

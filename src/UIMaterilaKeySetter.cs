@@ -1,0 +1,6 @@
+/// <summary>
+/// MaterilaKeySetter of the reward cards.
+/// </summary>
+public class UIMaterilaKeySetter : MaterilaKeySetter
+{
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Side of the field a wall closes.
+/// </summary>
+public enum WallType
+{
+    Top,
+    Bottom,
+    Left,
+    Right
+}
