@@ -19,9 +19,14 @@ public class DropdownSettingsRecordItem : MonoBehaviour
 
     private Action<string> onValueChanged;
 
-    public void Init(string _fieldName, string _fieldValue, Action<string> _onValueChanged, List<string> _variants)
+    public void Init(string _fieldName, string _fieldValue, Action<string> _onValueChanged, List<string> _variants, Color _color = default(Color))
     {
         fieldNameText.text = _fieldName;
+        // A colour given (alpha above 0) tints the field name.
+        if (_color.a > 0f)
+        {
+            fieldNameText.color = _color;
+        }
         variants = _variants;
         onValueChanged = _onValueChanged;
         dropdown.options = _variants.ConvertAll(_variant => new Dropdown.OptionData(_variant));

@@ -13,7 +13,7 @@ public class MaterilaKeySetter : MonoBehaviour
     private const string HEAD_PALETTE_KEY = "_HeadPaletteTex";
 
     [SerializeField]
-    private Graphic graphic;
+    private Image image;
 
     private Material material;
 
@@ -27,8 +27,8 @@ public class MaterilaKeySetter : MonoBehaviour
         if (material == null)
         {
             // A copy, so views shown side by side keep their own characters.
-            material = new Material(graphic.material);
-            graphic.material = material;
+            material = new Material(image.material);
+            image.material = material;
         }
         material.SetTexture(BODY_KEY, _body);
         material.SetTexture(HEAD_KEY, _head);

@@ -15,9 +15,14 @@ public class SettingsRecordItem : MonoBehaviour
 
     private Action<string> onValueChanged;
 
-    public void Init(string _fieldName, string _fieldValue, Action<string> _onValueChanged)
+    public void Init(string _fieldName, string _fieldValue, Action<string> _onValueChanged, Color _color = default(Color))
     {
         fieldNameText.text = _fieldName;
+        // A colour given (alpha above 0) tints the field name.
+        if (_color.a > 0f)
+        {
+            fieldNameText.color = _color;
+        }
         valueInput.text = _fieldValue;
         onValueChanged = _onValueChanged;
     }

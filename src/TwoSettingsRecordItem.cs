@@ -18,9 +18,14 @@ public class TwoSettingsRecordItem : MonoBehaviour
 
     private Action<string, string> onValueChanged;
 
-    public void Init(string _fieldName, string _fieldValue1, string _fieldValue2, Action<string, string> _onValueChanged)
+    public void Init(string _fieldName, string _fieldValue1, string _fieldValue2, Action<string, string> _onValueChanged, Color _color = default(Color))
     {
         fieldNameText.text = _fieldName;
+        // A colour given (alpha above 0) tints the field name.
+        if (_color.a > 0f)
+        {
+            fieldNameText.color = _color;
+        }
         firstValueInput.text = _fieldValue1;
         secondValueInput.text = _fieldValue2;
         onValueChanged = _onValueChanged;

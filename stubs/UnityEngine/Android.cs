@@ -1,23 +1,16 @@
 // Stand-in for Unity's engine (UnityEngine): AndroidJavaObject / AndroidJavaClass. There is no Java VM here: every call does
-// nothing and every Call/Get returns default (null for objects), as a missing Java class would leave the caller.
+// nothing and every Call/GetStatic returns default (null for objects), as a missing Java class would leave the caller.
 using System;
 
 namespace UnityEngine
 {
     public class AndroidJavaObject : IDisposable
     {
-        public AndroidJavaObject(string className, params object[] args) { ClassName = className; }
+        public AndroidJavaObject(string className, params object[] args) { }
 
-        internal string ClassName { get; }
-
-        public void Call(string methodName, params object[] args) { }
         public T Call<T>(string methodName, params object[] args) => default;
         public void CallStatic(string methodName, params object[] args) { }
-        public T CallStatic<T>(string methodName, params object[] args) => default;
-        public T Get<T>(string fieldName) => default;
-        public void Set<T>(string fieldName, T val) { }
         public T GetStatic<T>(string fieldName) => default;
-        public void SetStatic<T>(string fieldName, T val) { }
         public void Dispose() { }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (UnityEngine): Animator with a small state machine, StateMachineBehaviour, legacy Animation.
+// Stand-in for Unity's engine (UnityEngine): Animator with a small state machine, and StateMachineBehaviour.
 // A controller's states and transitions are asset data in Unity; here RuntimeAnimatorController.AddState/AddTransition
 // (stand-in only) declare them. Without a controller an Animator holds its parameters and is in no state, as in Unity.
 using System;
@@ -6,8 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
+    public enum AnimatorUpdateMode { Normal = 0, UnscaledTime = 2 }
     public enum AnimatorConditionMode { If = 1, IfNot = 2, Greater = 3, Less = 4, Equals = 6, NotEqual = 7 }
 
     /// <summary>Stand-in only: one condition of a transition, as in Unity's controller asset.</summary>
@@ -31,7 +30,6 @@ namespace UnityEngine
         {
             public string name;
             public float length;
-            public bool loop;
             public StateMachineBehaviour[] behaviours;
         }
 
@@ -46,20 +44,10 @@ namespace UnityEngine
         internal readonly List<State> m_States = new List<State>();
         internal readonly List<Transition> m_Transitions = new List<Transition>();
 
-        public AnimationClip[] animationClips
-        {
-            get
-            {
-                var clips = new List<AnimationClip>();
-                foreach (State s in m_States) clips.Add(new AnimationClip { name = s.name, length = s.length });
-                return clips.ToArray();
-            }
-        }
-
         /// <summary>Stand-in only: adds a state lasting `length` seconds; the first state added is the default one.</summary>
-        public RuntimeAnimatorController AddState(string name, float length = 1f, bool loop = false, params StateMachineBehaviour[] behaviours)
+        public RuntimeAnimatorController AddState(string name, float length = 1f, params StateMachineBehaviour[] behaviours)
         {
-            m_States.Add(new State { name = name, length = length, loop = loop, behaviours = behaviours });
+            m_States.Add(new State { name = name, length = length, behaviours = behaviours });
             return this;
         }
 
@@ -79,26 +67,16 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         private readonly string m_Name;
-        private readonly float m_NormalizedTime, m_Length;
-        private readonly bool m_Loop;
+        private readonly float m_NormalizedTime;
 
-        internal AnimatorStateInfo(string name, float normalizedTime, float length, bool loop)
+        internal AnimatorStateInfo(string name, float normalizedTime)
         {
             m_Name = name;
             m_NormalizedTime = normalizedTime;
-            m_Length = length;
-            m_Loop = loop;
         }
 
         public bool IsName(string name) => m_Name != null && (name == m_Name || name == "Base Layer." + m_Name);
-        public bool IsTag(string tag) => false;
-        public int shortNameHash => Animator.StringToHash(m_Name ?? "");
-        public int fullPathHash => Animator.StringToHash("Base Layer." + m_Name);
-        public int nameHash => fullPathHash;
         public float normalizedTime => m_NormalizedTime;
-        public float length => m_Length;
-        public bool loop => m_Loop;
-        public float speed => 1f;
     }
 
     public class StateMachineBehaviour : ScriptableObject
@@ -106,9 +84,6 @@ namespace UnityEngine
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
-        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
     }
 
     public class Animator : Behaviour
@@ -123,12 +98,7 @@ namespace UnityEngine
         [NonSerialized] private Dictionary<StateMachineBehaviour, StateMachineBehaviour> m_Behaviours;
 
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
         public AnimatorUpdateMode updateMode { get; set; }
-        public AnimatorCullingMode cullingMode { get; set; }
-        public bool keepAnimatorControllerStateOnDisable { get; set; }
-        public bool isInitialized => m_Controller != null && m_State != null;
-        public int layerCount => m_Controller != null ? 1 : 0;
 
         public RuntimeAnimatorController runtimeAnimatorController
         {
@@ -142,37 +112,22 @@ namespace UnityEngine
             }
         }
 
-        public static int StringToHash(string name)
-        {
-            unchecked
-            {
-                int h = (int)2166136261;
-                foreach (char c in name) h = (h ^ c) * 16777619;
-                return h;
-            }
-        }
-
         public void SetBool(string name, bool value) => m_Bools[name] = value;
         public bool GetBool(string name) => m_Bools.TryGetValue(name, out bool v) && v;
         public void SetFloat(string name, float value) => m_Floats[name] = value;
         public float GetFloat(string name) => m_Floats.TryGetValue(name, out float v) ? v : 0f;
         public void SetInteger(string name, int value) => m_Floats[name] = value;
-        public int GetInteger(string name) => (int)GetFloat(name);
         public void SetTrigger(string name) => m_Triggers.Add(name);
-        public void ResetTrigger(string name) => m_Triggers.Remove(name);
-
-        public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
-        public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
 
         /// <summary>As in Unity, the state changes at the Animator's next update.</summary>
-        public void Play(string stateName, int layer, float normalizedTime)
+        public void Play(string stateName)
         {
             if (m_Controller == null) return;
             if (m_Controller.Find(stateName) == null) Debug.LogWarning($"Animator.Play: State could not be found: {stateName}");
             else m_PendingPlay = stateName;
         }
 
-        public void Rebind()
+        private void Rebind()
         {
             m_StateTime = 0f;
             m_PendingPlay = null;
@@ -182,20 +137,13 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             if (m_State == null) return default;
-            return new AnimatorStateInfo(m_State.name, m_State.length > 0f ? m_StateTime / m_State.length : 1f, m_State.length, m_State.loop);
+            return new AnimatorStateInfo(m_State.name, m_State.length > 0f ? m_StateTime / m_State.length : 1f);
         }
 
         public T GetBehaviour<T>() where T : StateMachineBehaviour
         {
             foreach (StateMachineBehaviour b in Behaviours.Values) if (b is T t) return t;
             return null;
-        }
-
-        public T[] GetBehaviours<T>() where T : StateMachineBehaviour
-        {
-            var l = new List<T>();
-            foreach (StateMachineBehaviour b in Behaviours.Values) if (b is T t) l.Add(t);
-            return l.ToArray();
         }
 
         /// <summary>Each Animator gets its own copies of the controller's behaviours, as in Unity.</summary>
@@ -272,32 +220,6 @@ namespace UnityEngine
             }
             AnimatorStateInfo info = GetCurrentAnimatorStateInfo(0);
             foreach (var b in m_State.behaviours) if (b != null) Behaviours[b].OnStateUpdate(this, info, 0);
-        }
-    }
-
-    public sealed class Animation : Behaviour
-    {
-        private readonly Dictionary<string, AnimationClip> m_Clips = new Dictionary<string, AnimationClip>();
-        private AnimationClip m_Playing;
-        private float m_Started;
-
-        public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
-        public WrapMode wrapMode { get; set; }
-        public bool isPlaying => m_Playing != null && (wrapMode == WrapMode.Loop || m_Playing.wrapMode == WrapMode.Loop || Time.time - m_Started < m_Playing.length);
-
-        public void AddClip(AnimationClip clip, string newName) => m_Clips[newName] = clip;
-        public bool Play() => clip != null && Start(clip);
-        public bool Play(string animation) => m_Clips.TryGetValue(animation, out AnimationClip c) ? Start(c) : (clip != null && clip.name == animation && Start(clip));
-        public bool IsPlaying(string name) => isPlaying && m_Playing.name == name;
-        public void Stop() => m_Playing = null;
-        public void Stop(string name) { if (m_Playing != null && m_Playing.name == name) m_Playing = null; }
-
-        private bool Start(AnimationClip c)
-        {
-            m_Playing = c;
-            m_Started = Time.time;
-            return true;
         }
     }
 }

@@ -8,7 +8,8 @@ namespace UnityEngine
 {
     public static partial class Engine
     {
-        private const int PlaceholderDepth = 3;
+        private const int PlaceholderDepth = 5;
+        private const int PlaceholderCount = 8;
         private static readonly Dictionary<Type, List<FieldInfo>> s_StubFields = new Dictionary<Type, List<FieldInfo>>();
 
         internal static Object Instantiate(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
@@ -45,7 +46,7 @@ namespace UnityEngine
         /// <summary>Same objects, same component types, transform values and flags; no messages yet.</summary>
         private static GameObject CloneShell(GameObject src, Dictionary<object, object> map)
         {
-            var go = new GameObject(src.GetName(), true, src.m_Transform is RectTransform) { m_ActiveSelf = src.m_ActiveSelf, layer = src.layer, tag = src.tag };
+            var go = new GameObject(src.GetName(), true, src.m_Transform is RectTransform) { m_ActiveSelf = src.m_ActiveSelf };
             map[src] = go;
             map[src.m_Transform] = go.m_Transform;
             CopyTransform(src.m_Transform, go.m_Transform);
@@ -160,7 +161,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Stand-in only. Fills every null serialized reference field (public or [SerializeField], a single
-        /// UnityEngine.Object; arrays and lists are left alone) of every component under root: a component or
+        /// UnityEngine.Object; an empty or null array or list of objects gets 8 of them, other lists an empty one, a
+        /// serializable class field an instance) of every component under root: a component or
         /// GameObject field gets a child object named after the field carrying that component (filled the
         /// same way, to a depth of 3; abstract types stay null), a ScriptableObject field a blank instance,
         /// an art field (Sprite, Texture2D, AudioClip, Material, Font, ...) a blank asset.
@@ -177,13 +179,45 @@ namespace UnityEngine
             }
         }
 
-        private static void FillFields(Object target, GameObject owner, int depth)
+        private static void FillFields(object target, GameObject owner, int depth)
         {
             foreach (FieldInfo f in SerializedMembers.Of(target.GetType()))
             {
-                if (!typeof(Object).IsAssignableFrom(f.FieldType) || f.GetValue(target) != null) continue;
-                Object v = MakePlaceholder(f.FieldType, f.Name, owner, depth);
-                if ((object)v != null) f.SetValue(target, v);
+                object current = f.GetValue(target);
+                Type t = f.FieldType;
+                if (typeof(Object).IsAssignableFrom(t))
+                {
+                    if (current != null) continue;
+                    Object v = MakePlaceholder(t, f.Name, owner, depth);
+                    if ((object)v != null) f.SetValue(target, v);
+                }
+                else if (t.IsArray || t.IsGenericType)
+                {
+                    // As a scene or prefab holds them: never null, and a list of objects holds PlaceholderCount blanks.
+                    Type element = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+                    var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+                    if (current != null && ((System.Collections.ICollection)current).Count > 0) continue;
+                    for (int i = 0; typeof(Object).IsAssignableFrom(element) && i < PlaceholderCount; i++)
+                    {
+                        list.Add(MakePlaceholder(element, f.Name + i, owner, depth));
+                    }
+                    if (t.IsArray)
+                    {
+                        Array array = Array.CreateInstance(element, list.Count);
+                        list.CopyTo(array, 0);
+                        f.SetValue(target, array);
+                    }
+                    else
+                    {
+                        f.SetValue(target, list);
+                    }
+                }
+                else if (!t.IsValueType && t != typeof(string) && depth < PlaceholderDepth)
+                {
+                    // A serializable class field is never null in Unity.
+                    if (current == null) f.SetValue(target, current = SerializedMembers.CreateInstance(t));
+                    FillFields(current, owner, depth + 1);
+                }
             }
         }
 

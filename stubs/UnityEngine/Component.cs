@@ -36,6 +36,7 @@ namespace UnityEngine
         [NonSerialized] internal bool m_Awoken;
         [NonSerialized] internal bool m_EnableCalled;
         [NonSerialized] internal bool m_Started;
+        [NonSerialized] internal bool m_StartQueued;
         [NonSerialized] internal bool m_Registered;
 
         public bool enabled

@@ -8,8 +8,9 @@ using System.Reflection;
 namespace UnityEngine
 {
     /// <summary>
-    /// Stand-in only. Runs frames the way Unity's player loop does: scene loads, Start, FixedUpdate,
-    /// Update, coroutines, LateUpdate, 2D triggers, end-of-frame coroutines, then destroys.
+    /// Stand-in only. Runs frames the way Unity's player loop does: scene loads, Start (and, in the first
+    /// frame, OnApplicationFocus(true) as at app start), FixedUpdate, Update, coroutines, LateUpdate,
+    /// 2D triggers, end-of-frame coroutines, then destroys.
     /// Messages (Awake, OnEnable, Start, Update, ...) are found by reflection with any access modifier;
     /// an exception in one is logged (Debug.LogException, kept in LoggedErrors) and the frame goes on.
     /// </summary>
@@ -20,13 +21,12 @@ namespace UnityEngine
         private static readonly List<Behaviour> s_Behaviours = new List<Behaviour>();
         private static readonly List<Behaviour> s_StartQueue = new List<Behaviour>();
         private static readonly List<Object> s_PendingDestroy = new List<Object>();
-        private static readonly List<(Object obj, double time)> s_DelayedDestroy = new List<(Object, double)>();
-        private static bool s_InTick;
+        private static bool s_InTick, s_FocusSent;
 
         /// <summary>Folder where PlayerPrefs and other stand-ins save: env GAME_DATA_DIR, default ~/.game-standin (read again by Reset).</summary>
         public static string DataFolder { get; private set; }
 
-        /// <summary>Every LogError/LogException/LogAssertion message since the last Reset.</summary>
+        /// <summary>Every Debug.LogError/LogException message since the last Reset (exceptions thrown by messages included).</summary>
         public static readonly List<string> LoggedErrors = new List<string>();
 
         /// <summary>Set by Application.Quit; the host stops its frame loop when it sees it.</summary>
@@ -56,6 +56,11 @@ namespace UnityEngine
                 ProcessSceneOperations();
                 PollOperations();
                 RunStarts();
+                if (!s_FocusSent)
+                {
+                    s_FocusSent = true;
+                    BroadcastAll("OnApplicationFocus", true);
+                }
                 RunFixedSteps();
                 Broadcast("Update");
                 RunCoroutines(false);
@@ -72,6 +77,7 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Runs n frames, or fewer once Application.Quit was called.</summary>
         public static void RunFrames(int n)
         {
             for (int i = 0; i < n && !QuitRequested; i++) Tick();
@@ -89,7 +95,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Forgets every object, scene, coroutine and timer without running their messages, and resets
+        /// Forgets every object, scene and coroutine without running their messages, and resets
         /// Time, Input, Random (fixed seed), Screen, PlayerPrefs cache (GAME_DATA_DIR is read again),
         /// Resources cache, scene events and LoggedErrors. Registered scenes stay registered.
         /// </summary>
@@ -104,7 +110,7 @@ namespace UnityEngine
             s_Behaviours.Clear();
             s_StartQueue.Clear();
             s_PendingDestroy.Clear();
-            s_DelayedDestroy.Clear();
+            s_FocusSent = false;
             s_Coroutines.Clear();
             s_PolledOperations.Clear();
             LoggedErrors.Clear();
@@ -119,7 +125,6 @@ namespace UnityEngine
             Application.Reset();
             Debug.ReadSettings();
             SceneManagement.SceneManager.ResetEvents();
-            Social.Active = null;
         }
 
         /// <summary>Stand-in only: sends OnApplicationFocus(!paused) and OnApplicationPause(paused) as the OS would.</summary>
@@ -269,7 +274,11 @@ namespace UnityEngine
             {
                 b.m_EnableCalled = true;
                 Send(b, "OnEnable");
-                if (!b.m_Started && !s_StartQueue.Contains(b)) s_StartQueue.Add(b);
+                if (!b.m_Started && !b.m_StartQueued)
+                {
+                    b.m_StartQueued = true;
+                    s_StartQueue.Add(b);
+                }
             }
         }
 
@@ -333,6 +342,7 @@ namespace UnityEngine
                 s_StartQueue.Clear();
                 foreach (Behaviour b in batch)
                 {
+                    b.m_StartQueued = false;
                     if (b.m_Destroyed || b.m_Started || !b.m_EnableCalled) continue;
                     b.m_Started = true;
                     object r = Send(b, "Start");
@@ -348,23 +358,13 @@ namespace UnityEngine
 
         // ---- destroy ----
 
-        internal static void ScheduleDestroy(Object obj, float t)
+        internal static void ScheduleDestroy(Object obj)
         {
-            if ((object)obj == null || obj.m_Destroyed) return;
-            if (t <= 0f) s_PendingDestroy.Add(obj);
-            else s_DelayedDestroy.Add((obj, Time.s_Time + t));
+            if ((object)obj != null && !obj.m_Destroyed) s_PendingDestroy.Add(obj);
         }
 
         private static void ProcessDestroys()
         {
-            for (int i = s_DelayedDestroy.Count - 1; i >= 0; i--)
-            {
-                if (s_DelayedDestroy[i].time <= Time.s_Time + 1e-6)
-                {
-                    s_PendingDestroy.Add(s_DelayedDestroy[i].obj);
-                    s_DelayedDestroy.RemoveAt(i);
-                }
-            }
             for (int guard = 0; guard < 16 && s_PendingDestroy.Count > 0; guard++)
             {
                 Object[] batch = s_PendingDestroy.ToArray();

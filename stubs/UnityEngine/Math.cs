@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (UnityEngine): Mathf and the value types (vectors, Quaternion, Color, Rect, Bounds, ...).
+// Stand-in for Unity's engine (UnityEngine): Mathf, Random and the value types (vectors, Quaternion, Color, Rect, curves).
 using System;
 using System.Globalization;
 
@@ -98,8 +98,6 @@ namespace UnityEngine
 
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
         public static Vector3 one => new Vector3(1f, 1f, 1f);
-        public static Vector3 right => new Vector3(1f, 0f, 0f);
-        public static Vector3 forward => new Vector3(0f, 0f, 1f);
 
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
         public float sqrMagnitude => x * x + y * y + z * z;
@@ -193,7 +191,7 @@ namespace UnityEngine
         }
 
         // Unity's order: Z first, then X, then Y.
-        public static Quaternion Euler(float x, float y, float z) => AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+        public static Quaternion Euler(float x, float y, float z) => AngleAxis(y, new Vector3(0f, 1f, 0f)) * AngleAxis(x, new Vector3(1f, 0f, 0f)) * AngleAxis(z, new Vector3(0f, 0f, 1f));
 
         public Vector3 eulerAngles
         {
@@ -298,21 +296,6 @@ namespace UnityEngine
     }
 
     [Serializable]
-    public struct Bounds
-    {
-        private Vector3 m_Center, m_Extents;
-        public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
-        public Vector3 center { get => m_Center; set => m_Center = value; }
-        public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
-        public Vector3 extents { get => m_Extents; set => m_Extents = value; }
-        public Vector3 min => m_Center - m_Extents;
-        public Vector3 max => m_Center + m_Extents;
-        public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
-
-        public override string ToString() => $"Center: {m_Center}, Extents: {m_Extents}";
-    }
-
-    [Serializable]
     public struct Keyframe
     {
         [SerializeField] private float m_Time, m_Value, m_InTangent, m_OutTangent;
@@ -355,11 +338,10 @@ namespace UnityEngine
     /// <summary>Deterministic: seeded with a fixed seed at start and by Engine.Reset; tests may call InitState.</summary>
     public static class Random
     {
-        public const int DefaultSeed = 12345;
+        internal const int DefaultSeed = 12345;
         private static System.Random s_Rng = new System.Random(DefaultSeed);
 
         public static void InitState(int seed) => s_Rng = new System.Random(seed);
-        public static float value => (float)s_Rng.NextDouble();
 
         public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)s_Rng.NextDouble() * (maxInclusive - minInclusive);
 

@@ -1,4 +1,5 @@
 // Stand-in for Unity's engine (UnityEngine): Object, the base of every engine object (lifetime, ==null after Destroy, Instantiate, Find).
+using System;
 
 namespace UnityEngine
 {
@@ -47,8 +48,7 @@ namespace UnityEngine
         public static bool operator !=(Object x, Object y) => !CompareBaseObjects(x, y);
         public static implicit operator bool(Object exists) => (object)exists != null && !exists.m_Destroyed;
 
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t) => Engine.ScheduleDestroy(obj, t);
+        public static void Destroy(Object obj) => Engine.ScheduleDestroy(obj);
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target) => Engine.DontDestroyOnLoad(target);
 

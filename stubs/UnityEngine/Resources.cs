@@ -5,12 +5,6 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public sealed class ResourceRequest : AsyncOperation
-    {
-        internal Object m_Asset;
-        public Object asset => m_Asset;
-    }
-
     public static class Resources
     {
         private static readonly string[] s_TextExtensions = { ".json", ".txt", ".bytes", ".xml", ".csv", ".html", ".htm", ".yaml" };
@@ -38,8 +32,6 @@ namespace UnityEngine
 
         private static string NameOf(string path) => Path.GetFileName(path.TrimEnd('/'));
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
         /// <summary>
         /// TextAsset: Resources/&lt;path&gt;.json/.txt/.bytes/..., else null. ScriptableObject: a blank instance,
@@ -47,9 +39,10 @@ namespace UnityEngine
         /// prefab per path (outside any scene, never updated; Instantiate clones it), given the component and
         /// filled by Engine.FillPlaceholders. Other asset types: a blank asset named after the file.
         /// </summary>
-        public static Object Load(string path, Type systemTypeInstance)
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+
+        private static Object Load(string path, Type t)
         {
-            Type t = systemTypeInstance;
             string key = path + "|" + t.FullName;
             if (s_Cache.TryGetValue(key, out Object cached) && cached) return cached;
             Object result = null;
@@ -68,7 +61,7 @@ namespace UnityEngine
             {
                 result = Prefab(path, t);
             }
-            else if (t != typeof(Object) && t != typeof(TextAsset))
+            else if (t != typeof(TextAsset))
             {
                 result = Engine.CreateBlankAsset(t);
             }
@@ -95,40 +88,5 @@ namespace UnityEngine
             }
             return c;
         }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var list = new List<T>();
-            string dir = Path.Combine(Root, path);
-            if (!Directory.Exists(dir)) return list.ToArray();
-            var names = new SortedSet<string>();
-            foreach (string f in Directory.GetFiles(dir))
-            {
-                if (!f.EndsWith(".meta")) names.Add(Path.GetFileNameWithoutExtension(f));
-            }
-            foreach (string n in names)
-            {
-                if (Load(path.TrimEnd('/') + "/" + n, typeof(T)) is T o) list.Add(o);
-            }
-            return list.ToArray();
-        }
-
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            var r = new ResourceRequest { m_Asset = Load(path, type) };
-            r.Complete();
-            return r;
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            var op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
-
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         internal sealed class SceneData
         {
-            public int handle;
             public string name;
             public int buildIndex;
             public bool loaded = true;
@@ -29,7 +28,6 @@ namespace UnityEngine
         private static readonly List<SceneOp> s_SceneOps = new List<SceneOp>();
         private static readonly List<GameObject> s_BuiltRoots = new List<GameObject>();
         private static SceneData s_Active, s_DontDestroy, s_Loading;
-        private static int s_NextSceneHandle;
         private static int s_LoadDepth;
 
         internal static SceneData ActiveScene => s_Active;
@@ -43,7 +41,7 @@ namespace UnityEngine
             s_DontDestroy = null;
             s_Loading = null;
             s_LoadDepth = 0;
-            s_Active = new SceneData { handle = ++s_NextSceneHandle, name = "Untitled", buildIndex = -1 };
+            s_Active = new SceneData { name = "Untitled", buildIndex = -1 };
             s_Scenes.Add(s_Active);
         }
 
@@ -148,7 +146,7 @@ namespace UnityEngine
             }
             if (s_DontDestroy == null)
             {
-                s_DontDestroy = new SceneData { handle = ++s_NextSceneHandle, name = "DontDestroyOnLoad", buildIndex = -1 };
+                s_DontDestroy = new SceneData { name = "DontDestroyOnLoad", buildIndex = -1 };
                 s_Scenes.Add(s_DontDestroy);
             }
             if (go.m_Scene == s_DontDestroy) return;
@@ -192,12 +190,11 @@ namespace UnityEngine
             foreach (Transform root in s.roots.ToArray()) DestroyNow(root.m_GameObject);
             s.loaded = false;
             s_Scenes.Remove(s);
-            SceneManager.RaiseUnloaded(new Scene(s));
         }
 
         private static void UnloadScene(string name)
         {
-            SceneData s = s_Scenes.Find(x => x.name == name && x != s_DontDestroy);
+            SceneData s = s_Scenes.Find(x => x.name == name && x.buildIndex >= 0);
             if (s == null) return;
             UnloadScene(s);
             if (s == s_Active)
@@ -205,7 +202,7 @@ namespace UnityEngine
                 SceneData next = s_Scenes.Find(x => x != s_DontDestroy);
                 if (next == null)
                 {
-                    next = new SceneData { handle = ++s_NextSceneHandle, name = "Untitled", buildIndex = -1 };
+                    next = new SceneData { name = "Untitled", buildIndex = -1 };
                     s_Scenes.Add(next);
                 }
                 s_Active = next;
@@ -224,7 +221,7 @@ namespace UnityEngine
                     if (s != s_DontDestroy) UnloadScene(s);
                 }
             }
-            var scene = new SceneData { handle = ++s_NextSceneHandle, name = name, buildIndex = index };
+            var scene = new SceneData { name = name, buildIndex = index };
             s_Scenes.Add(scene);
             if (mode == LoadSceneMode.Single) s_Active = scene;
             SceneData outer = s_Loading;
@@ -260,7 +257,6 @@ namespace UnityEngine
                 ActivateAll();
             }
             if (mode == LoadSceneMode.Single) SceneManager.RaiseActiveChanged(new Scene(previous), new Scene(scene));
-            SceneManager.RaiseLoaded(new Scene(scene), mode);
         }
     }
 }
@@ -269,44 +265,24 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single = 0, Additive = 1 }
 
-    public struct Scene : IEquatable<Scene>
+    public struct Scene
     {
         internal readonly Engine.SceneData m_Data;
         internal Scene(Engine.SceneData data) { m_Data = data; }
 
-        public int handle => m_Data?.handle ?? 0;
         public string name => m_Data?.name;
-        public string path => m_Data == null ? "" : "Assets/Scenes/" + m_Data.name + ".unity";
-        public int buildIndex => m_Data?.buildIndex ?? -1;
         public bool isLoaded => m_Data != null && m_Data.loaded;
-        public int rootCount => m_Data?.roots.Count ?? 0;
-        public bool IsValid() => m_Data != null;
-
-        public GameObject[] GetRootGameObjects()
-        {
-            var l = new List<GameObject>();
-            if (m_Data != null) foreach (Transform t in m_Data.roots) l.Add(t.m_GameObject);
-            return l.ToArray();
-        }
-
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
-        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
-        public bool Equals(Scene other) => handle == other.handle;
-        public override bool Equals(object other) => other is Scene s && Equals(s);
-        public override int GetHashCode() => handle;
     }
 
     public static class SceneManager
     {
         private static readonly List<(string name, Action build)> s_Registry = new List<(string, Action)>();
 
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
         public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         /// <summary>
-        /// Stand-in only: what scene `name` holds. Its build index is the registration order. The build
-        /// runs with Awake/OnEnable held back; then null serialized references of its roots are filled
+        /// Stand-in only: what scene `name` holds (its build index is the registration order). The build
+        /// runs with Awake/OnEnable held back; then null serialized references of its new roots are filled
         /// (Engine.FillPlaceholders) and every new object gets Awake/OnEnable, as a loaded scene does.
         /// Registering a name again replaces its build.
         /// </summary>
@@ -319,73 +295,34 @@ namespace UnityEngine.SceneManagement
 
         internal static int IndexOf(string name) => s_Registry.FindIndex(r => r.name == name);
         internal static Action Builder(int index) => index >= 0 && index < s_Registry.Count ? s_Registry[index].build : null;
-
-        internal static void ResetEvents()
-        {
-            sceneLoaded = null;
-            sceneUnloaded = null;
-            activeSceneChanged = null;
-        }
-
-        internal static void RaiseLoaded(Scene s, LoadSceneMode m) => sceneLoaded?.Invoke(s, m);
-        internal static void RaiseUnloaded(Scene s) => sceneUnloaded?.Invoke(s);
+        internal static void ResetEvents() => activeSceneChanged = null;
         internal static void RaiseActiveChanged(Scene a, Scene b) => activeSceneChanged?.Invoke(a, b);
 
-        public static int sceneCount
-        {
-            get
-            {
-                int n = 0;
-                foreach (Engine.SceneData s in Engine.LoadedScenes) if (s.name != "DontDestroyOnLoad") n++;
-                return n;
-            }
-        }
-
-        public static int sceneCountInBuildSettings => s_Registry.Count;
         public static Scene GetActiveScene() => new Scene(Engine.ActiveScene);
 
         public static Scene GetSceneByName(string name)
         {
-            foreach (Engine.SceneData s in Engine.LoadedScenes) if (s.name == name && s.name != "DontDestroyOnLoad") return new Scene(s);
+            foreach (Engine.SceneData s in Engine.LoadedScenes) if (s.name == name && s.buildIndex >= 0) return new Scene(s);
             return default;
         }
-
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            foreach (Engine.SceneData s in Engine.LoadedScenes) if (s.buildIndex == buildIndex && buildIndex >= 0) return new Scene(s);
-            return default;
-        }
-
-        private static string NameOf(int index) => index >= 0 && index < s_Registry.Count ? s_Registry[index].name : null;
 
         private static bool Check(string name)
         {
-            if (name != null && IndexOf(name) >= 0) return true;
+            if (IndexOf(name) >= 0) return true;
             Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
             return false;
         }
 
         /// <summary>As in Unity, the load happens at the start of the next frame.</summary>
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(NameOf(sceneBuildIndex), mode);
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        public static void LoadScene(string sceneName)
         {
-            if (Check(sceneName)) Engine.QueueSceneOp(sceneName, mode, false, false);
+            if (Check(sceneName)) Engine.QueueSceneOp(sceneName, LoadSceneMode.Single, false, false);
         }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => LoadSceneAsync(NameOf(sceneBuildIndex), mode);
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
             => Check(sceneName) ? Engine.QueueSceneOp(sceneName, mode, false, true) : null;
 
         public static AsyncOperation UnloadSceneAsync(string sceneName)
             => GetSceneByName(sceneName).isLoaded ? Engine.QueueSceneOp(sceneName, LoadSceneMode.Additive, true, true) : null;
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => scene.isLoaded ? UnloadSceneAsync(scene.name) : null;
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
     }
 }

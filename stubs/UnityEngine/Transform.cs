@@ -177,13 +177,13 @@ namespace UnityEngine
             {
                 Vector2 offset = value - offsetMin;
                 m_SizeDelta -= offset;
-                m_AnchoredPosition += Vector2.Scale(offset, Vector2.one - m_Pivot);
+                m_AnchoredPosition += Vector2.Scale(offset, new Vector2(1f, 1f) - m_Pivot);
             }
         }
 
         public Vector2 offsetMax
         {
-            get => m_AnchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot);
+            get => m_AnchoredPosition + Vector2.Scale(m_SizeDelta, new Vector2(1f, 1f) - m_Pivot);
             set
             {
                 Vector2 offset = value - offsetMax;

@@ -38,7 +38,7 @@ namespace Scripts.Gameplay.PayToContinue
         {
             PopUpService.CanUseCash(GetPrice(), (cash) =>
             {
-                Singleton<PlayerData>.Instance.DataModel.RemoveCash(cash);
+                Singleton<global::PlayerData>.Instance.DataModel.RemoveCash(cash);
                 InventoryManager.SaveAll();
                 tryCount++;
                 _onSuccess();

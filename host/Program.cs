@@ -1,0 +1,50 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    /// <summary>
+    /// The start: plays the engine's part. Registers the scenes, loads the boot scene and runs
+    /// frames, printing each scene and top panel as they change.
+    /// Usage: dotnet run --project host [-- --frames N] (default 1800 frames, 30 s of game time).
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] _args)
+        {
+            int frames = 1800;
+            int index = Array.IndexOf(_args, "--frames");
+            if (index >= 0 && index + 1 < _args.Length)
+            {
+                frames = int.Parse(_args[index + 1]);
+            }
+
+            Scenes.Register();
+            SceneManager.LoadScene(Scenes.Boot);
+            string lastScene = null;
+            string lastPanel = null;
+            bool mapShown = false;
+            for (int frame = 0; frame < frames && !Engine.QuitRequested; frame++)
+            {
+                Engine.Tick();
+                string scene = SceneManager.GetActiveScene().name;
+                BasePanel top = ScreenController.Instance != null ? ScreenController.Instance.GetTop() : null;
+                string panel = top != null ? top.GetType().Name : "-";
+                if (scene != lastScene || panel != lastPanel)
+                {
+                    Console.WriteLine("frame {0}: scene {1}, top panel {2}", frame, scene, panel);
+                    lastScene = scene;
+                    lastPanel = panel;
+                }
+                if (!mapShown && top != null && ScreenController.Instance.HasPanel<CityMapPanel>())
+                {
+                    mapShown = true;
+                    Console.WriteLine("frame {0}: the map (CityMapPanel) is open", frame);
+                }
+            }
+            PlayerPrefs.Save();
+            return 0;
+        }
+    }
+}
