@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Loader;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Runs a static test body in a fresh copy of the game, the stand-ins and the host (their own
+    /// statics), as a new start of the program would, over a data folder that later starts may share.
+    /// </summary>
+    public static class World
+    {
+        private static readonly string[] Isolated = { "Game", "Stubs", "Host", "Game.Tests" };
+
+        public static string NewDataFolder()
+        {
+            return Directory.CreateTempSubdirectory("game-test-").FullName;
+        }
+
+        public static void Run(Action _body, string _dataFolder = null, bool _offline = false)
+        {
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", _dataFolder ?? NewDataFolder());
+            Environment.SetEnvironmentVariable("PLAYFAB_OFFLINE", _offline ? "1" : null);
+            Context context = new Context();
+            try
+            {
+                Assembly tests = context.LoadFromAssemblyPath(typeof(World).Assembly.Location);
+                tests.GetType(_body.Method.DeclaringType.FullName)
+                    .GetMethod(_body.Method.Name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+                    .Invoke(null, null);
+            }
+            catch (TargetInvocationException e)
+            {
+                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
+            finally
+            {
+                context.Unload();
+            }
+        }
+
+        /// <summary>
+        /// Inside a world: registers the host's scenes, loads the boot scene and runs frames until
+        /// the map is open.
+        /// </summary>
+        public static void StartToMap()
+        {
+            Host.Scenes.Register();
+            SceneManager.LoadScene(Host.Scenes.Boot);
+            Assert.True(Engine.RunUntil(() => ScreenController.Instance != null && ScreenController.Instance.HasPanel<CityMapPanel>(), 600));
+            Engine.RunFrames(5);
+        }
+
+        private class Context : AssemblyLoadContext
+        {
+            public Context() : base(true)
+            {
+            }
+
+            protected override Assembly Load(AssemblyName _name)
+            {
+                if (Array.IndexOf(Isolated, _name.Name) < 0)
+                {
+                    return null;
+                }
+                return LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, _name.Name + ".dll"));
+            }
+        }
+    }
+}
