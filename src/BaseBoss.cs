@@ -9,10 +9,10 @@ using UnityEngine;
 [RequireComponent(typeof(DamagableComponent))]
 public class BaseBoss : MonoBehaviour
 {
-    [SerializeField] private float maxHealth = 1000f;
-    [SerializeField] private float attackDamage = -20f;
+    [SerializeField] private float maxHealth = 500f;
+    [SerializeField] private float attackDamage = -10f;
     [SerializeField] private float attackRange = 200f;
-    [SerializeField] private float attackDelay = 1.5f;
+    [SerializeField] private float attackDelay = 2f;
 
     private HealthComponent healthComponent;
     private DamagableComponent damagableComponent;

@@ -135,31 +135,40 @@ namespace UnityEngine
 
     public sealed class Ping
     {
-        private readonly System.Net.NetworkInformation.Ping m_Ping = new System.Net.NetworkInformation.Ping();
-        private readonly Task<System.Net.NetworkInformation.PingReply> m_Task;
+        private readonly int m_Time = -1;
 
-        /// <summary>The address the code names is not pinged; the echo goes to GAME_PING_ADDRESS (default 127.0.0.1).</summary>
+        /// <summary>
+        /// The address the code names is not pinged; the echo goes to GAME_PING_ADDRESS (default 127.0.0.1).
+        /// It is sent at once and waited for, so the answer is there on the next frame whatever the frame
+        /// rate; a reply takes at least 1 ms, as a reply over a network always does.
+        /// </summary>
         public Ping(string address)
         {
             string target = Environment.GetEnvironmentVariable("GAME_PING_ADDRESS");
             try
             {
-                m_Task = m_Ping.SendPingAsync(string.IsNullOrEmpty(target) ? "127.0.0.1" : target, 2000);
+                using (var ping = new System.Net.NetworkInformation.Ping())
+                {
+                    var watch = System.Diagnostics.Stopwatch.StartNew();
+                    var reply = ping.Send(string.IsNullOrEmpty(target) ? "127.0.0.1" : target, 2000);
+                    if (reply.Status == System.Net.NetworkInformation.IPStatus.Success)
+                    {
+                        m_Time = Math.Max(1, (int)Math.Ceiling(watch.Elapsed.TotalMilliseconds));
+                    }
+                }
             }
             catch (Exception)
             {
-                m_Task = null;
+                m_Time = -1;
             }
         }
 
-        public bool isDone => m_Task == null || m_Task.IsCompleted;
+        public bool isDone => true;
 
-        public int time => m_Task != null && m_Task.IsCompletedSuccessfully && m_Task.Result.Status == System.Net.NetworkInformation.IPStatus.Success
-            ? (int)m_Task.Result.RoundtripTime : -1;
+        public int time => m_Time;
 
         public void DestroyPing()
         {
-            if (isDone) m_Ping.Dispose();
         }
     }
 }
