@@ -27,6 +27,12 @@ namespace Game.Tests
             foreach (var j in keeper.ActiveJobs) Console.WriteLine("job " + j + " start " + j.StartTime + " now " + SingletonMonoBehaviour<ServerTimeService>.Instance.UtcCurrentTime);
             Console.WriteLine("cash " + Singleton<PlayerData>.Instance.DataModel.PlayerDataModelCommon.Cash);
             foreach (var e in Engine.LoggedErrors) Console.WriteLine("ERR " + e);
+            ScreenController.Instance.CloseAll();
+            ScreenController.Instance.GetExistPanel<CityMapPanel>().OnJobsButtonClicked();
+            Engine.RunFrames(5);
+            Console.WriteLine("top " + ScreenController.Instance.GetTop());
+            foreach (var v in UnityEngine.Object.FindObjectsOfType<Scripts.UI.Panels.Jobs.JobItemView>()) Console.WriteLine("item " + v.ActiveJob + " slot " + v.JobSlot?.Index);
+            foreach (var e in Engine.LoggedErrors) Console.WriteLine("ERR " + e);
         }
     }
 }
