@@ -188,7 +188,12 @@ namespace UnityEngine
                 if (typeof(Object).IsAssignableFrom(t))
                 {
                     if (current != null) continue;
-                    Object v = MakePlaceholder(t, f.Name, owner, depth);
+                    // A pool's prefab (a GameObject field of a generic component such as ViewSpawner<T>) is a prefab
+                    // of its own, carrying its item T, filled as a loaded prefab is.
+                    Type item = t == typeof(GameObject) && f.DeclaringType.IsGenericType ? f.DeclaringType.GetGenericArguments()[0] : t;
+                    bool pool = item != t && typeof(Component).IsAssignableFrom(item);
+                    Object v = MakePlaceholder(pool ? item : t, f.Name, owner, pool ? -1 : depth);
+                    if (pool && (object)v != null) v = ((Component)v).m_GameObject;
                     if ((object)v != null) f.SetValue(target, v);
                 }
                 else if (t.IsArray || t.IsGenericType)
@@ -225,7 +230,11 @@ namespace UnityEngine
         {
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
-                if (owner == null || depth >= PlaceholderDepth || t.IsAbstract) return null;
+                if (owner == null) return null;
+                // A prefab points such a field at the component its own object already holds.
+                Component own = typeof(Transform).IsAssignableFrom(t) || t == typeof(GameObject) ? null : owner.GetComponent(t);
+                if ((object)own != null) return own;
+                if (depth >= PlaceholderDepth || t.IsAbstract) return null;
                 var child = new GameObject(name, true, true);
                 Component c = t == typeof(GameObject) ? null : AddComponent(child, t);
                 FillTree(child, depth + 1);

@@ -31,7 +31,7 @@ namespace Game.Tests
             ScreenController.Instance.GetExistPanel<CityMapPanel>().OnJobsButtonClicked();
             Engine.RunFrames(5);
             Console.WriteLine("top " + ScreenController.Instance.GetTop());
-            foreach (var v in UnityEngine.Object.FindObjectsOfType<Scripts.UI.Panels.Jobs.JobItemView>()) Console.WriteLine("item " + v.ActiveJob + " slot " + v.JobSlot?.Index);
+            foreach (var v in ScreenController.Instance.GetTop().GetComponentsInChildren<Scripts.UI.Panels.Jobs.JobItemView>(true)) Console.WriteLine("item " + v.ActiveJob + " slot " + v.JobSlot?.Index);
             foreach (var e in Engine.LoggedErrors) Console.WriteLine("ERR " + e);
         }
     }

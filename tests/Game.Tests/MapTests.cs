@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Scripts.Core.Types;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
@@ -15,15 +15,32 @@ namespace Game.Tests
             World.Run(ExploreBody);
         }
 
+        private static void Dump(string tag)
+        {
+            Console.WriteLine("== " + tag + " TOP: " + ScreenController.Instance.GetTop());
+            foreach (var pn in ScreenController.Instance.GetComponentsInChildren<BasePanel>(true)) Console.WriteLine("  PANEL " + pn + " shown " + pn.IsShown);
+            foreach (var e in Engine.LoggedErrors) Console.WriteLine("  ERR: " + e);
+            Engine.LoggedErrors.Clear();
+        }
+
         private static void ExploreBody()
         {
             PlayerPrefs.SetInt("@@tutorial", 6);
             World.StartToMap();
-            Engine.RunFrames(120);
-            Console.WriteLine("TOP: " + ScreenController.Instance.GetTop() + " step " + TutorialManager.Step + " logged " + AccountManager.UserLogedIn);
-            foreach (var e in Engine.LoggedErrors) Console.WriteLine("ERR: " + e);
-            var d = Singleton<PlayerData>.Instance.DataModel;
-            Console.WriteLine($"coins {d.Cash.Coins} gems {d.Cash.Gems} parcels {d.Parcels.Count} level {d.PlayerDataModelCommon.PlayerExperience.Level}");
+            Engine.RunFrames(60);
+            ScreenController.Instance.GetTop().Close();
+            Engine.RunFrames(5);
+            Dump("start");
+            CityMapPanel map = ScreenController.Instance.GetExistPanel<CityMapPanel>();
+            foreach (var a in new Action[] { map.OnSettingsButtonClicked, () => map.OnSelectSquadButtonClicked("Office"), () => map.OnSelectSquadButtonClicked("Nope"), map.OnESportButtonClicked, map.OnShopButtonClicked, map.OnJobsButtonClicked, map.OnInventoryButtonClicked, map.OnRSSTheatreButtonClicked, map.OnPrisonClick, map.OnExpoClick })
+            {
+                try { a(); } catch (Exception e) { Console.WriteLine("THROW " + e); }
+                Engine.RunFrames(30);
+                Dump(a.Method.Name);
+                var top = ScreenController.Instance.GetTop();
+                if (!(top is CityMapPanel)) top.Close();
+                Engine.RunFrames(5);
+            }
         }
     }
 }

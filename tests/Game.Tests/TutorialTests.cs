@@ -35,7 +35,30 @@ namespace Game.Tests
                 {
                     panel.OnTutorialButtonClick();
                 }
+                else if (top is ActorDublicatePanel dublicates)
+                {
+                    dublicates.OnCloseClick();
+                }
             }
+            Console.WriteLine(string.Join("\n", Engine.LoggedErrors));
+        }
+
+        [Fact]
+        public void ExploreSide()
+        {
+            World.Run(ExploreSideBody);
+        }
+
+        private static void ExploreSideBody()
+        {
+            PlayerPrefs.SetInt("@@tutorial", 6);
+            World.StartToMap();
+            var data = Scripts.Core.Types.Singleton<PlayerData>.Instance.DataModel;
+            Console.WriteLine("top " + ScreenController.Instance.GetTop() + " step " + TutorialManager.Step + " chars " + data.Characters.Characters.Count
+               + " basic4 " + data.Characters.Has4BasicCharacters() + " alive4 " + data.Characters.Has4NonDEadCharacter() + " coins " + data.Cash.Coins
+               + " level " + data.PlayerDataModelCommon.PlayerExperience.Level + " jobsdone " + data.Jobs.HasCompletedJobs() + " name " + Scripts.Core.Types.Singleton<PlayerData>.Instance.AccountManager.DisplayName
+               + " esport " + Scripts.Services.LevelRestrictions.BaseRestriction.PassRestriction(Scripts.Services.LevelRestrictions.RestrictionType.Location, Scripts.Services.LevelRestrictions.BuildingID.Esport));
+            foreach (var c in data.Characters.Characters) Console.WriteLine(" char " + c.ID + " " + c.SettingsActorModel.Rarity + " dead " + c.IsDead());
             Console.WriteLine(string.Join("\n", Engine.LoggedErrors));
         }
 
