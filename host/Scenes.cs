@@ -1,7 +1,10 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -23,14 +26,16 @@ namespace Host
         {
             SceneManager.RegisterScene(Boot, BuildBoot);
             SceneManager.RegisterScene(Main, BuildMain);
-            SceneManager.RegisterScene(Game, BuildGame);
-            SceneManager.RegisterScene(TutorialGame, BuildGame);
+            SceneManager.RegisterScene(Game, () => BuildGame<SimpleGameMode>());
+            SceneManager.RegisterScene(TutorialGame, () => BuildGame<TutorialGameMode>());
+            BuildPrefabs();
         }
 
         private static void BuildBoot()
         {
             GameObject root = BuildScreenRoot();
             Root<LoaderPanel>("LoaderPanel").transform.SetParent(root.transform, false);
+            Root<Scripts.UI.Rewards.PlayerRewardsPanel>("PlayerRewardsPanel").transform.SetParent(root.transform, false);
         }
 
         private static void BuildMain()
@@ -47,9 +52,117 @@ namespace Host
             controller.TutorialLevelSetup = Level(LevelNames[0]);
         }
 
-        private static void BuildGame()
+        /// <summary>
+        /// One root: the manager, its game mode (actors under it), the camera with the battle's
+        /// listener, the ground with its wall and one tileset template, and the battle's singletons.
+        /// </summary>
+        private static void BuildGame<T>() where T : SimpleGameMode
         {
-            Root<GameManager>("GameManager");
+            GameObject root = new GameObject("GameManager");
+            root.SetActive(false);
+            GameManager manager = root.AddComponent<GameManager>();
+            T mode = Child<T>("GameMode", root.transform);
+            Set(mode, "actorsHolder", Child<Transform>("Actors", mode.transform));
+            CameraFolower camera = Child<CameraFolower>("Camera", root.transform);
+            Set(camera, "battleAudioListener", camera.gameObject.AddComponent<AudioListener>());
+            LevelGround ground = Child<LevelGround>("Ground", root.transform);
+            WallObstacle wall = Child<RectTransform>("Wall", ground.transform).gameObject.AddComponent<WallObstacle>();
+            wall.gameObject.SetActive(false);
+            Set(wall, "boxCollider", Trigger(wall.gameObject, 0));
+            Set(wall, "thisWallImage", wall.gameObject.AddComponent<Image>());
+            Set(wall, "imagePrefab", Child<Image>("WallImage", wall.transform));
+            OutOfFieldObstacle outOfField = Child<RectTransform>("OutOfField", wall.transform).gameObject.AddComponent<OutOfFieldObstacle>();
+            Trigger(outOfField.gameObject, 0);
+            Set(wall, "outOfFieldObstacle", outOfField);
+            Set(ground, "wallPrefab", wall);
+            Transform tileset = Child<Transform>("Tileset", ground.transform);
+            tileset.gameObject.SetActive(false);
+            Transform zones = Child<Transform>("Zones", tileset);
+            Zone(zones, SpawnPointType.Player, new Vector2(384, -384), 2);
+            Zone(zones, SpawnPointType.Enemy, new Vector2(96, -672), 1);
+            Zone(zones, SpawnPointType.Boss, new Vector2(672, -96), 1);
+            Set(ground, "tilesets", new List<GameObject> { tileset.gameObject });
+            foreach (string holder in new[] { "spawnZones", "mapObjects", "pullHolder", "itemsLayer" })
+            {
+                Set(manager, holder, Child<Transform>(holder, root.transform));
+            }
+            Set(manager, "gameMode", mode);
+            Set(manager, "cameraFolower", camera);
+            Set(manager, "ground", ground);
+            manager.increaseHealthAnimation = new List<Sprite>();
+            manager.decreaseHealthAnimation = new List<Sprite>();
+            Child<InputManager>("InputManager", root.transform);
+            Child<RadarSystem>("RadarSystem", root.transform);
+            Child<SoundsPlayer>("SoundsPlayer", root.transform);
+            Engine.FillPlaceholders(root);
+            root.SetActive(true);
+        }
+
+        /// <summary>
+        /// What the battle's prefabs hold beyond blank placeholders: trigger sizes, loot amounts and
+        /// the type of a template that a plain GameObject field holds.
+        /// </summary>
+        private static void BuildPrefabs()
+        {
+            Trigger(Resources.Load<BaseActor>("Prefabs/Actor").gameObject, 24);
+            Trigger(Resources.Load<FinishPortalActor>("Prefabs/Collectables/FinishPortalActor").gameObject, 64);
+            foreach (int amount in new[] { 10, 20 })
+            {
+                CoinActor coin = Resources.Load<CoinActor>("Prefabs/Collectables/Coins_" + amount);
+                coin.amount = amount;
+                Trigger(coin.gameObject, 32);
+                XpActor xp = Resources.Load<XpActor>("Prefabs/Collectables/XP_" + amount);
+                xp.amount = amount;
+                Trigger(xp.gameObject, 32);
+            }
+            // The battle panel's effect icon template is an icon view.
+            GameObject effect = Get<GameObject>(Get<EffectsGridView>(Resources.Load<BattlePanel>("Panels/BattlePanel"), "effectsGrid"), "effectElement");
+            effect.AddComponent<EffectElementView>();
+            Engine.FillPlaceholders(effect);
+        }
+
+        private static T Child<T>(string _name, Transform _parent) where T : Component
+        {
+            GameObject child = new GameObject(_name);
+            child.transform.SetParent(_parent, false);
+            return child.GetComponent<T>() ?? child.AddComponent<T>();
+        }
+
+        private static BoxCollider2D Trigger(GameObject _owner, float _size)
+        {
+            BoxCollider2D box = _owner.GetComponent<BoxCollider2D>() ?? _owner.AddComponent<BoxCollider2D>();
+            box.size = new Vector2(_size, _size);
+            box.isTrigger = true;
+            return box;
+        }
+
+        private static void Zone(Transform _zones, SpawnPointType _type, Vector2 _position, int _tiles)
+        {
+            SpawnPointZone zone = Child<SpawnPointZone>("zone" + _type, _zones);
+            zone.transform.localPosition = _position;
+            zone.PointType = _type;
+            zone.TilesRight = _tiles;
+        }
+
+        /// <summary>A private serialized field, as the scene or prefab file sets it.</summary>
+        private static void Set(object _target, string _field, object _value)
+        {
+            Field(_target, _field).SetValue(_target, _value);
+        }
+
+        private static T Get<T>(object _target, string _field)
+        {
+            return (T)Field(_target, _field).GetValue(_target);
+        }
+
+        private static FieldInfo Field(object _target, string _field)
+        {
+            Type type = _target.GetType();
+            while (type.GetField(_field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null)
+            {
+                type = type.BaseType;
+            }
+            return type.GetField(_field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
         }
 
         private static GameObject BuildScreenRoot()
@@ -73,6 +186,9 @@ namespace Host
             LevelSetup level = ScriptableObject.CreateInstance<LevelSetup>();
             level.Name = _name;
             level.MapSetupsCount = 1;
+            level.ImagesToSetupTop = new List<Sprite> { Resources.Load<Sprite>("Levels/" + _name + "Top") };
+            level.ImagesToSetupBottom = new List<Sprite> { Resources.Load<Sprite>("Levels/" + _name + "Bottom") };
+            level.FirstBossName = _name + "Boss";
             return level;
         }
     }

@@ -21,9 +21,12 @@ namespace UnityEngine.UI
             get { return GetComponent<RectTransform>(); }
         }
 
+        private static Material s_DefaultMaterial;
+
+        /// <summary>As in Unity, a graphic without its own material reads the default UI material.</summary>
         public virtual Material material
         {
-            get { return m_Material; }
+            get { return m_Material != null ? m_Material : s_DefaultMaterial ??= new Material { name = "Default UI Material" }; }
             set { m_Material = value; }
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for Unity's engine (UnityEngine): AndroidJavaObject / AndroidJavaClass. There is no Java VM here: every call does
-// nothing and every Call/GetStatic returns default (null for objects), as a missing Java class would leave the caller.
+// nothing; Call/GetStatic return default, but a blank Java object where one is asked for (so an asked-for app counts as installed).
 using System;
 
 namespace UnityEngine
@@ -8,9 +8,10 @@ namespace UnityEngine
     {
         public AndroidJavaObject(string className, params object[] args) { }
 
-        public T Call<T>(string methodName, params object[] args) => default;
+        public T Call<T>(string methodName, params object[] args) => Blank<T>();
         public void CallStatic(string methodName, params object[] args) { }
-        public T GetStatic<T>(string fieldName) => default;
+        public T GetStatic<T>(string fieldName) => Blank<T>();
+        private static T Blank<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("java.lang.Object") : default;
         public void Dispose() { }
     }
 

@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public static partial class Engine
     {
-        private const int PlaceholderDepth = 5;
+        private const int PlaceholderDepth = 6;
         private const int PlaceholderCount = 8;
         private static readonly Dictionary<Type, List<FieldInfo>> s_StubFields = new Dictionary<Type, List<FieldInfo>>();
 

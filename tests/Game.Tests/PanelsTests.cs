@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using Scripts.Core.Types;
 using Scripts.Gameplay.PayToContinue;
 using Scripts.UI.Panels.EsportReward;
@@ -11,82 +13,246 @@ using Xunit;
 
 namespace Game.Tests
 {
+    /// <summary>
+    /// Every panel opened on the map as the game opens it, and the screen stack's rules that the
+    /// jobs rest on.
+    /// </summary>
     public class PanelsTests
     {
         [Fact]
-        public void Explore()
+        public void EveryPanelOpensOnTopShowsItsDataAndCloses()
         {
-            World.Run(ExploreBody);
+            World.Run(EveryPanel);
         }
 
-        private static void Try<T>(Action<T> _init) where T : BasePanel
+        [Fact]
+        public void AUniquePopupOpensOnceOverTheTopAndClosingRunsTheCloseActions()
         {
-            int errors = Engine.LoggedErrors.Count;
-            string result;
-            try
-            {
-                T panel = ScreenController.Instance.Show<T>(false);
-                _init?.Invoke(panel);
-                Engine.RunFrames(3);
-                result = ScreenController.Instance.GetTop() == panel ? "top" : "NOT TOP: " + ScreenController.Instance.GetTop();
-                panel.Close();
-                Engine.RunFrames(2);
-            }
-            catch (Exception e)
-            {
-                result = "THROWS " + e;
-            }
-            Console.WriteLine("PANEL " + typeof(T).Name + ": " + result);
-            for (int i = errors; i < Engine.LoggedErrors.Count; i++)
-            {
-                Console.WriteLine("   ERR " + Engine.LoggedErrors[i]);
-            }
+            World.Run(StackRules);
         }
 
-        private static void ExploreBody()
+        [Fact]
+        public void EscapeClosesTheTopPanelUnlessItBlocksInputClose()
         {
-            PlayerPrefs.SetInt("@@tutorial", 6);
-            World.StartToMap();
-            Console.WriteLine("START TOP " + ScreenController.Instance.GetTop());
-            foreach (string e in Engine.LoggedErrors) Console.WriteLine("START ERR " + e);
+            World.Run(InputClose);
+        }
+
+        private static void EveryPanel()
+        {
+            StartOnTheMap();
+            PreparePrefabs();
+            // A player with a name, whom the esport panel does not send to its introduction.
+            Singleton<PlayerData>.Instance.AccountManager.DisplayName = "Player";
             PlayerDataModel data = Singleton<PlayerData>.Instance.DataModel;
             CharacterModel hero = data.Characters.OpenCharacter("AARAV_BARISTA", false);
+            CharacterModel dead = data.Characters.OpenCharacter("RYAN_MIDDLEAGED", false);
+            dead.DieInBattle();
+            string name = hero.SettingsActorModel.GetName();
             LevelSetup level = MainController.Instance.LevelSetups[0];
-            RectTransform rect = ScreenController.Instance.GetComponent<RectTransform>();
-            Try<SettingsMenuPanel>(null);
-            Try<ConfirmPopupPanel>(_p => _p.Init("t", "d"));
-            Try<InputPopupPanel>(_p => _p.Init("t", "d", "p", _s => { }, "ok"));
-            Try<AppUpdatePopupPanel>(_p => _p.Init("t", "d", () => { }, "ok"));
-            Try<ShopPanel>(_p => _p.Init(ShopTabEnum.ParcelTab));
-            Try<SelectSquadBonusPanel>(_p => _p.Init(new List<SquadBonusMatchModel>(), _m => { }));
-            Try<LeaderboardPanel>(_p => _p.Init(LeaderboardTabEnum.ESport_1));
-            Try<ESportPanelNew>(_p => _p.Init(false));
-            Try<IntroductionPanel>(null);
-            Try<HelpPanel>(null);
-            Try<ActorDublicatePanel>(_p => _p.Init(hero, 1));
-            Try<ParcelOpenPanel>(_p => _p.Init(new ParcelModel { ContainerName = "CONTAINER_1" }, null, null));
-            Try<JobsPanel>(null);
-            Try<LevelUpPanel>(_p => _p.Initialize(2));
-            Try<ESportRewardPanel>(_p => _p.Init(new ESportTournamentResult { ScorePointsDelta = new List<int> { 1, 1, 1, 1, 1 }, TournamentId = "T", Rewards = new List<DropTableModel>() }, 10));
-            Try<PayToContinuePanel>(_p => _p.Setup(new PayToContinueManager(), new EndGameModel { Parcels = new List<ParcelModel>(), ColectedLootInfo = new ColectedLootInfo(), DeadCharacters = new List<string>(), UsedCharacters = new List<string>() }, () => { }, () => { }));
-            Try<InventoryPanel>(null);
-            Try<DebugPanel>(null);
-            Try<RSSPanel>(_p => _p.Init());
-            Try<UpgradeActorPopup>(_p => _p.Init(() => { }, hero));
-            Try<AccountPanel>(null);
-            Try<SelectDeathTicketPanel>(_p => _p.Init(hero, rect, _v => { }));
-            Try<FontTestPanel>(null);
-            Try<EndGameplayPanel>(_p => _p.Initialize(new EndGameModel { EndGameState = EndGameState.Lose, Parcels = new List<ParcelModel>(), ColectedLootInfo = new ColectedLootInfo(), DeadCharacters = new List<string>(), UsedCharacters = new List<string>() }, new LevelRollModel(0, 0, 0), () => { }));
-            Try<ActorSelectPanel>(_p => _p.InitSelector(_m => { }, data.Characters.Characters, new List<CharacterModel>()));
-            Try<RollPanel>(_p => _p.Init(level));
-            Try<TutorialPanel>(_p => _p.Init("text", () => { }));
-            Try<CharacterInventoryPanel>(_p => _p.Init());
-            Try<CharacterDetailInfoPanel>(_p => _p.Init(hero));
-            Try<BattlePanel>(null);
-            Try<PausePanel>(null);
-            Try<SelectSquadPanel>(_p => _p.Init(level, new LevelRollModel(0, 0, 0)));
-            Try<SelectCharacterPanel>(_p => _p.Init(hero, rect, _m => { }, _m => { }, _m => { }, (_m, _v) => { }));
-            Try<DailyRewardPanel>(null);
+            RectTransform rect = ScreenController.Instance.GetExistPanel<CityMapPanel>().JobsRect;
+            EndGameModel lost = new EndGameModel { Parcels = new List<ParcelModel>(), ColectedLootInfo = new ColectedLootInfo(), UsedCharacters = new List<string>(), DeadCharacters = new List<string>() };
+            ESportTournamentResult tournament = new ESportTournamentResult { TournamentId = "ESport_1" };
+            for (int i = 0; i < 5; i++)
+            {
+                tournament.ScorePointsDelta.Add(1);
+                tournament.Rewards.Add(new DropTableModel { Chance = 1f, Type = "Coins", Value = "82" });
+            }
+            List<Type> opened = new List<Type>();
+            Open<SettingsMenuPanel>(opened, null);
+            Open<ConfirmPopupPanel>(opened, _p => _p.Init("Title", "Text", () => { }, "Ok", () => { }, "Cancel"), "Title", "Text", "Cancel");
+            Open<InputPopupPanel>(opened, _p => _p.Init("Name", "Enter", "Player", _s => { }, "Ok"), "Name", "Enter");
+            Open<AppUpdatePopupPanel>(opened, _p => _p.Init("Update", "New", () => { }, "Go"), "Update");
+            Open<ShopPanel>(opened, _p => _p.Init(ShopTabEnum.ParcelTab));
+            Open<SelectSquadBonusPanel>(opened, _p => _p.Init(Singleton<SettingsProvider>.Instance.SquadsBonus.FindAllCompatibleBonusForSquad(new List<CharacterModel> { hero }), _m => { }));
+            Open<LeaderboardPanel>(opened, _p => _p.Init(LeaderboardTabEnum.ESport_1));
+            Open<ESportPanelNew>(opened, _p => _p.Init(false));
+            Open<HelpPanel>(opened, null);
+            Open<ActorDublicatePanel>(opened, _p => _p.Init(hero, 1), name, "+1");
+            Open<ParcelOpenPanel>(opened, _p => _p.Init(new ParcelModel { ContainerName = "CONTAINER_1" }, null, null));
+            Open<JobsPanel>(opened, null);
+            Open<LevelUpPanel>(opened, _p => _p.Initialize(2));
+            Open<ESportRewardPanel>(opened, _p => _p.Init(tournament, 10), "+1");
+            Open<PayToContinuePanel>(opened, _p => _p.Setup(new PayToContinueManager("Low Income", "Easy"), lost, () => { }, () => { }));
+            Open<InventoryPanel>(opened, null);
+            Open<DebugPanel>(opened, null);
+            Open<FontTestPanel>(opened, null);
+            Open<RSSPanel>(opened, _p => _p.Init());
+            Open<UpgradeActorPopup>(opened, _p => _p.Init(() => { }, hero));
+            Open<AccountPanel>(opened, null);
+            Open<SelectDeathTicketPanel>(opened, _p => _p.Init(dead, rect, _video => { }));
+            Open<ActorSelectPanel>(opened, _p => _p.InitSelector(_m => { }, data.Characters.Characters, new List<CharacterModel>()));
+            Open<RollPanel>(opened, _p => _p.Init(level));
+            Open<SelectSquadPanel>(opened, _p => _p.Init(level, new LevelRollModel(0, 0, 0)));
+            Open<TutorialPanel>(opened, _p => _p.Init("Tap here", () => { }), "Tap here");
+            Open<CharacterInventoryPanel>(opened, _p => _p.Init());
+            Open<CharacterDetailInfoPanel>(opened, _p => _p.Init(hero), name);
+            Open<SelectCharacterPanel>(opened, _p => _p.Init(hero, rect, _m => { }, _m => { }, _m => { }, (_m, _video) => { }));
+            Open<DailyRewardPanel>(opened, null, "Day 1");
+            Open<PausePanel>(opened, null);
+            Open<IntroductionPanel>(opened, null);
+            // The battle's own panel: shown on the map as the squad screen does; it closes in the battle.
+            Assert.Same(ScreenController.Instance.Show<BattlePanel>(), ScreenController.Instance.GetTop());
+            opened.Add(typeof(BattlePanel));
+            Engine.Tick();
+            Assert.Empty(Engine.LoggedErrors);
+            // Every panel but the map and the loader (both open at start) and the end screen (the battle's GameManager fills it).
+            Type[] all = typeof(BasePanel).Assembly.GetTypes().Where(_t => _t.IsSubclassOf(typeof(BasePanel)) && !_t.IsAbstract).ToArray();
+            Assert.Equal(new[] { typeof(CityMapPanel), typeof(EndGameplayPanel), typeof(LoaderPanel) }, all.Except(opened).OrderBy(_t => _t.Name));
+        }
+
+        private static void StackRules()
+        {
+            StartOnTheMap();
+            CityMapPanel map = ScreenController.Instance.GetExistPanel<CityMapPanel>();
+            ConfirmPopupPanel popup = MainController.ShowConfirmPopup("First", "One");
+            Assert.Same(popup, MainController.ShowConfirmPopup("Second", "Two"));
+            Assert.True(Shows(popup, "Second", "Two"));
+            Assert.Same(popup, ScreenController.Instance.GetTop());
+            Assert.True(map.IsShown);
+            popup.Close();
+            Assert.Null(ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>());
+
+            map.OnSettingsButtonClicked();
+            SettingsMenuPanel settings = ScreenController.Instance.GetExistPanel<SettingsMenuPanel>();
+            settings.Close();
+            map.OnShopButtonClicked();
+            ShopPanel shop = ScreenController.Instance.GetExistPanel<ShopPanel>();
+            Assert.False(map.IsShown);
+            Assert.Null(ScreenController.Instance.GetExistPanel<SettingsMenuPanel>());
+            List<string> closed = new List<string>();
+            shop.AddCloseActions(() => closed.Add("first"));
+            shop.AddCloseActions(() =>
+            {
+                closed.Add(ScreenController.Instance.GetExistPanel<ShopPanel>() == null ? "gone" : "still open");
+                MainController.ShowConfirmPopup("After", "Shop");
+            });
+            shop.Close();
+            shop.Close();
+            Assert.Equal(new[] { "first", "gone" }, closed);
+            Assert.True(map.IsShown);
+            Assert.IsType<ConfirmPopupPanel>(ScreenController.Instance.GetTop());
+            Engine.RunFrames(2);
+            Assert.True(shop == null);
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        private static void InputClose()
+        {
+            StartOnTheMap();
+            CityMapPanel map = ScreenController.Instance.GetExistPanel<CityMapPanel>();
+            AppUpdatePopupPanel update = MainController.ShowAppUpdatePopup();
+            Assert.True(Shows(update, "New version", "A new version is out. Please update to keep playing."));
+            ConfirmPopupPanel popup = MainController.ShowConfirmPopup("Title", "Text");
+            Escape();
+            Assert.True(popup == null);
+            Assert.Same(update, ScreenController.Instance.GetTop());
+            Escape();
+            Assert.Same(update, ScreenController.Instance.GetTop());
+            update.Close();
+            ConfirmPopupPanel choice = MainController.ShowConfirmPopup("Title", "Text", () => { }, "Ok", () => { }, "Cancel");
+            Escape();
+            Assert.Same(choice, ScreenController.Instance.GetTop());
+            Assert.True(map.IsShown);
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        /// <summary>
+        /// A profile past the main and side tutorials, on the map with the esport introduction
+        /// (which a player with no name gets) closed.
+        /// </summary>
+        private static void StartOnTheMap()
+        {
+            PlayerPrefs.SetInt("@@tutorial", 6);
+            foreach (string key in new[] { "@@tutorialXp", "@@tutorialJobs", "@@tutorialStore", "@@tutorialStep2" })
+            {
+                PlayerPrefs.SetInt(key, 1);
+            }
+            World.StartToMap();
+            ScreenController.Instance.GetExistPanel<TutorialPanel>()?.Close();
+            Engine.Tick();
+            Assert.IsType<CityMapPanel>(ScreenController.Instance.GetTop());
+        }
+
+        /// <summary>
+        /// Shows T as its callers do, runs two frames, checks it is the top panel showing _texts,
+        /// closes it (some close after an animation) and checks nothing was logged.
+        /// </summary>
+        private static void Open<T>(List<Type> _opened, Action<T> _init, params string[] _texts) where T : BasePanel
+        {
+            T panel = ScreenController.Instance.Show<T>();
+            _init?.Invoke(panel);
+            Engine.RunFrames(typeof(T) == typeof(IntroductionPanel) ? 0 : 2);
+            Assert.Same(panel, ScreenController.Instance.GetTop());
+            Assert.True(Shows(panel, _texts), typeof(T).Name + " shows " + string.Join(", ", _texts));
+            panel.Close();
+            Assert.True(Engine.RunUntil(() => panel == null, 300), typeof(T).Name + " closes");
+            Assert.True(Engine.LoggedErrors.Count == 0, typeof(T).Name + ": " + string.Join("; ", Engine.LoggedErrors));
+            _opened.Add(typeof(T));
+        }
+
+        private static bool Shows(BasePanel _panel, params string[] _texts)
+        {
+            List<string> shown = _panel.GetComponentsInChildren<TMPro.TMP_Text>(true).Select(_text => _text.text).ToList();
+            return _texts.All(shown.Contains);
+        }
+
+        private static void Escape()
+        {
+            Input.SetKey(KeyCode.Escape, true);
+            Engine.Tick();
+            Input.SetKey(KeyCode.Escape, false);
+            Engine.Tick();
+        }
+
+        /// <summary>
+        /// What the prefab files hold and a blank placeholder lacks: template objects carry their
+        /// item view, the arena's spawn points their platform, the esport result one item a round,
+        /// the level-up animator its shown and hidden states.
+        /// </summary>
+        private static void PreparePrefabs()
+        {
+            AnimatorCondition shown = new AnimatorCondition("isShown", AnimatorConditionMode.If);
+            AnimatorCondition hidden = new AnimatorCondition("isShown", AnimatorConditionMode.IfNot);
+            Field<Animator>(Field<object>(Prefab<LevelUpPanel>(), "levelUpAnimator"), "animator").runtimeAnimatorController = new RuntimeAnimatorController()
+                .AddState("LU_idle_hide").AddState("LU_idle_show").AddTransition(null, "LU_idle_show", -1f, shown).AddTransition(null, "LU_idle_hide", -1f, hidden);
+            Carry<DailyRewardElementView>(Field<GameObject>(Prefab<DailyRewardPanel>(), "objectToClone"));
+            object arena = Field<object>(Field<object>(Prefab<CharacterInventoryPanel>(), "scrollRectExtentionArenaModel"), "elementPrefab");
+            foreach (RectTransform point in Field<List<RectTransform>>(arena, "spawnPointsList"))
+            {
+                Carry<ArenaSelectedPlatform>(point.gameObject);
+            }
+            ESportRewardPanel reward = Prefab<ESportRewardPanel>();
+            foreach (string rounds in new[] { "horizontalEsportItems", "verticalEsportItems" })
+            {
+                EsportRewardItem[] items = Field<EsportRewardItem[]>(reward, rounds).Take(5).ToArray();
+                FieldOf(reward.GetType(), rounds).SetValue(reward, items);
+                foreach (EsportRewardItem item in items)
+                {
+                    Carry<EsportRewardBoxItem>(Field<GameObject>(Field<object>(item, "rewardBox"), "prefab"));
+                }
+            }
+        }
+
+        private static void Carry<T>(GameObject _template) where T : Component
+        {
+            _template.AddComponent<T>();
+            Engine.FillPlaceholders(_template);
+        }
+
+        private static T Prefab<T>() where T : BasePanel
+        {
+            return Resources.Load<T>("Panels/" + typeof(T).Name);
+        }
+
+        private static T Field<T>(object _target, string _name)
+        {
+            return (T)FieldOf(_target.GetType(), _name).GetValue(_target);
+        }
+
+        private static FieldInfo FieldOf(Type _type, string _name)
+        {
+            FieldInfo field = _type.GetField(_name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            return field ?? FieldOf(_type.BaseType, _name);
         }
     }
 }

@@ -92,7 +92,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AppAsNewAsTheServerVersionStartsToTheMapOnlineAndOffline()
+        public void AppNotOlderThanTheServerVersionStartsToTheMapOnlineAndOffline()
         {
             string folder = World.NewDataFolder();
             World.Run(NoUpdate, folder);
@@ -295,14 +295,14 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Opens the inventory from the map, enters the code in its redeem popup and waits for the answer.
+        /// Opens the inventory panel as the map does (its Init, the arena of characters, is not needed
+        /// here), enters the code in its redeem popup and waits for the answer.
         /// </summary>
         private static void Redeem(string _code)
         {
-            ScreenController.Instance.GetExistPanel<CityMapPanel>().OnInventoryButtonClicked();
-            ScreenController.Instance.GetExistPanel<CharacterInventoryPanel>().OnEnterCodeButtonClick();
+            ScreenController.Instance.Show<CharacterInventoryPanel>(true).OnEnterCodeButtonClick();
             InputPopupPanel input = ScreenController.Instance.GetExistPanel<InputPopupPanel>();
-            input.GetComponentInChildren<TMP_InputField>(true).text = _code;
+            input.GetComponentsInChildren<TMP_InputField>(true)[0].text = _code;
             input.OnOk();
             Assert.True(Engine.RunUntil(() => ScreenController.Instance.GetTop() is ConfirmPopupPanel && !(ScreenController.Instance.GetTop() is InputPopupPanel), 60));
         }

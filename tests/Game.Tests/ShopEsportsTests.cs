@@ -90,6 +90,179 @@ namespace Game.Tests
             Assert.Empty(Engine.LoggedErrors);
         }
 
+        [Fact]
+        public void TournamentWithASquadAndATicketPlaysItsRoundsAndPaysOnCollect()
+        {
+            World.Run(TournamentPlaysAndPays);
+        }
+
+        [Fact]
+        public void TournamentSpeedsUpForGemsAndWithoutThemOffersTheShop()
+        {
+            World.Run(TournamentSpeedsUp);
+        }
+
+        [Fact]
+        public void PlayerNameIsSetAndChangedAndARefusedNameShowsItsError()
+        {
+            World.Run(NameSetAndChanged);
+        }
+
+        private static void TournamentPlaysAndPays()
+        {
+            StartPastTutorial();
+            ESportTabElement tab = OpenEsports();
+            tab.OnStartESportBattleClick();
+            Engine.RunFrames(2);
+            Assert.Equal(LocalizationProvider.GetString(StringKey.ESPORT_MIN_ACTOR, 4), Description(ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>()));
+            ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>().OnClose();
+            Singleton<SettingsProvider>.Instance.ESportCollection.FindESportTournamentModel("ESport_1").DurationOfOneRoundSec = 2;
+            StartTournament(tab);
+            Assert.Equal(2, Data.Tickets.GetTicketsCount(TicketType.ESport_1));
+            ScreenController.Instance.GetExistPanel<ESportPanelNew>().OnClickBackButton();
+            CityMapPanel map = ScreenController.Instance.GetExistPanel<CityMapPanel>();
+            EsportsTournamentNotification notification = map.gameObject.AddComponent<EsportsTournamentNotification>();
+            Engine.FillPlaceholders(map.gameObject);
+            Engine.Tick();
+            Assert.False(notification.tournamentButton.gameObject.activeSelf);
+            Assert.True(Engine.RunUntil(() => notification.tournamentButton.gameObject.activeSelf || !Sleep(), 150));
+            notification.OnTournamentButtonPressed();
+            tab = ScreenController.Instance.GetExistPanel<ESportPanelNew>().SelectedESportTab;
+            Assert.Equal(EsportState.ReadyToComplite, tab.State);
+            tab.OnCollectButtonClick();
+            ClaimReward();
+            int rating = Data.ESportsRaiting.GetRaiting("ESport_1");
+            foreach (string board in new[] { "ESport_1_AllTime", "ESport_1_Daily", "ESport_1_Weekly" })
+            {
+                Assert.Equal(rating, (int)ServerPlayer()["Statistics"][board]["Value"]);
+            }
+            Assert.Single(ServerEvents("eSport_end"));
+            Assert.Equal(0, Data.ESports.GetNumberPendingTournaments());
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        private static void TournamentSpeedsUp()
+        {
+            StartPastTutorial();
+            ESportTabElement tab = OpenEsports();
+            StartTournament(tab);
+            Data.RemoveCash(new Cash(0, 10));
+            tab.OnSpeedupButton();
+            Assert.Equal(LocalizationProvider.GetString(StringKey.NOT_ENOUGH_CASH_DESCRIPTION, new Cash(0, 1)), Description(ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>()));
+            ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>().OnOk();
+            Assert.IsType<ShopPanel>(ScreenController.Instance.GetTop());
+            Assert.Equal(EsportState.InProcess, tab.State);
+            ScreenController.Instance.GetExistPanel<ShopPanel>().OnClickBackButton();
+            Data.AddCash(new Cash(0, 1), AddRewardReason.Reward);
+            tab.OnSpeedupButton();
+            Assert.Equal(0, Data.Cash.Gems);
+            Assert.Equal(EsportState.SetupEsport, tab.State);
+            ClaimReward();
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        private static void NameSetAndChanged()
+        {
+            StartPastTutorial();
+            ScreenController.Instance.GetExistPanel<CityMapPanel>().OnESportButtonClicked();
+            EnterName("abc");
+            Assert.Equal(LocalizationProvider.GetString(StringKey.ESPORT_INPUT_NAME_TOO_SHORT_DESCRIPTION, "abc"), Description(ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>()));
+            ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>().OnOk();
+            EnterName("Stupid Steve");
+            Assert.Equal(LocalizationProvider.GetString(StringKey.ESPORT_PROFANE_NAME_DESCRIPTION, "Stupid Steve"), Description(ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>()));
+            ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>().OnOk();
+            EnterName("Rival One");
+            Assert.Equal("Rival One", Singleton<PlayerData>.Instance.AccountManager.DisplayName);
+            ScreenController.Instance.GetExistPanel<ESportPanelNew>().OnChangeNameClick();
+            EnterName("Rival Two");
+            Assert.Equal("Rival Two", Singleton<PlayerData>.Instance.AccountManager.DisplayName);
+            Assert.Equal("Rival Two", (string)ServerPlayer()["DisplayName"]);
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        [Fact]
+        public void LeaderboardsShowTheDailyWeeklyAndAllTimeBoardsWithThePlayersOwnPlace()
+        {
+            World.Run(LeaderboardsShowBoards);
+        }
+
+        private static void LeaderboardsShowBoards()
+        {
+            int day = (int)(DateTime.UtcNow.Date - new DateTime(1970, 1, 5)).TotalDays;
+            JObject players = new JObject();
+            for (int i = 0; i < 50; i++)
+            {
+                JObject statistics = new JObject { ["ESport_1_Daily"] = new JObject { ["Value"] = 100 + i, ["Version"] = day } };
+                if (i < 3)
+                {
+                    statistics["ESport_1_Weekly"] = new JObject { ["Value"] = 20 + i, ["Version"] = day / 7 };
+                }
+                players["R" + i] = new JObject { ["PlayFabId"] = "R" + i, ["DisplayName"] = "Rival " + i, ["Statistics"] = statistics };
+            }
+            File.WriteAllText(Path.Combine(Engine.DataFolder, "playfab.json"), new JObject { ["Players"] = players }.ToString());
+            StartPastTutorial();
+            PlayfabWrapper.PostLeaderboardData(new List<PlayFab.ClientModels.StatisticUpdate>
+            {
+                new PlayFab.ClientModels.StatisticUpdate { StatisticName = "ESport_1_Daily", Value = 10 },
+                new PlayFab.ClientModels.StatisticUpdate { StatisticName = "ESport_1_Weekly", Value = 10 }
+            }, null, null);
+            OpenEsports();
+            ScreenController.Instance.GetExistPanel<ESportPanelNew>().OnLeaderboardClick();
+            LeaderboardPanel panel = ScreenController.Instance.GetExistPanel<LeaderboardPanel>();
+            panel.OnBasicTabActivated();
+            LeaderboardTabView tab = Get<LeaderboardTabView>(panel, "tab_0");
+            tab.OnDailyTabActicatad();
+            List<LeaderboardItemModel> rows = Rows(tab);
+            Assert.Equal(51, rows.Count);
+            Assert.Equal(("Rival 49", 1, 149), (rows[0].Name, rows[0].Position, rows[0].Score));
+            Assert.Equal(("Rival One", 51, 10, true), (rows[50].Name, rows[50].Position, rows[50].Score, rows[50].IsCurrentPlayer));
+            tab.OnWeekTabActicatad();
+            Assert.Equal(new[] { 22, 21, 20, 10 }, Rows(tab).Select(_row => _row.Score));
+            Assert.True(Rows(tab)[3].IsCurrentPlayer);
+            tab.OnAllTimeTabActicatad();
+            Assert.Empty(Rows(tab));
+            Assert.Equal(LocalizationProvider.GetString(StringKey.LEADERBOARD_EMPTY), Get<TMPro.TextMeshProUGUI>(tab, "messageText").text);
+            PlayFab.PlayFabStandIn.Offline = true;
+            panel.OnGoatTabActivated();
+            tab.OnDailyTabActicatad();
+            Assert.Empty(Rows(tab));
+            Assert.Equal(LocalizationProvider.GetString(StringKey.LEADERBOARD_FAIL_LOAD), Get<TMPro.TextMeshProUGUI>(tab, "messageText").text);
+        }
+
+        [Fact]
+        public void VideoAdsShortenADeathTimerOncePerDeathAndFreeAJobSlot()
+        {
+            World.Run(VideoAdsReward);
+        }
+
+        private static void VideoAdsReward()
+        {
+            StartPastTutorial();
+            CharacterModel character = Data.Characters.Characters[0];
+            character.DieInBattle();
+            DateTime deathEnds = character.DeathEndsAtDateTime;
+            CharacterDetailInfoPanel info = ScreenController.Instance.Show<CharacterDetailInfoPanel>(true).Init(character);
+            info.OnResurectButtonClick();
+            Get<VideoDeathTicketButton>(ScreenController.Instance.GetExistPanel<SelectDeathTicketPanel>(), "videoTicketButton").OnTicketButtonClick();
+            Engine.RunFrames(3);
+            Assert.Equal(deathEnds.AddMinutes(-3), character.DeathEndsAtDateTime);
+            Assert.Null(ScreenController.Instance.GetExistPanel<SelectDeathTicketPanel>());
+            info.OnResurectButtonClick();
+            Engine.RunFrames(1);
+            Assert.False(Get<VideoDeathTicketButton>(ScreenController.Instance.GetExistPanel<SelectDeathTicketPanel>(), "videoTicketButton").gameObject.activeSelf);
+
+            Assert.True(Engine.RunUntil(() => SingletonMonoBehaviour<Scripts.Services.ServerTime.ServerTimeService>.Instance.IsInitialized, 300));
+            Scripts.Models.Settings.Jobs.Slot.JobSlotModel slot = Singleton<SettingsProvider>.Instance.Jobs.GetSlotByIndex(0);
+            slot.Cooldown = -1;
+            Singleton<Scripts.Services.Jobs.JobsService>.Instance.Dismiss(Data.Jobs.GetActiveJobInSlot(0));
+            Assert.True(Data.Jobs.GetSlotByIndex(0).NeedWatchAd());
+            Singleton<Scripts.Services.Jobs.JobsService>.Instance.WatchAd(slot);
+            Engine.RunFrames(3);
+            Assert.False(Data.Jobs.GetSlotByIndex(0).NeedWatchAd());
+            Assert.NotNull(Data.Jobs.GetActiveJobInSlot(0));
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
         // ---- helpers ----
 
         private static PlayerDataModel Data
@@ -109,6 +282,11 @@ namespace Game.Tests
                 PlayerPrefs.SetInt(key, 1);
             }
             World.StartToMap();
+            CloseTutorial();
+        }
+
+        private static void CloseTutorial()
+        {
             TutorialPanel tutorial = ScreenController.Instance.GetExistPanel<TutorialPanel>();
             if (tutorial != null)
             {
@@ -132,6 +310,82 @@ namespace Game.Tests
             ScreenController.Instance.GetExistPanel<CityMapPanel>().OnShopButtonClicked();
         }
 
+        /// <summary>
+        /// The esport prefab's four tabs each hold their tournament's id. Opens the panel from the
+        /// map, enters a name when asked and shows the basic tab.
+        /// </summary>
+        private static ESportTabElement OpenEsports()
+        {
+            ESportPanelNew prefab = Prefab<ESportPanelNew>();
+            for (int i = 0; i < 4; i++)
+            {
+                Set(Get<ESportTabElement>(prefab, "eSportTab_" + i), "tournamentID", "ESport_" + (i + 1));
+                Get<GameObject>(Get<TabButton>(prefab, (i == 0 ? "e" : "E") + "SportTabButton_" + i), "lockImage").SetActive(false);
+            }
+            Scripts.UI.Panels.EsportReward.ESportRewardPanel reward = Prefab<Scripts.UI.Panels.EsportReward.ESportRewardPanel>();
+            foreach (string rounds in new[] { "horizontalEsportItems", "verticalEsportItems" })
+            {
+                Scripts.UI.Panels.EsportReward.EsportRewardItem[] items = Get<Scripts.UI.Panels.EsportReward.EsportRewardItem[]>(reward, rounds).Take(5).ToArray();
+                Set(reward, rounds, items);
+                foreach (Scripts.UI.Panels.EsportReward.EsportRewardItem item in items)
+                {
+                    GameObject box = Get<GameObject>(Get<Scripts.UI.Panels.EsportReward.EsportRewardBox>(item, "rewardBox"), "prefab");
+                    box.AddComponent<Scripts.UI.Panels.EsportReward.EsportRewardBoxItem>();
+                    Engine.FillPlaceholders(box);
+                }
+            }
+            ScreenController.Instance.GetExistPanel<CityMapPanel>().OnESportButtonClicked();
+            EnterName("Rival One");
+            CloseTutorial();
+            return ScreenController.Instance.GetExistPanel<ESportPanelNew>().SelectedESportTab;
+        }
+
+        private static void EnterName(string _name)
+        {
+            InputPopupPanel input = ScreenController.Instance.GetExistPanel<InputPopupPanel>();
+            Get<TMPro.TMP_InputField>(input, "inputFiled").text = _name;
+            input.OnOk();
+            Engine.RunFrames(3);
+        }
+
+        /// <summary>
+        /// Fills the squad's four slots through the character picker and starts the tournament.
+        /// </summary>
+        private static void StartTournament(ESportTabElement _tab)
+        {
+            for (int slot = 0; slot < 4; slot++)
+            {
+                _tab.OnChangeSquadMember(slot);
+                ScrollRectExtentionActorModel cards = Get<ScrollRectExtentionActorModel>(ScreenController.Instance.GetExistPanel<ActorSelectPanel>(), "scrollRectExtentionActorModel");
+                cards.UIElementList.First(_card => Get<CharacterCardItemModel>(_card, "characterCardItemModel") != null).OnSelectCardClick();
+            }
+            _tab.OnStartESportBattleClick();
+            Engine.RunFrames(2);
+            Assert.Equal(EsportState.InProcess, _tab.State);
+        }
+
+        /// <summary>
+        /// The rows the board's list shows once the server has answered.
+        /// </summary>
+        private static List<LeaderboardItemModel> Rows(LeaderboardTabView _tab)
+        {
+            Engine.RunFrames(3);
+            return Get<List<LeaderboardItemModel>>(Get<ScrollRectExtentionLeaderboardModel>(_tab, "scrollRectExtentionLeaderboardModel"), "models");
+        }
+
+        private static void ClaimReward()
+        {
+            Scripts.UI.Panels.EsportReward.ESportRewardPanel reward = ScreenController.Instance.GetExistPanel<Scripts.UI.Panels.EsportReward.ESportRewardPanel>();
+            reward.OnCollectButton();
+            Assert.True(Engine.RunUntil(() => reward == null, 600));
+        }
+
+        private static bool Sleep()
+        {
+            System.Threading.Thread.Sleep(20);
+            return true;
+        }
+
         private static ShopItemCard Card(string _id)
         {
             return ScreenController.Instance.GetExistPanel<ShopPanel>().GetComponentsInChildren<ShopItemCard>(true)
@@ -148,8 +402,15 @@ namespace Game.Tests
         /// </summary>
         private static List<JToken> ServerEvents(string _name)
         {
-            JObject state = JObject.Parse(File.ReadAllText(Path.Combine(Engine.DataFolder, "playfab.json")));
-            return state["Players"][AccountManager.PlayFabId]["Events"].Where(_event => (string)_event["Name"] == _name).ToList();
+            return ServerPlayer()["Events"].Where(_event => (string)_event["Name"] == _name).ToList();
+        }
+
+        /// <summary>
+        /// The player's record as the server stand-in saved it.
+        /// </summary>
+        private static JToken ServerPlayer()
+        {
+            return JObject.Parse(File.ReadAllText(Path.Combine(Engine.DataFolder, "playfab.json")))["Players"][AccountManager.PlayFabId];
         }
 
         private static T Prefab<T>() where T : BasePanel

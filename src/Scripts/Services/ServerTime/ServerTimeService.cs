@@ -9,7 +9,7 @@ namespace Scripts.Services.ServerTime
     using PlayerData = global::PlayerData;
     public class ServerTimeService : Scripts.Core.Types.SingletonMonoBehaviour<ServerTimeService>
     {
-        private TimeSpan correction = new TimeSpan(0);
+        private TimeSpan correction = DateTime.Now - DateTime.UtcNow;
         public event Action StartReceiveTimeEvent;
         public event Action ServerTimeReceivedEvent;
         public event Action ServerTimeFailEvent;

@@ -1,0 +1,312 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Scripts.Core.Types;
+using Scripts.UI.Panels.PayToContinue;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// A round, from the squad panel's start button to the end screen and back to the map, played by
+    /// steering the main snake as the swipe input does.
+    /// </summary>
+    public class BattleTests
+    {
+        [Fact]
+        public void RoundWon()
+        {
+            World.Run(RoundWonBody);
+        }
+
+        private static void RoundWonBody()
+        {
+            ToBattle(GameObjective.Survival);
+            int xp = Data.PlayerDataModelCommon.PlayerExperience.Experience;
+            Assert.True(Play(() => Top is EndGameplayPanel, () => Portal, 3000));
+            Assert.Equal(EndGameState.Victory, Get<EndGameModel>(Top, "endGameModel").EndGameState);
+            Assert.True(Data.PlayerDataModelCommon.PlayerExperience.Experience > xp);
+            Assert.Empty(Engine.LoggedErrors);
+            ((EndGameplayPanel)Top).OnOkButtonClose();
+            Assert.True(Engine.RunUntil(() => Top is CityMapPanel, 600));
+        }
+
+        [Fact]
+        public void RoundLost()
+        {
+            World.Run(RoundLostBody);
+        }
+
+        private static void RoundLostBody()
+        {
+            GameManager manager = ToBattle(GameObjective.Survival);
+            List<string> squad = manager.GameMode.MainSnake.ActorsInSnake.Select(a => a.Model.ID).ToList();
+            PayToContinuePanel pay = KillSquad();
+            Get<Button>(pay, "cancelButton").onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => Top is EndGameplayPanel, 120));
+            Assert.Equal(EndGameState.Lose, Get<EndGameModel>(Top, "endGameModel").EndGameState);
+            Assert.All(squad, id => Assert.True(Data.Characters.Characters.First(c => c.ID == id).IsDead()));
+            Assert.Equal(new[] { "[GamePlay] Main snake is dead " }, Engine.LoggedErrors);
+        }
+
+        [Fact]
+        public void RevivePaidInCash()
+        {
+            World.Run(ReviveBody);
+        }
+
+        private static void ReviveBody()
+        {
+            GameManager manager = ToBattle(GameObjective.Survival);
+            Data.AddCash(new Cash(100000, 1000), AddRewardReason.EndBattle);
+            Cash before = new Cash(Data.Cash);
+            PayToContinuePanel pay = KillSquad();
+            Get<Button>(pay, "payToContinueButton").onClick.Invoke();
+            Engine.RunFrames(10);
+            Assert.False(manager.GameMode.GamePaused);
+            Assert.Equal(3, manager.GameMode.MainSnake.ActorsInSnake.Count);
+            Assert.True(Data.Cash.Coins < before.Coins || Data.Cash.Gems < before.Gems);
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        [Fact]
+        public void PauseAndResume()
+        {
+            World.Run(PauseBody);
+        }
+
+        private static void PauseBody()
+        {
+            GameManager manager = ToBattle(GameObjective.Survival);
+            ScreenController.Instance.GetExistPanel<BattlePanel>().OnPauseButton();
+            Engine.RunFrames(2);
+            Vector2 head = manager.GameMode.MainSnake.HeadActor.CurrentPosition;
+            float time = manager.RoundStats.TimeSpentInGame;
+            Engine.RunFrames(60);
+            Assert.IsType<PausePanel>(Top);
+            Assert.Equal(time, manager.RoundStats.TimeSpentInGame);
+            Assert.Equal(head, manager.GameMode.MainSnake.HeadActor.CurrentPosition);
+            ((PausePanel)Top).OnContionueButtonClick();
+            Engine.RunFrames(60);
+            Assert.True(manager.RoundStats.TimeSpentInGame > time);
+            Assert.NotEqual(head, manager.GameMode.MainSnake.HeadActor.CurrentPosition);
+        }
+
+        [Fact]
+        public void LeaveForMap()
+        {
+            World.Run(LeaveBody);
+        }
+
+        private static void LeaveBody()
+        {
+            ToBattle(GameObjective.Survival);
+            ScreenController.Instance.GetExistPanel<BattlePanel>().OnGoBackToMap();
+            Engine.RunFrames(2);
+            Assert.Equal(EndGameState.Lose, Get<EndGameModel>(Top, "endGameModel").EndGameState);
+            ((EndGameplayPanel)Top).OnOkButtonClose();
+            Assert.True(Engine.RunUntil(() => Top is CityMapPanel && GameManager.Instance == null, 600));
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        // ---- the rules a round rests on ----
+
+        [Fact]
+        public void FighterKilledLeavesSquadAndDiesInProfile()
+        {
+            World.Run(FighterKilledBody);
+        }
+
+        private static void FighterKilledBody()
+        {
+            Snake snake = ToBattle(GameObjective.Survival).GameMode.MainSnake;
+            BaseActor last = snake.ActorsInSnake.Last();
+            last.damagableComponent.ReceiveDamage(-1, null, DeadReason.OutOfHealth);
+            Engine.RunFrames(2);
+            Assert.Equal(3, snake.ActorsInSnake.Count);
+            Assert.True(last.HealthComponent.WantedHealtAmount < last.Model.Health);
+            last.damagableComponent.ReceiveDamage(-10000, null, DeadReason.OutOfHealth);
+            Engine.RunFrames(2);
+            Assert.Equal(2, snake.ActorsInSnake.Count);
+            Assert.Equal(1, GameManager.Instance.RoundStats.CharactersPerished);
+            Assert.True(Data.Characters.Characters.First(c => c.ID == last.Model.ID).IsDead());
+            Assert.False(GameManager.Instance.GameMode.GamePaused);
+        }
+
+        [Theory]
+        [InlineData(GameObjective.Payday)]
+        [InlineData(GameObjective.Battle)]
+        [InlineData(GameObjective.Boss)]
+        public void ObjectiveMetOpensPortal(GameObjective _objective)
+        {
+            World.Run(_objective == GameObjective.Payday ? PaydayBody : _objective == GameObjective.Battle ? BattleBody : BossBody);
+        }
+
+        private static void PaydayBody()
+        {
+            GameManager manager = ToBattle(GameObjective.Payday);
+            for (int i = 0; i < 10 && Portal == null; i++)
+            {
+                BaseActor head = manager.GameMode.MainSnake.HeadActor;
+                manager.GameMode.SpawnLootByName(head.TargetPosition + head.ForwardDirection * 96, "Coins_10");
+                Play(() => false, () => null, 60);
+            }
+            Assert.True(manager.CoinsCollected >= 10);
+            Assert.NotNull(Portal);
+        }
+
+        private static void BattleBody()
+        {
+            GameManager manager = ToBattle(GameObjective.Battle);
+            Assert.True(Play(() => Portal != null, () => Enemy, 6000));
+            Assert.True(manager.RoundStats.EnemiesKilled >= 2);
+        }
+
+        private static void BossBody()
+        {
+            ToBattle(GameObjective.Boss);
+            Assert.True(Play(() => UnityEngine.Object.FindObjectOfType<BaseBoss>() != null, () => Enemy, 6000));
+            Assert.Null(Portal);
+            Assert.True(Play(() => Portal != null, () => UnityEngine.Object.FindObjectOfType<BaseBoss>()?.transform.position, 6000));
+        }
+
+        // ---- helpers ----
+
+        private static Vector2? Enemy
+        {
+            get
+            {
+                BaseActor enemy = GameManager.Instance.GameMode.ActorsHolder.GetComponentsInChildren<BaseActor>()
+                    .FirstOrDefault(a => a.Owner != null && !a.Owner.IsMainSnake && !a.IsDestroyed);
+                return enemy != null ? enemy.CurrentPosition : (Vector2?)null;
+            }
+        }
+
+        private static PlayerDataModel Data
+        {
+            get { return Singleton<PlayerData>.Instance.DataModel; }
+        }
+
+        private static BasePanel Top
+        {
+            get { return ScreenController.Instance.GetTop(); }
+        }
+
+        private static Vector2? Portal
+        {
+            get
+            {
+                FinishPortalActor portal = UnityEngine.Object.FindObjectOfType<FinishPortalActor>();
+                return portal != null ? (Vector2)portal.transform.position : (Vector2?)null;
+            }
+        }
+
+        /// <summary>
+        /// Past the tutorials, the level's saved roll set to _objective with a goal of 2, a squad of
+        /// three chosen on the squad panel and its start button pressed; runs until the round starts.
+        /// </summary>
+        private static GameManager ToBattle(GameObjective _objective)
+        {
+            PlayerPrefs.SetInt("@@tutorial", 6);
+            foreach (string key in new[] { "@@tutorialXp", "@@tutorialJobs", "@@tutorialStore", "@@tutorialStep2" })
+            {
+                PlayerPrefs.SetInt(key, 1);
+            }
+            World.StartToMap();
+            ScreenController.Instance.GetExistPanel<TutorialPanel>()?.Close();
+            InventoryManager.GetCurrentRollDataForLevel("Office").GameObjective = (int)_objective;
+            DifficultySetup difficulty = new LevelRollModel(0, (int)_objective, 0).DifficultySettings;
+            difficulty.GameObjectiveSurvive = difficulty.GameObjectiveHorde = difficulty.GameObjectiveBoss = new Vector2(2, 2);
+            difficulty.GameObjectiveCollect = new Vector2(10, 10);
+            ScreenController.Instance.GetExistPanel<CityMapPanel>().OnSelectSquadButtonClicked("Office");
+            Engine.RunFrames(2);
+            ScreenController.Instance.GetExistPanel<RollPanel>().OnSelectSquadButtonClick();
+            Engine.RunFrames(2);
+            SelectSquadPanel squad = ScreenController.Instance.GetExistPanel<SelectSquadPanel>();
+            squad.SetModels(Data.Characters.Characters.Where(c => c.SettingsActorModel != null).Take(3).ToList(), string.Empty);
+            squad.OnGoToBattle();
+            Assert.True(Engine.RunUntil(() => GameManager.Instance != null && GameManager.Instance.GameMode.MainSnake != null
+                && ScreenController.Instance.GetTop() is BattlePanel, 300));
+            Engine.RunFrames(2);
+            return GameManager.Instance;
+        }
+
+        /// <summary>Every fighter of the squad takes a deadly hit; the pay-to-continue offer opens.</summary>
+        private static PayToContinuePanel KillSquad()
+        {
+            foreach (BaseActor actor in GameManager.Instance.GameMode.MainSnake.ActorsInSnake.ToList())
+            {
+                actor.damagableComponent.ReceiveDamage(-10000, null, DeadReason.OutOfHealth);
+            }
+            Assert.True(Engine.RunUntil(() => Top is PayToContinuePanel, 60));
+            Assert.True(GameManager.Instance.GameMode.GamePaused);
+            return (PayToContinuePanel)Top;
+        }
+
+        /// <summary>
+        /// Runs frames, turning the main snake's head toward _goal (or the field's middle) each frame,
+        /// never back on itself and never out of the field, until _done.
+        /// </summary>
+        private static bool Play(Func<bool> _done, Func<Vector2?> _goal, int _maxFrames)
+        {
+            for (int i = 0; i < _maxFrames && !_done(); i++)
+            {
+                Snake snake = GameManager.Instance != null ? GameManager.Instance.GameMode.MainSnake : null;
+                if (snake != null && snake.HeadActor != null && !GameManager.Instance.GameMode.GamePaused)
+                {
+                    snake.OnInputUpdated(Toward(snake.HeadActor, _goal() ?? Middle));
+                }
+                Engine.Tick();
+            }
+            return _done();
+        }
+
+        private static Vector2 Middle
+        {
+            get
+            {
+                Vector4 b = GameManager.Instance.LevelBounds;
+                return new Vector2(b.z / 2, b.w / 2);
+            }
+        }
+
+        private static InputMovementDirection Toward(BaseActor _head, Vector2 _goal)
+        {
+            Vector2 d = _goal - _head.TargetPosition;
+            bool horizontal = Mathf.Abs(d.x) > Mathf.Abs(d.y);
+            InputMovementDirection dir = horizontal ? (d.x > 0 ? InputMovementDirection.Right : InputMovementDirection.Left)
+                : (d.y > 0 ? InputMovementDirection.Up : InputMovementDirection.Down);
+            if ((Vector(dir) + _head.ForwardDirection).sqrMagnitude < 0.01f)
+            {
+                dir = horizontal ? (d.y > 0 ? InputMovementDirection.Up : InputMovementDirection.Down)
+                    : (d.x > 0 ? InputMovementDirection.Right : InputMovementDirection.Left);
+            }
+            Vector4 b = GameManager.Instance.LevelBounds;
+            for (int k = 0; k < 4; k++)
+            {
+                Vector2 next = _head.TargetPosition + Vector(dir) * 64;
+                if (next.x > b.x && next.x < b.z && next.y < b.y && next.y > b.w)
+                {
+                    break;
+                }
+                dir = dir == InputMovementDirection.Up ? InputMovementDirection.Right : dir == InputMovementDirection.Right ? InputMovementDirection.Down
+                    : dir == InputMovementDirection.Down ? InputMovementDirection.Left : InputMovementDirection.Up;
+            }
+            return dir;
+        }
+
+        private static Vector2 Vector(InputMovementDirection _dir)
+        {
+            return _dir == InputMovementDirection.Up ? Vector2.up : _dir == InputMovementDirection.Down ? Vector2.down
+                : _dir == InputMovementDirection.Left ? Vector2.left : Vector2.right;
+        }
+
+        private static T Get<T>(object _target, string _field)
+        {
+            return (T)_target.GetType().GetField(_field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(_target);
+        }
+    }
+}
