@@ -94,8 +94,32 @@ namespace Host
             Child<InputManager>("InputManager", root.transform);
             Child<RadarSystem>("RadarSystem", root.transform);
             Child<SoundsPlayer>("SoundsPlayer", root.transform);
+            if (mode is TutorialGameMode tutorial)
+            {
+                BuildTutorialRound(tutorial, zones);
+            }
             Engine.FillPlaceholders(root);
             root.SetActive(true);
+        }
+
+        /// <summary>
+        /// The tutorial round's layout for its scripted swipes: the squad starts on the left, the
+        /// crate whose loot is the tutorial parcel lies on its last way down, the portal below.
+        /// </summary>
+        private static void BuildTutorialRound(TutorialGameMode _mode, Transform _zones)
+        {
+            _zones.Find("zone" + SpawnPointType.Player).localPosition = new Vector2(192, -384);
+            _zones.Find("zone" + SpawnPointType.Player).GetComponent<SpawnPointZone>().TilesRight = 1;
+            SpriteDamagable crate = Child<SpriteDamagable>("Crate", _mode.transform);
+            crate.transform.localPosition = new Vector2(544, -320);
+            Trigger(crate.gameObject, 32);
+            crate.gameObject.AddComponent<HealthComponent>();
+            _mode.destructable = crate.gameObject.AddComponent<DamagableComponent>();
+            Resources.Load<DestroyedObjectLootFieldComponent>("Prefabs/Collectables/DamagableDestroyedVFX");
+            _mode.portalPos = Child<Transform>("PortalPos", _mode.transform);
+            _mode.portalPos.localPosition = new Vector2(544, -672);
+            _mode.containerTutorial = Resources.Load<TutorialContainerActor>("Prefabs/Collectables/ContainerTutorial").gameObject;
+            Trigger(_mode.containerTutorial, 64);
         }
 
         /// <summary>

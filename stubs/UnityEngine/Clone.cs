@@ -164,7 +164,7 @@ namespace UnityEngine
         /// UnityEngine.Object; an empty or null array or list of objects gets 8 of them, other lists an empty one, a
         /// serializable class field an instance) of every component under root: a component or
         /// GameObject field gets a child object named after the field carrying that component (filled the
-        /// same way, to a depth of 3; abstract types stay null), a ScriptableObject field a blank instance,
+        /// same way, to a depth of 6; abstract types stay null), a ScriptableObject field a blank instance,
         /// an art field (Sprite, Texture2D, AudioClip, Material, Font, ...) a blank asset.
         /// </summary>
         public static void FillPlaceholders(GameObject root) => FillTree(root, 0);

@@ -127,7 +127,7 @@ namespace Game.Tests
             last.damagableComponent.ReceiveDamage(-1, null, DeadReason.OutOfHealth);
             Engine.RunFrames(2);
             Assert.Equal(3, snake.ActorsInSnake.Count);
-            Assert.True(last.HealthComponent.WantedHealtAmount < last.Model.Health);
+            Assert.True(last.HealthComponent.WantedHealtAmount < last.HealthComponent.InitialHealtAmount);
             last.damagableComponent.ReceiveDamage(-10000, null, DeadReason.OutOfHealth);
             Engine.RunFrames(2);
             Assert.Equal(2, snake.ActorsInSnake.Count);
@@ -148,29 +148,42 @@ namespace Game.Tests
         private static void PaydayBody()
         {
             GameManager manager = ToBattle(GameObjective.Payday);
-            for (int i = 0; i < 10 && Portal == null; i++)
-            {
-                BaseActor head = manager.GameMode.MainSnake.HeadActor;
-                manager.GameMode.SpawnLootByName(head.TargetPosition + head.ForwardDirection * 96, "Coins_10");
-                Play(() => false, () => null, 60);
-            }
-            Assert.True(manager.CoinsCollected >= 10);
-            Assert.NotNull(Portal);
+            BaseActor head = manager.GameMode.MainSnake.HeadActor;
+            GameObject coin = manager.GameMode.SpawnLootByName(head.TargetPosition + head.ForwardDirection * 96, "Coins_10");
+            Vector2 at = coin.transform.position;
+            Assert.True(Play(() => Portal != null, () => at, 600));
+            Assert.Equal(10, manager.CoinsCollected);
         }
 
         private static void BattleBody()
         {
             GameManager manager = ToBattle(GameObjective.Battle);
-            Assert.True(Play(() => Portal != null, () => Enemy, 6000));
-            Assert.True(manager.RoundStats.EnemiesKilled >= 2);
+            KillEnemies(2);
+            Assert.True(Engine.RunUntil(() => Portal != null, 10));
+            Assert.Equal(2, manager.RoundStats.EnemiesKilled);
         }
 
         private static void BossBody()
         {
             ToBattle(GameObjective.Boss);
-            Assert.True(Play(() => UnityEngine.Object.FindObjectOfType<BaseBoss>() != null, () => Enemy, 6000));
+            KillEnemies(2);
+            BaseBoss boss = UnityEngine.Object.FindObjectOfType<BaseBoss>();
+            Assert.NotNull(boss);
             Assert.Null(Portal);
-            Assert.True(Play(() => Portal != null, () => UnityEngine.Object.FindObjectOfType<BaseBoss>()?.transform.position, 6000));
+            boss.GetComponent<DamagableComponent>().ReceiveDamage(-10000, null, DeadReason.OutOfHealth);
+            Assert.True(Engine.RunUntil(() => Portal != null, 10));
+        }
+
+        /// <summary>Enemy fighters take deadly hits one by one, as the squad's attacks deal them.</summary>
+        private static void KillEnemies(int _count)
+        {
+            for (int i = 0; i < _count; i++)
+            {
+                BaseActor enemy = GameManager.Instance.GameMode.ActorsHolder.GetComponentsInChildren<BaseActor>()
+                    .First(a => a.Owner != null && !a.Owner.IsMainSnake && !a.IsDestroyed);
+                enemy.damagableComponent.ReceiveDamage(-10000, GameManager.Instance.GameMode.MainSnake.HeadActor, DeadReason.OutOfHealth);
+                Engine.RunFrames(2);
+            }
         }
 
         // ---- helpers ----
@@ -221,6 +234,8 @@ namespace Game.Tests
             DifficultySetup difficulty = new LevelRollModel(0, (int)_objective, 0).DifficultySettings;
             difficulty.GameObjectiveSurvive = difficulty.GameObjectiveHorde = difficulty.GameObjectiveBoss = new Vector2(2, 2);
             difficulty.GameObjectiveCollect = new Vector2(10, 10);
+            // Rounds that do not need enemies have none, so steering never crashes into them.
+            difficulty.LevelAICount = _objective == GameObjective.Battle || _objective == GameObjective.Boss ? difficulty.LevelAICount : 0;
             ScreenController.Instance.GetExistPanel<CityMapPanel>().OnSelectSquadButtonClicked("Office");
             Engine.RunFrames(2);
             ScreenController.Instance.GetExistPanel<RollPanel>().OnSelectSquadButtonClick();

@@ -7,6 +7,7 @@ using Scripts.Models.Settings.Jobs.Templates;
 using Scripts.Models.Settings.RewardModel;
 using Scripts.Services.Jobs;
 using Scripts.Services.Jobs.Providers.Objective.Events;
+using Scripts.Services.Jobs.Providers.Objective.Events.Abstract;
 using Scripts.Services.ServerTime;
 using Scripts.UI.Panels.Jobs;
 using UnityEngine;
@@ -25,7 +26,7 @@ namespace Game.Tests
         private static long Now => SingletonMonoBehaviour<ServerTimeService>.Instance.UtcCurrentTime;
 
         [Fact]
-        public void TheFreeSlotGetsTheFirstJobRunningAtOnceInAnyTimeZoneAndTheBoardShowsIt()
+        public void TheFreeSlotGetsTheFirstJobRunningAtOnceInAnyTimeZoneAndTheBoardShowsAndClearsIt()
         {
             // Jobs are offered before the server time arrives: a device zone ahead of UTC must
             // not start them in the future.
@@ -50,13 +51,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EachBattleEventAdvancesOnlyTheJobsOfItsObjectiveAndBattle()
+        {
+            World.Run(BattleEvents);
+        }
+
+        [Fact]
+        public void ADefeatResetsTheWinStreakAndTheCashOfThatGameOnly()
+        {
+            World.Run(Defeat);
+        }
+
+        [Fact]
         public void ClaimingAFinishedJobOnTheBoardPaysItsRewardAndCoolsTheSlot()
         {
             World.Run(Claim);
         }
 
         [Fact]
-        public void UnlockingASlotDismissingAJobAndSkippingTheCooldownArePaidAndRefillTheSlots()
+        public void PaidUnlockDismissAndCooldownSkipRefillTheSlotsAndASkippedJobComesBackWithAnotherObjective()
         {
             World.Run(SlotsAndDismiss);
         }
@@ -92,6 +105,12 @@ namespace Game.Tests
             JobItemView[] rows = board.GetComponentsInChildren<JobItemView>();
             Assert.Contains(rows, _r => _r.ActiveJob == job);
             Assert.Contains(rows, _r => _r.JobSlot != null && _r.JobSlot.Index == 1 && _r.ActiveJob == null);
+            // Closing the board drops a job whose time ran out and cools its slot.
+            job.EndTime = Now - 1;
+            board.OnCloseButton();
+            Engine.RunFrames(5);
+            Assert.Empty(Keeper.ActiveJobs);
+            Assert.True(Keeper.GetSlotByIndex(0).WaitingCoolDown(Now));
             Assert.Empty(Engine.LoggedErrors);
         }
 
@@ -108,16 +127,57 @@ namespace Game.Tests
             List<CharacterModel> squad = Data.Characters.Characters.Take(4).ToList();
             ActorModel actor = squad[0].SettingsActorModel;
 
-            Expect(() => Data.AddCash(new Cash(7, 0), AddRewardReason.Reward), cash, 7);
-            Expect(() => Data.AddCash(new Cash(7, 0), AddRewardReason.InAppPurchase), null, 0);
-            Expect(() => EventsSystem.ProccessEvent(new OpenParcelJobEvent { Count = 1, ID = "CONTAINER_1" }), parcels, 1);
-            Expect(() => EventsSystem.ProccessEvent(new CollectCharacterJobEvent { Count = 1, Actor = actor }), collect, 1);
-            Expect(() => EventsSystem.ProccessEvent(new UpgradeCharacterJobEvent { Count = 1, Actor = actor }), upgrade, 1);
-            Expect(() => EventsSystem.ProccessEvent(new EsportStartJobEvent { ESportId = "ESport_1", Characters = squad }), start, 1);
-            Expect(() => EventsSystem.ProccessEvent(new EsportCompleteJobEvent { ESportId = "ESport_1", RoundsWin = 4, Count = 1, Characters = squad }), null, 0);
-            Expect(() => EventsSystem.ProccessEvent(new EsportCompleteJobEvent { ESportId = "ESport_1", RoundsWin = 5, Count = 1, Characters = squad }), win, 1);
+            Expect(() => EarnCoins(AddRewardReason.Reward), cash);
+            Expect(() => EarnCoins(AddRewardReason.InAppPurchase));
+            Expect(() => Raise(new OpenParcelJobEvent { Count = 1, ID = "CONTAINER_1" }), parcels);
+            Expect(() => Raise(new CollectCharacterJobEvent { Count = 1, Actor = actor }), collect);
+            Expect(() => Raise(new UpgradeCharacterJobEvent { Count = 1, Actor = actor }), upgrade);
+            Expect(() => Raise(new EsportStartJobEvent { ESportId = "ESport_1", Characters = squad }), start);
+            Expect(() => Raise(new EsportCompleteJobEvent { ESportId = "ESport_1", RoundsWin = 4, Count = 1, Characters = squad }));
+            Expect(() => Raise(new EsportCompleteJobEvent { ESportId = "ESport_1", RoundsWin = 5, Count = 1, Characters = squad }), win);
             Assert.Equal(0, battleJob.Count);
             Assert.Empty(Engine.LoggedErrors);
+        }
+
+        private static void BattleEvents()
+        {
+            Start();
+            ActiveJobModel defeat = Keeper.GetActiveJobInSlot(0);
+            ActiveJobModel elsewhere = AddJob(ObjectiveType.DefeatEnemiesOngoing);
+            elsewhere.Requirements.Battle.Stage = "Mall";
+            ActiveJobModel defeatOne = AddJob(ObjectiveType.DefeatEnemiesSingleGame, 3);
+            ActiveJobModel boss = AddJob(ObjectiveType.DefeatBoss);
+            ActiveJobModel cash = AddJob(ObjectiveType.EarnCashOngoing);
+            ActiveJobModel cashInGame = AddJob(ObjectiveType.EarnCashInGameOngoing);
+            ActiveJobModel cashOne = AddJob(ObjectiveType.EarnCashSingleGame, 3);
+            ActiveJobModel victories = AddJob(ObjectiveType.AchieveVictories);
+            ActiveJobModel streak = AddJob(ObjectiveType.WinStreak, 2);
+
+            GoToBattle("Office");
+            // The start clears the counts of one game and marks them in progress.
+            Assert.Equal((0, 0), (defeatOne.Count, cashOne.Count));
+            Assert.True(PlayerPrefs.HasKey("@@inProgressJobs"));
+            BaseActor enemy = GameManager.Instance.GameMode.ActorsHolder.GetComponentsInChildren<BaseActor>().First(_a => _a.Owner != null && !_a.Owner.IsMainSnake);
+            Expect(() => { enemy.DestroyThis(DeadReason.OutOfHealth); return 1; }, defeat, defeatOne);
+            Expect(() => GameManager.Instance.AddCoins(5), cash, cashInGame, cashOne);
+            Expect(() => Raise(new DefeatBossJobEvent { ID = GameManager.Instance.RoundStats.BossLevelOnField, Reason = DeadReason.OutOfHealth }), boss);
+            GameManager.Instance.FinishGame(true);
+            Assert.Equal((1, 3), (victories.Count, streak.Count));
+            Assert.False(PlayerPrefs.HasKey("@@inProgressJobs"));
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        private static void Defeat()
+        {
+            Start();
+            ActiveJobModel victories = AddJob(ObjectiveType.AchieveVictories);
+            ActiveJobModel streak = AddJob(ObjectiveType.WinStreak, 2);
+            ActiveJobModel cashOne = AddJob(ObjectiveType.EarnCashSingleGame);
+            ActiveJobModel cash = AddJob(ObjectiveType.EarnCashOngoing);
+            GoToBattle("Office");
+            int coins = GameManager.Instance.AddCoins(5);
+            GameManager.Instance.FinishGame(false);
+            Assert.Equal((0, 0, 0, coins), (victories.Count, streak.Count, cashOne.Count, cash.Count));
         }
 
         private static void Claim()
@@ -159,6 +219,11 @@ namespace Game.Tests
             Assert.NotEqual(ObjectiveType.OpenParcels, regular.Objective);
             Assert.True(Keeper.IsFirstJobsCompleted);
             Assert.Single(Keeper.GetHotJobs());
+
+            Data.AddCash(new Cash(0, 5), AddRewardReason.Reward);
+            JobsService.Instance.SkipJob(regular);
+            Assert.IsType<ConfirmPopupPanel>(ScreenController.Instance.GetTop()).OnOk();
+            Assert.DoesNotContain(Keeper.GetActiveJobInSlot(0).Objective, new[] { regular.Objective, ObjectiveType.OpenParcels });
             Assert.Empty(Engine.LoggedErrors);
         }
 
@@ -211,6 +276,21 @@ namespace Game.Tests
             return Assert.IsType<JobsPanel>(ScreenController.Instance.GetTop());
         }
 
+        /// <summary>
+        /// From the map: the level's roll, the first four characters as the squad, to battle.
+        /// </summary>
+        private static void GoToBattle(string _level)
+        {
+            ScreenController.Instance.GetExistPanel<CityMapPanel>().OnSelectSquadButtonClicked(_level);
+            Engine.RunFrames(3);
+            ScreenController.Instance.GetExistPanel<RollPanel>().OnSelectSquadButtonClick();
+            Engine.RunFrames(3);
+            SelectSquadPanel squad = ScreenController.Instance.GetExistPanel<SelectSquadPanel>();
+            squad.SetModels(Data.Characters.Characters.Take(4).ToList(), string.Empty);
+            squad.OnGoToBattle();
+            Assert.True(Engine.RunUntil(() => GameManager.Instance != null && GameManager.Instance.GameMode.MainSnake != null, 300));
+        }
+
         private static Scripts.Models.Settings.Jobs.JobsModel Settings()
         {
             return Singleton<SettingsProvider>.Instance.Jobs;
@@ -224,24 +304,36 @@ namespace Game.Tests
         /// <summary>
         /// A running job of the objective outside the slots, with no requirements.
         /// </summary>
-        private static ActiveJobModel AddJob(ObjectiveType _objective)
+        private static ActiveJobModel AddJob(ObjectiveType _objective, int _count = 0)
         {
-            ActiveJobModel job = new ActiveJobModel { TemplateId = _objective.ToString(), Type = JobType.Hot, Objective = _objective, ObjectiveValue = 100, StartTime = Now - 1, EndTime = Now + 3600 };
+            ActiveJobModel job = new ActiveJobModel { TemplateId = _objective.ToString(), Type = JobType.Hot, Objective = _objective, ObjectiveValue = 100, Count = _count, StartTime = Now - 1, EndTime = Now + 3600 };
             Keeper.AddActiveJob(job);
             return job;
         }
 
         /// <summary>
-        /// Raises the event and checks that only _job (if any) gained _delta.
+        /// Runs _raise and checks that exactly _jobs gained the count it returns.
         /// </summary>
-        private static void Expect(Action _raise, ActiveJobModel _job, int _delta)
+        private static void Expect(Func<int> _raise, params ActiveJobModel[] _jobs)
         {
             Dictionary<ActiveJobModel, int> before = Keeper.ActiveJobs.ToDictionary(_j => _j, _j => _j.Count);
-            _raise();
+            int delta = _raise();
             foreach (KeyValuePair<ActiveJobModel, int> pair in before)
             {
-                Assert.Equal(pair.Value + (pair.Key == _job ? _delta : 0), pair.Key.Count);
+                Assert.Equal(pair.Value + (_jobs.Contains(pair.Key) ? delta : 0), pair.Key.Count);
             }
+        }
+
+        private static int Raise(BaseObjectiveJobEvent _event)
+        {
+            EventsSystem.ProccessEvent(_event);
+            return _event.Count;
+        }
+
+        private static int EarnCoins(AddRewardReason _reason)
+        {
+            Data.AddCash(new Cash(7, 0), _reason);
+            return 7;
         }
 
         /// <summary>

@@ -1,320 +1,564 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using Newtonsoft.Json.Linq;
 using Scripts.Core.Types;
+using Scripts.UI.Components;
+using Scripts.UI.Panels.Jobs;
+using Scripts.UI.Panels.LevelUp;
+using Scripts.UI.Rewards;
+using Scripts.UI.Rewards.Fly;
+using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
 {
+    /// <summary>
+    /// The jobs reached from the city map, through the handlers that their prefabs' buttons call,
+    /// for a player past the main tutorial.
+    /// </summary>
     public class MapTests
     {
         [Fact]
-        public void Explore()
+        public void MapButtonsAndTheWalletBarOpenTheirScreens()
         {
-            World.Run(ExploreBody);
-        }
-
-        private static void Dump(string tag)
-        {
-            Console.WriteLine("== " + tag + " TOP: " + ScreenController.Instance.GetTop());
-            foreach (var pn in ScreenController.Instance.GetComponentsInChildren<BasePanel>(true)) Console.WriteLine("  PANEL " + pn + " shown " + pn.IsShown);
-            foreach (var e in Engine.LoggedErrors) Console.WriteLine("  ERR: " + e);
-            Engine.LoggedErrors.Clear();
+            World.Run(MapButtons);
         }
 
         [Fact]
-        public void ExploreParcel()
+        public void SettingsKeepSoundAndMusicAndOpenTheLinksAndHelp()
         {
-            World.Run(ParcelBody);
-        }
-
-        private static void ParcelBody()
-        {
-            PlayerPrefs.SetInt("@@tutorial", 6);
-            World.StartToMap();
-            Engine.RunFrames(60);
-            ScreenController.Instance.GetTop().Close();
-            Engine.RunFrames(5);
-            var d = Singleton<PlayerData>.Instance.DataModel;
-            d.Parcels.Add("CONTAINER_TUTORIAL_MAYORGIFT1", AddRewardReason.Tutorial, 1, false);
-            Console.WriteLine($"parcels {d.Parcels.Count} coins {d.Cash.Coins} gems {d.Cash.Gems} chars {string.Join(",", d.Characters.Characters.Select(c => c.ID + ":" + c.Count))}");
-            CityMapPanel map = ScreenController.Instance.GetExistPanel<CityMapPanel>();
-            map.subInventoryPanel.OnParcelElementClick();
-            Engine.RunFrames(5);
-            Dump("parcel");
-            var p = ScreenController.Instance.GetExistPanel<ParcelOpenPanel>();
-            for (int i = 0; i < 6; i++) p.OnParcelClick();
-            Engine.RunFrames(30);
-            Dump("opened");
-            Console.WriteLine($"parcels {d.Parcels.Count} coins {d.Cash.Coins} gems {d.Cash.Gems} chars {string.Join(",", d.Characters.Characters.Select(c => c.ID + ":" + c.Count))}");
-            Engine.RunFrames(600);
-            Dump("after 10s");
-            var nextGo = (GameObject)typeof(ParcelOpenPanel).GetField("nextParcelGameobj", BindingFlags.NonPublic|BindingFlags.Instance).GetValue(p);
-            Console.WriteLine("next active " + nextGo.activeSelf);
-            var dup = ScreenController.Instance.GetExistPanel<ActorDublicatePanel>();
-            if (dup != null) dup.OnCloseClick();
-            Engine.RunFrames(5);
-            p.OnNextPurcelClick();
-            for (int i = 0; i < 6; i++) p.OnParcelClick();
-            Engine.RunFrames(600);
-            Dump("second");
-            Console.WriteLine($"parcels {d.Parcels.Count} coins {d.Cash.Coins} gems {d.Cash.Gems} tickets {d.Tickets.GetTicketsCount(TicketType.ESport_1)} chars {string.Join(",", d.Characters.Characters.Select(c => c.ID + ":" + c.Count))}");
-            Console.WriteLine("next active " + nextGo.activeSelf);
+            World.Run(SettingsMenu);
         }
 
         [Fact]
-        public void ExploreChars()
+        public void CharactersAreBrowsedUpgradedSoldAndRevived()
         {
-            World.Run(CharsBody);
+            World.Run(Characters);
         }
 
-        private static T F<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
-
-        private static void PatchArena()
+        [Fact]
+        public void ParcelsOpenOneAfterAnotherWithTheirDuplicatesShown()
         {
-            var prefab = Resources.Load<CharacterInventoryPanel>("Panels/CharacterInventoryPanel");
-            var scroll = F<ScrollRectExtentionArenaModel>(prefab, "scrollRectExtentionArenaModel");
-            var elem = (InventoryArenaView)typeof(ScrollRectExtention<CharacterCollectionModel, InventoryArenaView>).GetField("elementPrefab", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(scroll);
-            foreach (RectTransform point in F<System.Collections.Generic.List<RectTransform>>(elem, "spawnPointsList"))
+            World.Run(Parcels);
+        }
+
+        [Fact]
+        public void RollAndSquadWithItsBonusLeadToTheBattleLoad()
+        {
+            World.Run(RollAndSquad);
+        }
+
+        [Fact]
+        public void DailyRewardIsClaimedOncePerServerDay()
+        {
+            World.Run(DailyRewards);
+        }
+
+        [Fact]
+        public void XpFromARewardRaisesTheLevelOpensLevelUpAndUnlocksBuildings()
+        {
+            World.Run(XpAndLevelUp);
+        }
+
+        private static void MapButtons()
+        {
+            CityMapPanel map = ToMap();
+            CompleteInventoryPrefab();
+            foreach (string level in Host.Scenes.LevelNames)
             {
-                if (point.GetComponent<ArenaSelectedPlatform>() == null) { point.gameObject.AddComponent<ArenaSelectedPlatform>(); Engine.FillPlaceholders(point.gameObject); }
+                Opens<RollPanel>(() => map.OnSelectSquadButtonClicked(level));
             }
+            Opens<SettingsMenuPanel>(map.OnSettingsButtonClicked);
+            Opens<ESportPanelNew>(map.OnESportButtonClicked);
+            Opens<ShopPanel>(map.OnShopButtonClicked);
+            Opens<JobsPanel>(map.OnJobsButtonClicked);
+            Opens<CharacterInventoryPanel>(map.OnInventoryButtonClicked);
+            Opens<RSSPanel>(map.OnRSSTheatreButtonClicked);
+            Opens<ParcelOpenPanel>(() => map.subInventoryPanel.parcelsModelView.OnElementClick(true));
+            Opens<ShopPanel>(() => Field<List<SubInventoryElementView>>(map.subInventoryPanel, "uiElementList")[2].OnElementClick(false));
+
+            // A level that the map's setups do not hold opens nothing but a popup.
+            Opens<ConfirmPopupPanel>(() => map.OnSelectSquadButtonClicked("Moon"));
+            Assert.False(ScreenController.Instance.HasPanel<RollPanel>());
+
+            Assert.Empty(Engine.LoggedErrors);
+            Input.SetKey(KeyCode.Escape, true);
+            Engine.Tick();
+            Assert.True(Engine.QuitRequested);
         }
 
-        private static void CharsBody()
+        private static void SettingsMenu()
         {
-            PlayerPrefs.SetInt("@@tutorial", 6);
-            World.StartToMap();
-            Engine.RunFrames(60);
+            CityMapPanel map = ToMap();
+            map.OnSettingsButtonClicked();
+            SettingsMenuPanel settings = ScreenController.Instance.GetExistPanel<SettingsMenuPanel>();
+            Slider sound = Field<Slider>(settings, "soundSlider");
+            sound.value = 0.4f;
+            settings.OnSoundValueChange();
+            settings.OnSoundToggleClick();
+            settings.OnMusicToggleClick();
+            Assert.Equal(0f, sound.value);
+            settings.Close();
+            Assert.Equal(0, PlayerPrefs.GetInt("SettingsSoundEnabledVolume", 1));
+            Assert.Equal(0.4f, PlayerPrefs.GetFloat("SettingsSoundVolume", 1f));
+            Assert.Equal(0, PlayerPrefs.GetInt("SettingsMusicEnabledVolume", 1));
+
+            // Sound on again comes back at the volume it had.
+            map.OnSettingsButtonClicked();
+            settings = ScreenController.Instance.GetExistPanel<SettingsMenuPanel>();
+            settings.OnSoundToggleClick();
+            Assert.Equal(0.4f, Field<Slider>(settings, "soundSlider").value);
+            Field<LocalizedButton>(settings, "termsOfServiceButton").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("https://www.publisher.example/terms-of-service", Application.LastOpenedUrl);
+            Field<LocalizedButton>(settings, "privacyPolicyButton").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal("https://www.publisher.example/privacy-policy", Application.LastOpenedUrl);
+            settings.OnClickHowToPlay();
+            Assert.IsType<HelpPanel>(ScreenController.Instance.GetTop());
             ScreenController.Instance.GetTop().Close();
-            Engine.RunFrames(5);
-            var d = Singleton<PlayerData>.Instance.DataModel;
-            d.Characters.OpenCharacter("AARAV_BARISTA", false);
-            d.Characters.OpenCharacter("AARAV_BARISTA", false);
-            PatchArena();
-            CityMapPanel map = ScreenController.Instance.GetExistPanel<CityMapPanel>();
+            settings.Close();
+            Assert.Equal(1, PlayerPrefs.GetInt("SettingsSoundEnabledVolume", 0));
+            Assert.Equal(0, PlayerPrefs.GetInt("SettingsMusicEnabledVolume", 1));
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        private static void Characters()
+        {
+            CityMapPanel map = ToMap();
+            CompleteInventoryPrefab();
+            PlayerDataModel data = Singleton<PlayerData>.Instance.DataModel;
+            CharacterModel barista = data.Characters.GetCharacterById("AARAV_BARISTA");
+            // A second card of the barista, as a parcel grants it.
+            data.Characters.OpenCharacter(barista.ID, false);
             map.OnInventoryButtonClicked();
-            Engine.RunFrames(5);
-            Dump("inv");
-            var inv = ScreenController.Instance.GetExistPanel<CharacterInventoryPanel>();
-            var views = inv.GetComponentsInChildren<ArenaCharacterView>(true);
-            Console.WriteLine("views " + views.Length + " " + string.Join(",", views.Select(v => v.CurrentCharacterModel?.ID)));
-            var aarav = views.First(v => v.CurrentCharacterModel != null && v.CurrentCharacterModel.ID == "AARAV_BARISTA");
-            aarav.OnCharacterClick();
-            Engine.RunFrames(5);
-            Dump("select");
-            var sel = ScreenController.Instance.GetExistPanel<SelectCharacterPanel>();
-            sel.OnGetInfoClicked();
-            Engine.RunFrames(5);
-            Dump("info");
+
+            SelectCharacterPanel card = SelectInInventory(barista.ID);
+            card.OnGetInfoClicked();
+            Assert.Same(barista, Field<CharacterModel>(ScreenController.Instance.GetExistPanel<CharacterDetailInfoPanel>(), "characterModel"));
             ScreenController.Instance.GetTop().Close();
-            Engine.RunFrames(5);
-            sel.OnUpgadeButtonClick();
-            Engine.RunFrames(5);
-            Dump("upgrade");
+
+            // Level 0 to 1 takes one duplicate and 50 coins.
+            card = SelectInInventory(barista.ID);
+            card.OnUpgadeButtonClick();
             ScreenController.Instance.GetExistPanel<UpgradeActorPopup>().OnOk();
-            Engine.RunFrames(5);
-            Dump("upgraded");
-            var c = d.Characters.GetCharacterById("AARAV_BARISTA");
-            Console.WriteLine($"lvl {c.Level} count {c.Count} coins {d.Cash.Coins}");
-            sel.OnSellDublicatesButtonClick();
-            Engine.RunFrames(5);
-            Dump("sell");
-            ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>()?.OnOk();
-            Engine.RunFrames(5);
-            Console.WriteLine($"lvl {c.Level} count {c.Count} coins {d.Cash.Coins}");
-            c.DieInBattle();
-            Engine.RunFrames(5);
-            Dump("dead");
-            Console.WriteLine("dead " + c.IsDead() + " price " + c.DeathTimerRestorePrice);
-            sel.OnUseDeathTicketButtonClick();
-            Engine.RunFrames(5);
-            Dump("ticket");
-            var tp = ScreenController.Instance.GetExistPanel<SelectDeathTicketPanel>();
-            tp.TicketButton.OnTicketButtonClick();
-            Engine.RunFrames(5);
-            Dump("revived");
-            Console.WriteLine("dead " + c.IsDead() + $" coins {d.Cash.Coins} gems {d.Cash.Gems}");
-        }
+            Assert.Equal((1, 1, 50), (barista.Level, barista.Count, data.Cash.Coins));
 
-        [Fact]
-        public void ExploreRoll()
-        {
-            World.Run(RollBody);
-        }
-
-        private static void RollBody()
-        {
-            PlayerPrefs.SetInt("@@tutorial", 6);
-            World.StartToMap();
-            Engine.RunFrames(60);
+            // Level 1 to 2 takes two duplicates and 100 coins: the player has 50.
+            data.Characters.OpenCharacter(barista.ID, false);
+            data.Characters.OpenCharacter(barista.ID, false);
+            card.OnUpgadeButtonClick();
+            Assert.IsType<ConfirmPopupPanel>(ScreenController.Instance.GetTop());
+            Assert.False(ScreenController.Instance.HasPanel<UpgradeActorPopup>());
             ScreenController.Instance.GetTop().Close();
-            Engine.RunFrames(5);
-            var d = Singleton<PlayerData>.Instance.DataModel;
-            CityMapPanel map = ScreenController.Instance.GetExistPanel<CityMapPanel>();
-            map.OnSelectSquadButtonClicked("Office");
+            Assert.Equal((1, 3, 50), (barista.Level, barista.Count, data.Cash.Coins));
+
+            // The two duplicates sell for 10 coins each.
+            card.OnSellDublicatesButtonClick();
+            ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>().OnOk();
+            Assert.Equal((1, 70), (barista.Count, data.Cash.Coins));
+
+            // Dead for an hour: reviving for cash costs gems by the time left.
+            barista.DieInBattle();
+            Engine.Tick();
+            card.OnUseDeathTicketButtonClick();
+            SelectDeathTicketPanel tickets = ScreenController.Instance.GetExistPanel<SelectDeathTicketPanel>();
+            Cash price = barista.DeathTimerRestorePrice;
+            Assert.True(price.Gems > 0);
+            tickets.TicketButton.OnTicketButtonClick();
+            Assert.False(barista.IsDead());
+            Assert.Equal(10 - price.Gems, data.Cash.Gems);
+
+            // A video takes three minutes (a basic character's) off the death time.
+            CharacterModel guard = data.Characters.GetCharacterById("SECURITYGUARD");
+            guard.DieInBattle();
+            int before = guard.SecondsToResurect();
+            SelectInInventory(guard.ID).OnUseDeathTicketButtonClick();
+            tickets = ScreenController.Instance.GetExistPanel<SelectDeathTicketPanel>();
+            Field<VideoDeathTicketButton>(tickets, "videoTicketButton").OnTicketButtonClick();
+            Assert.True(Engine.RunUntil(() => guard.VideoReductionUsed, 60));
+            Assert.InRange(before - guard.SecondsToResurect(), 3 * 60, 3 * 60 + 2);
+            Assert.True(guard.IsDead());
+
             Engine.RunFrames(2);
-            var roll = ScreenController.Instance.GetExistPanel<RollPanel>();
-            roll.OnRollButtonClick();
-            Engine.RunFrames(200);
-            Dump("rolled");
-            var rd = InventoryManager.GetCurrentRollDataForLevel("Office");
-            Console.WriteLine($"roll count {rd.Count} diff {rd.Difficulty} obj {rd.GameObjective} loot {rd.Loot} coins {d.Cash.Coins}");
-            roll.OnRollButtonClick();
-            Engine.RunFrames(200);
-            Dump("rerolled");
-            Console.WriteLine($"roll count {rd.Count} diff {rd.Difficulty} obj {rd.GameObjective} loot {rd.Loot} coins {d.Cash.Coins}");
+            JObject server = Server();
+            string[] spent = { "character_upgraded", "duplicates_sold", "death_timer_reduced", "death_timer_reduced" };
+            Assert.Equal(spent, Events(server).Where(spent.Contains).ToArray());
+            Assert.Equal(1, (int)ServerCharacters(server)["AARAV_BARISTA"]["l"]);
+            Assert.Equal(70, (int)ServerData(server, "##COMMON")["Cash"]["coins"]);
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        private static void Parcels()
+        {
+            CityMapPanel map = ToMap();
+            PlayerDataModel data = Singleton<PlayerData>.Instance.DataModel;
+            // The profile holds the tutorial's parcel; the mayor's gift is one more.
+            data.Parcels.Add("CONTAINER_TUTORIAL_MAYORGIFT1", AddRewardReason.Tutorial, 1, false);
+            map.subInventoryPanel.parcelsModelView.OnElementClick(true);
+            ParcelOpenPanel panel = ScreenController.Instance.GetExistPanel<ParcelOpenPanel>();
+            GameObject next = Field<GameObject>(panel, "nextParcelGameobj");
+
+            // The tutorial parcel: the barista again, a new scientist and 1-4 gems.
+            OpenAndSeeDuplicate(panel, "AARAV_BARISTA");
+            Assert.Equal(1, data.Parcels.Count);
+            Assert.Equal(2, data.Characters.GetCharacterById("AARAV_BARISTA").Count);
+            Assert.Equal(1, data.Characters.GetCharacterById("SCIENTIST").Count);
+            Assert.InRange(data.Cash.Gems, 11, 14);
+            Assert.True(next.activeSelf);
+
+            // The mayor's gift: a second ACTOR_5, 10-49 coins and an e-sport ticket.
+            panel.OnNextPurcelClick();
+            OpenAndSeeDuplicate(panel, "ACTOR_5");
+            Assert.Equal(0, data.Parcels.Count);
+            Assert.Equal(2, data.Characters.GetCharacterById("ACTOR_5").Count);
+            Assert.InRange(data.Cash.Coins, 110, 149);
+            Assert.Equal(4, data.Tickets.GetTicketsCount(TicketType.ESport_1));
+            Assert.False(next.activeSelf);
+
+            JObject server = Server();
+            Assert.Empty(server["Inventory"]);
+            Assert.Equal(2, Events(server).Count(e => e == "parcel_opened"));
+            Assert.Empty((JArray)ServerData(server, "##PARCELS")["Parcels"]);
+
+            // No parcel left: the wallet offers the shop.
+            panel.Close();
+            map.subInventoryPanel.parcelsModelView.OnElementClick(true);
+            Assert.False(ScreenController.Instance.HasPanel<ParcelOpenPanel>());
+            ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>().OnOk();
+            Assert.True(ScreenController.Instance.HasPanel<ShopPanel>());
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        private static void RollAndSquad()
+        {
+            CityMapPanel map = ToMap();
+            PlayerDataModel data = Singleton<PlayerData>.Instance.DataModel;
+            map.OnSelectSquadButtonClicked("Office");
+            Engine.Tick();
+            RollPanel roll = ScreenController.Instance.GetExistPanel<RollPanel>();
+            PlayerDataRollLevelModel saved = InventoryManager.GetCurrentRollDataForLevel("Office");
+
+            // The first roll is free, the re-roll costs 10 coins; at level 1 neither rolls past
+            // Normal nor the boss.
+            foreach (int coins in new[] { 100, 90 })
+            {
+                roll.OnRollButtonClick();
+                Engine.RunFrames(150);
+                Assert.Equal(coins, data.Cash.Coins);
+                Assert.InRange(saved.Difficulty, (int)GameDifficulty.Easy, (int)GameDifficulty.Normal);
+                Assert.NotEqual((int)GameObjective.Boss, saved.GameObjective);
+            }
+            Assert.Equal(2, saved.Count);
+
             roll.OnSelectSquadButtonClick();
-            Engine.RunFrames(5);
-            Dump("squad");
-            var squad = ScreenController.Instance.GetExistPanel<SelectSquadPanel>();
-            var cards = F<SelectCharacterCardItem[]>(squad, "selectCharacterCardItem");
-            Console.WriteLine("cards " + cards.Length + " " + string.Join(",", cards.Select(c => c.GetModel?.characterModel?.ID)));
-            Console.WriteLine("last selected " + string.Join(",", InventoryManager.GetLastSelectedCharacters().Select(c => c?.ID)));
-            for (int k = 0; k < 3; k++)
-            {
-                cards[k].OnClickSlotButton();
-                Engine.RunFrames(2);
-                var asp = ScreenController.Instance.GetExistPanel<ActorSelectPanel>();
-                var items = asp.GetComponentsInChildren<SelectCharacterCardItem>(true).Where(c => c.GetModel != null).ToList();
-                Console.WriteLine("offered " + string.Join(",", items.Select(c => c.GetModel.characterModel.ID)));
-                items[0].OnSelectCardClick();
-                Engine.RunFrames(2);
-            }
-            Dump("picked");
-            Console.WriteLine("cards " + string.Join(",", cards.Select(c => c.GetModel?.characterModel?.ID)));
-            Console.WriteLine("last selected " + string.Join(",", InventoryManager.GetLastSelectedCharacters().Select(c => c?.ID)) + " bonus " + InventoryManager.GetLastSelectedSquadBonusMatchId());
-            squad.SelectSquadBonus.OnSelectNewSquadBonusClick();
-            Engine.RunFrames(2);
-            Dump("bonus");
-            var bp = ScreenController.Instance.GetExistPanel<SelectSquadBonusPanel>();
-            var bels = bp.GetComponentsInChildren<SquadBonusMatcElement>(true).Where(b => b.GetModel != null).ToList();
-            Console.WriteLine("bonuses " + string.Join(",", bels.Select(b => b.GetModel.ID)));
-            if (bels.Count > 0) bels[bels.Count - 1].OnSquadBonusMatchClicked();
-            Engine.RunFrames(2);
-            Console.WriteLine("bonus " + InventoryManager.GetLastSelectedSquadBonusMatchId());
-            string scene = null;
-            UnityEngine.SceneManagement.SceneManager.activeSceneChanged += (a, b) => scene = b.name;
+            SelectSquadPanel squad = ScreenController.Instance.GetExistPanel<SelectSquadPanel>();
+            string[] fighters = { "AARAV_BARISTA", "RYAN_MIDDLEAGED", "SECURITYGUARD", "ACTOR_5" };
+            string loaded = null;
+            SceneManager.activeSceneChanged += (_previous, _next) => loaded = _next.name;
+
+            // Two fighters are too few for a battle.
+            PickSquadMember(squad, 0, fighters[0]);
+            PickSquadMember(squad, 1, fighters[1]);
             squad.OnGoToBattle();
-            Engine.RunFrames(5);
-            Dump("battle");
-            Console.WriteLine("scene " + scene + " " + PlayerPrefs.GetString("//selectedSqauddies"));
+            Assert.IsType<ConfirmPopupPanel>(ScreenController.Instance.GetTop());
+            ScreenController.Instance.GetTop().Close();
+            Engine.RunFrames(2);
+            Assert.Null(loaded);
+
+            PickSquadMember(squad, 2, fighters[2]);
+            PickSquadMember(squad, 3, fighters[3]);
+            Assert.Equal(fighters, InventoryManager.GetLastSelectedCharacters().Where(c => c != null).Select(c => c.ID).ToArray());
+            // Two melee and two ranged fighters match both bonuses; the first is taken until the
+            // player picks another.
+            Assert.Equal("MELEE_SQUAD", InventoryManager.GetLastSelectedSquadBonusMatchId());
+            squad.SelectSquadBonus.OnSelectNewSquadBonusClick();
+            SquadBonusMatcElement[] bonuses = ScreenController.Instance.GetExistPanel<SelectSquadBonusPanel>()
+                .GetComponentsInChildren<SquadBonusMatcElement>(true).Where(b => b.GetModel != null).ToArray();
+            Assert.Equal(new[] { "MELEE_SQUAD", "RANGED_SQUAD" }, bonuses.Select(b => b.GetModel.ID).ToArray());
+            bonuses[1].OnSquadBonusMatchClicked();
+            Assert.False(ScreenController.Instance.HasPanel<SelectSquadBonusPanel>());
+            Assert.Equal("RANGED_SQUAD", InventoryManager.GetLastSelectedSquadBonusMatchId());
+
+            squad.OnGoToBattle();
+            Assert.Empty(Engine.LoggedErrors);
+            Assert.True(Engine.RunUntil(() => loaded != null, 10));
+            Assert.Equal(Host.Scenes.Game, loaded);
+            Assert.Equal(fighters, JsonUtility.FromJson<BattleActorsList>(PlayerPrefs.GetString("//selectedSqauddies")).ids.ToArray());
+            Assert.Contains("game_session_start", Events(Server()));
         }
 
-        [Fact]
-        public void ExploreDaily()
+        private static void DailyRewards()
         {
-            World.Run(DailyBody);
+            CityMapPanel map = ToMap();
+            CompleteDailyRewardPrefab();
+            PlayerDataModel data = Singleton<PlayerData>.Instance.DataModel;
+            // The last reward was taken yesterday by the server's clock.
+            data.DailyRewardModel.LastRewardDate = DateTime.UtcNow.AddDays(-1);
+
+            // Day 1: 50 coins.
+            ClaimDailyReward(map);
+            Assert.Equal((1, 150), (data.DailyRewardModel.RewardDayCounter, data.Cash.Coins));
+            Assert.Equal(DateTime.UtcNow.Date, data.DailyRewardModel.LastRewardDate.Date);
+
+            // The same day, the map offers nothing more.
+            ComeBackToMap(map);
+            Engine.RunFrames(10);
+            Assert.False(ScreenController.Instance.HasPanel<DailyRewardPanel>());
+            Assert.Equal(150, data.Cash.Coins);
+
+            // A day later (the last claim moved back a day stands for both clocks moving on): day
+            // 2, 2 gems.
+            data.DailyRewardModel.LastRewardDate = data.DailyRewardModel.LastRewardDate.AddDays(-1);
+            ClaimDailyReward(map);
+            Assert.Equal((2, 12), (data.DailyRewardModel.RewardDayCounter, data.Cash.Gems));
+            Engine.RunFrames(2);
+            Assert.Equal(2, (int)ServerData(Server(), "##COMMON")["DailyRewardModel"]["RewardDayCounter"]);
+            Assert.Empty(Engine.LoggedErrors);
         }
 
-        private static void DailyBody()
+        private static void XpAndLevelUp()
+        {
+            AddBuildingsToMapPrefab();
+            CityMapPanel map = ToMap();
+            CompleteDailyRewardPrefab();
+            AddLevelUpControllers();
+            PlayerDataModel data = Singleton<PlayerData>.Instance.DataModel;
+            // Settings of a title whose jobs building opens at level 2 and whose first daily
+            // reward gives 120 XP (level 2 starts at 100 XP).
+            Singleton<SettingsProvider>.Instance.LevelRestrictions.LocationRestrictions.Find(r => r.ID == "Jobs").UnlockAtLevel = 2;
+            Singleton<SettingsProvider>.Instance.DailyRewardCollection.RewardsList[0].Award.xp = 120;
+            data.DailyRewardModel.LastRewardDate = DateTime.UtcNow.AddDays(-1);
+
+            ClaimDailyReward(map, false);
+            LockBuilding[] locks = map.GetComponentsInChildren<LockBuilding>(true);
+            Func<BuildingID, bool> locked = _id => locks.First(l => Field<BuildingID>(l, "buildingID") == _id).gameObject.activeSelf;
+            Assert.True(locked(BuildingID.Jobs));
+            Assert.False(locked(BuildingID.Esport));
+            ScreenController.Instance.GetExistPanel<DailyRewardPanel>().OnCollectRewardClicked();
+
+            // Level 2 at once, with its reward of 100 coins next to the day's 50.
+            Assert.Equal((2, 120, 250), (data.PlayerDataModelCommon.PlayerExperience.Level, data.PlayerDataModelCommon.PlayerExperience.Experience, data.Cash.Coins));
+            Assert.False(locked(BuildingID.Jobs));
+            Assert.True(Engine.RunUntil(() => ScreenController.Instance.HasPanel<LevelUpPanel>(), 600));
+            LevelUpPanel levelUp = ScreenController.Instance.GetExistPanel<LevelUpPanel>();
+            FlyItemView[] rewards = levelUp.GetComponentsInChildren<LevelUpRewardItem>().Select(r => r.FlyItem).ToArray();
+            Assert.Equal((RewardItemType.Coins, 100), (rewards.Single().ItemType, rewards.Single().MaxCount));
+            Button close = Field<LocalizedButton>(levelUp, "closeButton").GetComponent<Button>();
+            Assert.True(Engine.RunUntil(() => close.interactable, 60));
+            close.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => !ScreenController.Instance.HasPanel<LevelUpPanel>(), 600));
+            Assert.Equal(250, data.Cash.Coins);
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        // ---- helpers ----
+
+        /// <summary>
+        /// A player past the main tutorial (its last step saved in "@@tutorial") on the map, the
+        /// e-sport intro closed that opens over it for a player without a display name.
+        /// </summary>
+        private static CityMapPanel ToMap()
         {
             PlayerPrefs.SetInt("@@tutorial", 6);
             World.StartToMap();
-            Engine.RunFrames(60);
+            Assert.True(Engine.RunUntil(() => ScreenController.Instance.GetTop() is TutorialPanel, 300));
             ScreenController.Instance.GetTop().Close();
-            Engine.RunFrames(5);
-            var d = Singleton<PlayerData>.Instance.DataModel;
-            d.DailyRewardModel.LastRewardDate = DateTime.UtcNow.AddDays(-1);
-            var dprefab = Resources.Load<DailyRewardPanel>("Panels/DailyRewardPanel");
-            var clone = F<GameObject>(dprefab, "objectToClone");
-            var dev = clone.AddComponent<DailyRewardElementView>(); Engine.FillPlaceholders(clone);
-            var av = F<AwardView>(dev, "awardView"); var avc = F<GameObject>(av, "objectToClone"); avc.AddComponent<SubInventoryElementView>(); Engine.FillPlaceholders(avc);
-            CityMapPanel map = ScreenController.Instance.GetExistPanel<CityMapPanel>();
-            map.OnSelectSquadButtonClicked("Office");
+            Engine.Tick();
+            Assert.IsType<CityMapPanel>(ScreenController.Instance.GetTop());
+            return ScreenController.Instance.GetExistPanel<CityMapPanel>();
+        }
+
+        /// <summary>Taps a map button, checks the screen it opens and goes back to the map.</summary>
+        private static void Opens<T>(Action _tap) where T : BasePanel
+        {
+            _tap();
             Engine.RunFrames(2);
+            Assert.True(ScreenController.Instance.HasPanel<T>(), typeof(T).Name);
+            ScreenController.Instance.CloseAll();
+            Engine.RunFrames(2);
+            Assert.True(ScreenController.Instance.GetTop() is CityMapPanel && ScreenController.Instance.GetTop().IsShown);
+        }
+
+        /// <summary>The player opens a building and comes back: the map shows again and checks the daily reward.</summary>
+        private static void ComeBackToMap(CityMapPanel _map)
+        {
+            _map.OnSelectSquadButtonClicked(Host.Scenes.LevelNames[0]);
             ScreenController.Instance.GetExistPanel<RollPanel>().OnCloseButton();
-            Engine.RunFrames(10);
-            Dump("daily");
-            Console.WriteLine($"day {d.DailyRewardModel.RewardDayCounter} last {d.DailyRewardModel.LastRewardDate} coins {d.Cash.Coins} gems {d.Cash.Gems} xp {d.PlayerDataModelCommon.PlayerExperience.Experience} lvl {d.PlayerDataModelCommon.PlayerExperience.Level}");
-            var dp = ScreenController.Instance.GetExistPanel<DailyRewardPanel>();
-            dp.OnCollectRewardClicked();
-            Engine.RunFrames(600);
-            Dump("claimed");
-            Console.WriteLine($"day {d.DailyRewardModel.RewardDayCounter} last {d.DailyRewardModel.LastRewardDate} coins {d.Cash.Coins} gems {d.Cash.Gems} xp {d.PlayerDataModelCommon.PlayerExperience.Experience} lvl {d.PlayerDataModelCommon.PlayerExperience.Level}");
         }
 
-        [Fact]
-        public void ExploreXp()
+        private static void ClaimDailyReward(CityMapPanel _map, bool _claim = true)
         {
-            World.Run(XpBody);
-        }
-
-        private class LevelUpClipEvent : StateMachineBehaviour
-        {
-            public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+            ComeBackToMap(_map);
+            Assert.True(Engine.RunUntil(() => ScreenController.Instance.HasPanel<DailyRewardPanel>(), 30));
+            if (_claim)
             {
-                animator.transform.parent.GetComponent<Scripts.UI.Rewards.PlayerExperienceView>().UpdateLevelUpText();
+                ScreenController.Instance.GetExistPanel<DailyRewardPanel>().OnCollectRewardClicked();
+                Assert.True(Engine.RunUntil(() => !ScreenController.Instance.HasPanel<DailyRewardPanel>(), 600));
             }
         }
 
-        private static void XpBody()
+        /// <summary>Taps a character in the inventory's collections, which opens its card.</summary>
+        private static SelectCharacterPanel SelectInInventory(string _id)
         {
-            PlayerPrefs.SetInt("@@tutorial", 6);
-            Host.Scenes.Register();
-            var buildMain = (Action)Delegate.CreateDelegate(typeof(Action), typeof(Host.Scenes).GetMethod("BuildMain", BindingFlags.NonPublic | BindingFlags.Static));
-            UnityEngine.SceneManagement.SceneManager.RegisterScene(Host.Scenes.Main, () => { buildMain(); new GameObject("PlayerRewardsPanel").AddComponent<Scripts.UI.Rewards.PlayerRewardsPanel>(); });
-            UnityEngine.SceneManagement.SceneManager.LoadScene(Host.Scenes.Boot);
-            Assert.True(Engine.RunUntil(() => ScreenController.Instance != null && ScreenController.Instance.HasPanel<CityMapPanel>(), 600));
-            Engine.RunFrames(60);
-            ScreenController.Instance.GetTop().Close();
-            Engine.RunFrames(5);
-            Dump("start");
-            var hud = Scripts.UI.Rewards.PlayerRewardsPanel.PlayerExperience;
-            Console.WriteLine("hud " + hud);
-            var bar = F<Animator>(hud, "animator");
-            bar.runtimeAnimatorController = new RuntimeAnimatorController().AddState("Idle").AddState("LevelUp", 1f, ScriptableObject.CreateInstance<LevelUpClipEvent>())
-                .AddTransition(null, "LevelUp", -1f, new AnimatorCondition("LevelUp", AnimatorConditionMode.If)).AddTransition("LevelUp", "Idle", 1f);
-            var lup = Resources.Load<Scripts.UI.Panels.LevelUp.LevelUpPanel>("Panels/LevelUpPanel");
-            var lanim = F<Animator>(F<Scripts.UI.Panels.LevelUp.LevelUpAnimator>(lup, "levelUpAnimator"), "animator");
-            lanim.runtimeAnimatorController = new RuntimeAnimatorController().AddState("LU_idle_hide").AddState("LU_idle_show")
+            ScreenController.Instance.GetExistPanel<CharacterInventoryPanel>().OnBackgroundClicked();
+            ScreenController.Instance.GetExistPanel<CharacterInventoryPanel>().GetComponentsInChildren<ArenaCharacterView>(true)
+                .First(v => v.CurrentCharacterModel != null && v.CurrentCharacterModel.ID == _id).OnCharacterClick();
+            return ScreenController.Instance.GetExistPanel<SelectCharacterPanel>();
+        }
+
+        private static void PickSquadMember(SelectSquadPanel _squad, int _slot, string _id)
+        {
+            _squad.OnChangeSquadMember(_slot);
+            ScreenController.Instance.GetExistPanel<ActorSelectPanel>().GetComponentsInChildren<SelectCharacterCardItem>(true)
+                .First(c => c.GetModel != null && c.GetModel.characterModel.ID == _id).OnSelectCardClick();
+            Assert.False(ScreenController.Instance.HasPanel<ActorSelectPanel>());
+        }
+
+        /// <summary>Taps the parcel until it opens, then waits for the duplicate it shows and closes that.</summary>
+        private static void OpenAndSeeDuplicate(ParcelOpenPanel _panel, string _duplicate)
+        {
+            for (int i = 0; i < 6; i++)
+            {
+                _panel.OnParcelClick();
+            }
+            Assert.True(Engine.RunUntil(() => ScreenController.Instance.HasPanel<ActorDublicatePanel>(), 600));
+            ActorDublicatePanel shown = ScreenController.Instance.GetExistPanel<ActorDublicatePanel>();
+            Assert.Equal(_duplicate, Field<CharacterModel>(shown, "characterModel").ID);
+            Assert.Equal("+1", Field<TextMeshProUGUI>(shown, "characterDublicatesText").text);
+            shown.OnCloseClick();
+        }
+
+        // What prefabs and animation assets hold that blank placeholders cannot know.
+
+        private static T Prefab<T>() where T : BasePanel
+        {
+            return Resources.Load<T>("Panels/" + typeof(T).Name);
+        }
+
+        /// <summary>The component that the code takes from a GameObject field (e.g. a template it clones).</summary>
+        private static T Holding<T>(GameObject _go) where T : Component
+        {
+            T component = _go.GetComponent<T>();
+            if (component == null)
+            {
+                component = _go.AddComponent<T>();
+                Engine.FillPlaceholders(_go);
+            }
+            return component;
+        }
+
+        /// <summary>Each spawn point of a collection's arena carries its platform.</summary>
+        private static void CompleteInventoryPrefab()
+        {
+            object arenas = Field<ScrollRectExtentionArenaModel>(Prefab<CharacterInventoryPanel>(), "scrollRectExtentionArenaModel");
+            foreach (RectTransform point in Field<List<RectTransform>>(Field<InventoryArenaView>(arenas, "elementPrefab"), "spawnPointsList"))
+            {
+                Holding<ArenaSelectedPlatform>(point.gameObject);
+            }
+        }
+
+        /// <summary>A day's template is a DailyRewardElementView, whose award rows are wallet elements.</summary>
+        private static void CompleteDailyRewardPrefab()
+        {
+            DailyRewardElementView day = Holding<DailyRewardElementView>(Field<GameObject>(Prefab<DailyRewardPanel>(), "objectToClone"));
+            Holding<SubInventoryElementView>(Field<GameObject>(Field<AwardView>(day, "awardView"), "objectToClone"));
+        }
+
+        /// <summary>The map's buildings that a level restriction can lock, each with its lock.</summary>
+        private static void AddBuildingsToMapPrefab()
+        {
+            CityMapPanel prefab = Prefab<CityMapPanel>();
+            List<MapBuilding> buildings = Field<List<MapBuilding>>(prefab.gameObject.AddComponent<BuildingHandler>(), "mapBuildings");
+            foreach (BuildingID id in new[] { BuildingID.Esport, BuildingID.Jobs })
+            {
+                LockBuilding lockBuilding = new GameObject(id + "Lock").AddComponent<LockBuilding>();
+                lockBuilding.transform.SetParent(prefab.transform, false);
+                SetField(lockBuilding, "buildingID", id);
+                MapBuilding building = new MapBuilding();
+                SetField(building, "buildingID", id);
+                SetField(building, "canBeLocked", true);
+                SetField(building, "lockBuilding", lockBuilding);
+                buildings.Add(building);
+            }
+        }
+
+        /// <summary>
+        /// The animator controllers of the XP bar and of the level-up panel: the bar's LevelUp
+        /// clip has an animation event that calls UpdateLevelUpText; the panel's animator settles
+        /// in LU_idle_show or LU_idle_hide as its isShown parameter says.
+        /// </summary>
+        private static void AddLevelUpControllers()
+        {
+            Field<Animator>(PlayerRewardsPanel.PlayerExperience, "animator").runtimeAnimatorController = new RuntimeAnimatorController()
+                .AddState("Idle")
+                .AddState("LevelUp", 1f, ScriptableObject.CreateInstance<LevelUpClipEvent>())
+                .AddTransition(null, "LevelUp", -1f, new AnimatorCondition("LevelUp", AnimatorConditionMode.If))
+                .AddTransition("LevelUp", "Idle", 1f);
+            Field<Animator>(Field<LevelUpAnimator>(Prefab<LevelUpPanel>(), "levelUpAnimator"), "animator").runtimeAnimatorController = new RuntimeAnimatorController()
+                .AddState("LU_idle_hide")
+                .AddState("LU_idle_show")
                 .AddTransition("LU_idle_hide", "LU_idle_show", -1f, new AnimatorCondition("isShown", AnimatorConditionMode.If))
                 .AddTransition("LU_idle_show", "LU_idle_hide", -1f, new AnimatorCondition("isShown", AnimatorConditionMode.IfNot));
-            var d = Singleton<PlayerData>.Instance.DataModel;
-            Singleton<SettingsProvider>.Instance.DailyRewardCollection.RewardsList[0].Award.xp = 120;
-            d.DailyRewardModel.LastRewardDate = DateTime.UtcNow.AddDays(-1);
-            var dprefab = Resources.Load<DailyRewardPanel>("Panels/DailyRewardPanel");
-            var clone = F<GameObject>(dprefab, "objectToClone");
-            var dev = clone.AddComponent<DailyRewardElementView>(); Engine.FillPlaceholders(clone);
-            var av = F<AwardView>(dev, "awardView"); var avc = F<GameObject>(av, "objectToClone"); avc.AddComponent<SubInventoryElementView>(); Engine.FillPlaceholders(avc);
-            CityMapPanel map = ScreenController.Instance.GetExistPanel<CityMapPanel>();
-            map.OnSelectSquadButtonClicked("Office");
-            Engine.RunFrames(2);
-            ScreenController.Instance.GetExistPanel<RollPanel>().OnCloseButton();
-            Engine.RunFrames(10);
-            Dump("daily");
-            Console.WriteLine($"day {d.DailyRewardModel.RewardDayCounter} coins {d.Cash.Coins} gems {d.Cash.Gems} xp {d.PlayerDataModelCommon.PlayerExperience.Experience} lvl {d.PlayerDataModelCommon.PlayerExperience.Level}");
-            ScreenController.Instance.GetExistPanel<DailyRewardPanel>().OnCollectRewardClicked();
-            Console.WriteLine($"day {d.DailyRewardModel.RewardDayCounter} coins {d.Cash.Coins} gems {d.Cash.Gems} xp {d.PlayerDataModelCommon.PlayerExperience.Experience} lvl {d.PlayerDataModelCommon.PlayerExperience.Level}");
-            Console.WriteLine("ran " + Engine.RunUntil(() => ScreenController.Instance.HasPanel<Scripts.UI.Panels.LevelUp.LevelUpPanel>(), 1200));
-            Dump("levelup");
-            Engine.RunFrames(60);
-            var panel = ScreenController.Instance.GetExistPanel<Scripts.UI.Panels.LevelUp.LevelUpPanel>();
-            panel?.Close();
-            Console.WriteLine("closed " + Engine.RunUntil(() => !ScreenController.Instance.HasPanel<Scripts.UI.Panels.LevelUp.LevelUpPanel>(), 1200));
-            Dump("end");
-            Console.WriteLine($"day {d.DailyRewardModel.RewardDayCounter} coins {d.Cash.Coins} gems {d.Cash.Gems} xp {d.PlayerDataModelCommon.PlayerExperience.Experience} lvl {d.PlayerDataModelCommon.PlayerExperience.Level}");
         }
 
-        private static void ExploreBody()
+        /// <summary>The LevelUp clip's animation event, sent to the XP bar that owns the animator.</summary>
+        private class LevelUpClipEvent : StateMachineBehaviour
         {
-            PlayerPrefs.SetInt("@@tutorial", 6);
-            World.StartToMap();
-            Engine.RunFrames(60);
-            ScreenController.Instance.GetTop().Close();
-            Engine.RunFrames(5);
-            Dump("start");
-            CityMapPanel map = ScreenController.Instance.GetExistPanel<CityMapPanel>();
-            foreach (var a in new Action[] { map.OnSettingsButtonClicked, () => map.OnSelectSquadButtonClicked("Office"), () => map.OnSelectSquadButtonClicked("Nope"), map.OnESportButtonClicked, map.OnShopButtonClicked, map.OnJobsButtonClicked, map.OnInventoryButtonClicked, map.OnRSSTheatreButtonClicked, map.OnPrisonClick, map.OnExpoClick })
+            public override void OnStateEnter(Animator _animator, AnimatorStateInfo _stateInfo, int _layerIndex)
             {
-                try { a(); } catch (Exception e) { Console.WriteLine("THROW " + e); }
-                Engine.RunFrames(30);
-                Dump(a.Method.Name);
-                var top = ScreenController.Instance.GetTop();
-                if (!(top is CityMapPanel)) top.Close();
-                Engine.RunFrames(5);
+                PlayerRewardsPanel.PlayerExperience.UpdateLevelUpText();
             }
+        }
+
+        private static T Field<T>(object _owner, string _name)
+        {
+            return (T)FindField(_owner, _name).GetValue(_owner);
+        }
+
+        private static void SetField(object _owner, string _name, object _value)
+        {
+            FindField(_owner, _name).SetValue(_owner, _value);
+        }
+
+        private static FieldInfo FindField(object _owner, string _name)
+        {
+            for (Type type = _owner.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(_name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (field != null)
+                {
+                    return field;
+                }
+            }
+            throw new MissingFieldException(_owner.GetType().Name, _name);
+        }
+
+        // What the server stand-in saved for the player.
+
+        private static JObject Server()
+        {
+            JObject state = JObject.Parse(File.ReadAllText(Path.Combine(Engine.DataFolder, "playfab.json")));
+            return (JObject)((JProperty)state["Players"].First).Value;
+        }
+
+        private static string[] Events(JObject _player)
+        {
+            return _player["Events"].Select(e => (string)e["Name"]).ToArray();
+        }
+
+        private static JObject ServerData(JObject _player, string _key)
+        {
+            return JObject.Parse((string)_player["Data"][_key]["Value"]);
+        }
+
+        private static Dictionary<string, JToken> ServerCharacters(JObject _player)
+        {
+            return ServerData(_player, "##CHARACTERS_0")["CharactersPart"].ToDictionary(c => (string)c["id"]);
         }
     }
 }

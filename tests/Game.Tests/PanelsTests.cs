@@ -40,7 +40,6 @@ namespace Game.Tests
         private static void EveryPanel()
         {
             StartOnTheMap();
-            PreparePrefabs();
             // A player with a name, whom the esport panel does not send to its introduction.
             Singleton<PlayerData>.Instance.AccountManager.DisplayName = "Player";
             PlayerDataModel data = Singleton<PlayerData>.Instance.DataModel;
@@ -104,21 +103,19 @@ namespace Game.Tests
         {
             StartOnTheMap();
             CityMapPanel map = ScreenController.Instance.GetExistPanel<CityMapPanel>();
-            ConfirmPopupPanel popup = MainController.ShowConfirmPopup("First", "One");
-            Assert.Same(popup, MainController.ShowConfirmPopup("Second", "Two"));
-            Assert.True(Shows(popup, "Second", "Two"));
-            Assert.Same(popup, ScreenController.Instance.GetTop());
-            Assert.True(map.IsShown);
-            popup.Close();
-            Assert.Null(ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>());
-
-            map.OnSettingsButtonClicked();
-            SettingsMenuPanel settings = ScreenController.Instance.GetExistPanel<SettingsMenuPanel>();
-            settings.Close();
             map.OnShopButtonClicked();
             ShopPanel shop = ScreenController.Instance.GetExistPanel<ShopPanel>();
             Assert.False(map.IsShown);
-            Assert.Null(ScreenController.Instance.GetExistPanel<SettingsMenuPanel>());
+            Assert.Same(map, ScreenController.Instance.GetExistPanel<CityMapPanel>());
+            ConfirmPopupPanel popup = ScreenController.Instance.Show<ConfirmPopupPanel>(true).Init("First", "One");
+            Assert.Same(popup, MainController.ShowConfirmPopup("Second", "Two"));
+            Assert.True(Shows(popup, "Second", "Two"));
+            Assert.Same(popup, ScreenController.Instance.GetTop());
+            Assert.True(shop.IsShown);
+            popup.Close();
+            Assert.Null(ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>());
+            Assert.Same(shop, ScreenController.Instance.GetTop());
+
             List<string> closed = new List<string>();
             shop.AddCloseActions(() => closed.Add("first"));
             shop.AddCloseActions(() =>
@@ -157,18 +154,19 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A profile past the main and side tutorials, on the map with the esport introduction
-        /// (which a player with no name gets) closed.
+        /// A profile past the main and side tutorials, on the map with what the start opened over it
+        /// (the daily reward, or the esport introduction that a player with no name gets) closed.
         /// </summary>
         private static void StartOnTheMap()
         {
+            PreparePrefabs();
             PlayerPrefs.SetInt("@@tutorial", 6);
             foreach (string key in new[] { "@@tutorialXp", "@@tutorialJobs", "@@tutorialStore", "@@tutorialStep2" })
             {
                 PlayerPrefs.SetInt(key, 1);
             }
             World.StartToMap();
-            ScreenController.Instance.GetExistPanel<TutorialPanel>()?.Close();
+            ScreenController.Instance.CloseAll();
             Engine.Tick();
             Assert.IsType<CityMapPanel>(ScreenController.Instance.GetTop());
         }
@@ -181,6 +179,7 @@ namespace Game.Tests
         {
             T panel = ScreenController.Instance.Show<T>();
             _init?.Invoke(panel);
+            // The introduction's first frame plays its video and loads the Main scene again.
             Engine.RunFrames(typeof(T) == typeof(IntroductionPanel) ? 0 : 2);
             Assert.Same(panel, ScreenController.Instance.GetTop());
             Assert.True(Shows(panel, _texts), typeof(T).Name + " shows " + string.Join(", ", _texts));
@@ -215,7 +214,8 @@ namespace Game.Tests
             AnimatorCondition hidden = new AnimatorCondition("isShown", AnimatorConditionMode.IfNot);
             Field<Animator>(Field<object>(Prefab<LevelUpPanel>(), "levelUpAnimator"), "animator").runtimeAnimatorController = new RuntimeAnimatorController()
                 .AddState("LU_idle_hide").AddState("LU_idle_show").AddTransition(null, "LU_idle_show", -1f, shown).AddTransition(null, "LU_idle_hide", -1f, hidden);
-            Carry<DailyRewardElementView>(Field<GameObject>(Prefab<DailyRewardPanel>(), "objectToClone"));
+            DailyRewardElementView day = Carry<DailyRewardElementView>(Field<GameObject>(Prefab<DailyRewardPanel>(), "objectToClone"));
+            Carry<SubInventoryElementView>(Field<GameObject>(Field<AwardView>(day, "awardView"), "objectToClone"));
             object arena = Field<object>(Field<object>(Prefab<CharacterInventoryPanel>(), "scrollRectExtentionArenaModel"), "elementPrefab");
             foreach (RectTransform point in Field<List<RectTransform>>(arena, "spawnPointsList"))
             {
@@ -233,10 +233,11 @@ namespace Game.Tests
             }
         }
 
-        private static void Carry<T>(GameObject _template) where T : Component
+        private static T Carry<T>(GameObject _template) where T : Component
         {
-            _template.AddComponent<T>();
+            T item = _template.AddComponent<T>();
             Engine.FillPlaceholders(_template);
+            return item;
         }
 
         private static T Prefab<T>() where T : BasePanel

@@ -263,6 +263,216 @@ namespace Game.Tests
             Assert.Empty(Engine.LoggedErrors);
         }
 
+        [Fact]
+        public void AccountPanelShowsTheFailureOfEverySignInThatIsRefused()
+        {
+            World.Run(AccountSignInsFail);
+        }
+
+        private static void AccountSignInsFail()
+        {
+            StartPastTutorial();
+            ScreenController.Instance.GetExistPanel<CityMapPanel>().OnSettingsButtonClicked();
+            ScreenController.Instance.GetExistPanel<SettingsMenuPanel>().OnClickAccountLogin();
+            AccountPanel account = ScreenController.Instance.GetExistPanel<AccountPanel>();
+            GoogleConnectManager google = Get<GoogleConnectManager>(account, "googleConnectManager");
+            Engine.RunFrames(2);
+            account.OnGoogleConnectButtonClick();
+            Assert.False(Get<UnityEngine.UI.Button>(account, "googleButton").interactable);
+            Assert.True(Engine.RunUntil(() => ScreenController.Instance.HasPanel<ConfirmPopupPanel>(), 600));
+            Assert.Equal(string.Format(LocalizationProvider.GetString(StringKey.ACCOUNT_CANT_LOAD), google.Name), Description(ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>()));
+            Assert.True(Get<UnityEngine.UI.Button>(account, "googleButton").interactable);
+            Assert.False(Singleton<PlayerData>.Instance.AccountManager.AccountLinkedWithGoogle());
+            google.Unlink();
+            Engine.RunFrames(2);
+            Assert.Equal(string.Format(LocalizationProvider.GetString(StringKey.ACCOUNT_FAIL_UNLINK), google.Name), Description(ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>()));
+            account.OnGameCenterConnectButtonClick();
+            Assert.Equal(string.Format(LocalizationProvider.GetString(StringKey.ACCOUNT_CANT_LOAD), LocalizationProvider.GetString(StringKey.GAME_CENTER)), Description(ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>()));
+            Get<GameCenterConnectManager>(account, "gameCenterConnectManager").LoadProgressFromAccount();
+            Assert.Equal(string.Format(LocalizationProvider.GetString(StringKey.ACCOUNT_FAIL_LOADED), LocalizationProvider.GetString(StringKey.GAME_CENTER)), Description(ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>()));
+            Assert.Equal(5, Data.Characters.Characters.Count);
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        [Fact]
+        public void VideoTheatreListsTheTitleDataVideosNewestFirstAndOpensOne()
+        {
+            World.Run(VideoTheatreOpens);
+        }
+
+        private static void VideoTheatreOpens()
+        {
+            StartPastTutorial();
+            CityMapPanel map = ScreenController.Instance.GetExistPanel<CityMapPanel>();
+            map.OnRSSTheatreButtonClicked();
+            Engine.RunFrames(3);
+            List<RSSVideoCard> cards = Get<List<RSSVideoCard>>(ScreenController.Instance.GetExistPanel<RSSPanel>(), "addedCards");
+            Assert.Equal(new[] { "Opening parcels: what is inside", "Squad tactics for beginners" }, cards.Select(_card => Get<TMPro.TextMeshProUGUI>(_card, "videoTitle").text));
+            cards[0].OnButtonClick();
+            Assert.Equal("https://www.youtube.com/watch?v=standin-video-2", Application.LastOpenedUrl);
+            Assert.Empty(Engine.LoggedErrors);
+            ScreenController.Instance.GetExistPanel<RSSPanel>().OnBackButtonClicked();
+            PlayFab.PlayFabStandIn.Offline = true;
+            map.OnRSSTheatreButtonClicked();
+            Engine.RunFrames(3);
+            Assert.Equal(LocalizationProvider.GetString(StringKey.ACCOUNT_FAIL_SYNC_SERVER), Description(ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>()));
+            ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>().OnOk();
+            Assert.False(ScreenController.Instance.HasPanel<RSSPanel>());
+        }
+
+        [Fact]
+        public void PauseSchedulesRemindersAndDynamicLinksAreLogged()
+        {
+            World.Run(PauseAndLinks);
+        }
+
+        [Fact]
+        public void ReplayRecordingFollowsTheGameUnlessTurnedOffInSettings()
+        {
+            World.Run(ReplayRecording);
+        }
+
+        /// <summary>
+        /// The reminders and the links show only in the game's log (the Android plugin is not here).
+        /// </summary>
+        private static void PauseAndLinks()
+        {
+            TextWriter console = Console.Out;
+            StringWriter log = new StringWriter();
+            Environment.SetEnvironmentVariable("GAME_LOG", "1");
+            Console.SetOut(log);
+            try
+            {
+                StartPastTutorial();
+                new GameObject("DynamicLinksHandler").AddComponent<DynamicLinksHandler>();
+                Data.Characters.Characters[0].DieInBattle();
+                Engine.Tick();
+                Firebase.DynamicLinks.DynamicLinks.ReceiveLink("https://game.example/invite?from=42");
+                Engine.SetApplicationPaused(true);
+                Engine.SetApplicationPaused(false);
+            }
+            finally
+            {
+                Console.SetOut(console);
+                Environment.SetEnvironmentVariable("GAME_LOG", null);
+            }
+            string text = log.ToString();
+            Assert.Contains("Received dynamic link https://game.example/invite?from=42", text);
+            Assert.InRange(Delay(text, "Retention"), 48 * 3600000L - 1000, 48 * 3600000L);
+            Assert.InRange(Delay(text, "DailyReward"), 23 * 3600000L, 24 * 3600000L);
+            Assert.InRange(Delay(text, "DeathTicket"), 1, Data.Characters.Characters[0].SettingsActorModel.DeathInSeconds * 1000L);
+            Assert.Contains("CancelAllNotifications", text.Substring(text.IndexOf("Add push notification:DeathTicket")));
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        /// <summary>
+        /// The delay in milliseconds of the reminder of _type that the log shows.
+        /// </summary>
+        private static long Delay(string _log, string _type)
+        {
+            return long.Parse(System.Text.RegularExpressions.Regex.Match(_log, "Add push notification:" + _type + " duration: (\\d+)").Groups[1].Value);
+        }
+
+        private static void ReplayRecording()
+        {
+            StartPastTutorial();
+            EveryplayWraper replay = EveryplayWraper.Instance;
+            Engine.RunFrames(2);
+            GameFlowManager.StartGame();
+            Engine.RunFrames(2);
+            Assert.True(Everyplay.IsRecording());
+            GameFlowManager.PauseGame();
+            Assert.True(Everyplay.IsPaused());
+            GameFlowManager.ContinueGame();
+            GameFlowManager.EndGame();
+            Engine.RunFrames(2);
+            Assert.False(Everyplay.IsRecording());
+            Assert.True(replay.IsReplayVideoReady);
+            GameSettingsData.Instance.EveryplayEnabled = false;
+            GameFlowManager.StartGame();
+            Assert.False(Everyplay.IsRecording());
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        [Fact]
+        public void DebugPanelAddsActorsAndXpAndResetsProgress()
+        {
+            World.Run(DebugPanelActs);
+        }
+
+        [Fact]
+        public void ActorRedactorsLoadEditAndSaveTheActorsFile()
+        {
+            World.Run(RedactorsSave);
+        }
+
+        private static void DebugPanelActs()
+        {
+            StartPastTutorial();
+            DebugPanel debug = ScreenController.Instance.Show<DebugPanel>(true);
+            debug.OnAddAllActorsButton();
+            Assert.Equal(Singleton<SettingsProvider>.Instance.Actors.ListOfActors.Select(_actor => _actor.ID).Distinct().Count(), Data.Characters.Characters.Count);
+            Assert.Equal(103, Data.Tickets.GetTicketsCount(TicketType.ESport_1));
+            UnityEngine.UI.Slider slider = Get<UnityEngine.UI.Slider>(debug, "slider");
+            slider.maxValue = 1000f;
+            slider.value = 40.7f;
+            debug.OnSliderValueChange();
+            Assert.Equal("add xp = 40", Get<UnityEngine.UI.Text>(debug, "xpButtonText").text);
+            int xp = Data.PlayerDataModelCommon.PlayerExperience.Experience;
+            debug.AddXp();
+            Assert.Equal(xp + 40, Data.PlayerDataModelCommon.PlayerExperience.Experience);
+            FontTestPanel fonts = ScreenController.Instance.Show<FontTestPanel>(true);
+            slider = Get<UnityEngine.UI.Slider>(fonts, "slider");
+            slider.maxValue = 100f;
+            slider.value = 31f;
+            fonts.OnChangeSliderValue();
+            Assert.All(Get<List<TMPro.TextMeshProUGUI>>(fonts, "fontList"), _text => Assert.Equal(31f, _text.fontSize));
+            Assert.Empty(Engine.LoggedErrors);
+            debug.OnResetProgress();
+            Assert.True(Engine.QuitRequested);
+            Assert.False(PlayerPrefs.HasKey("@@tutorial"));
+            Assert.DoesNotContain("@@tutorial", File.ReadAllText(Path.Combine(Engine.DataFolder, "playerprefs.json")));
+            Console.WriteLine("DBG " + File.ReadAllText(Path.Combine(Engine.DataFolder, "playerprefs.json")));
+        }
+
+        /// <summary>
+        /// The redactors read and write the project's own actors file under Application.dataPath
+        /// (here the build output) and list the atlases of its art folder; both are put back after.
+        /// </summary>
+        private static void RedactorsSave()
+        {
+            string file = Application.dataPath + "/Resources/Settings/Jsons/actors.json";
+            string art = Application.dataPath + "/Art";
+            string original = File.ReadAllText(file);
+            bool ownArt = !Directory.Exists(art);
+            Directory.CreateDirectory(art + "/Resources/Personages/Atlases");
+            File.WriteAllBytes(art + "/Resources/Personages/Atlases/body_9.png", new byte[0]);
+            try
+            {
+                ActorSettingsRedactor redactor = Tool<ActorSettingsRedactor>();
+                SettingsRecordItem death = Row<SettingsRecordItem>(redactor, "DeathInSeconds");
+                Get<TMPro.TMP_InputField>(death, "valueInput").text = "777";
+                death.OnValueEdited();
+                DropdownSettingsRecordItem body = Row<DropdownSettingsRecordItem>(redactor, "BodyAtlasId");
+                Get<UnityEngine.UI.Dropdown>(body, "dropdown").value = 0;
+                body.OnValueEdited();
+                redactor.OnButtonSave();
+                JToken saved = JObject.Parse(File.ReadAllText(file))["ListOfActors"].First(_actor => (string)_actor["ID"] == "AARAV_BARISTA" && (int)_actor["Level"] == 0);
+                Assert.Equal((777, "body_9"), ((int)saved["DeathInSeconds"], (string)saved["BodyAtlasId"]));
+                ActorLevelsSettingsRedactor levels = Tool<ActorLevelsSettingsRedactor>();
+                Assert.Equal("777", Get<TMPro.TMP_InputField>(Row<SettingsRecordItem>(levels, "DeathInSeconds"), "valueInput").text);
+                Assert.Empty(Engine.LoggedErrors);
+            }
+            finally
+            {
+                File.WriteAllText(file, original);
+                if (ownArt)
+                {
+                    Directory.Delete(art, true);
+                }
+            }
+        }
+
         // ---- helpers ----
 
         private static PlayerDataModel Data
@@ -371,6 +581,25 @@ namespace Game.Tests
         {
             Engine.RunFrames(3);
             return Get<List<LeaderboardItemModel>>(Get<ScrollRectExtentionLeaderboardModel>(_tab, "scrollRectExtentionLeaderboardModel"), "models");
+        }
+
+        /// <summary>
+        /// A dev tool as its own scene holds it: blank references, then its first frame.
+        /// </summary>
+        private static T Tool<T>() where T : Component
+        {
+            T tool = new GameObject(typeof(T).Name).AddComponent<T>();
+            Engine.FillPlaceholders(tool.gameObject);
+            Engine.Tick();
+            return tool;
+        }
+
+        /// <summary>
+        /// The first row of a redactor that edits _field.
+        /// </summary>
+        private static T Row<T>(Component _tool, string _field) where T : Component
+        {
+            return _tool.GetComponentsInChildren<T>().First(_row => Get<TMPro.TextMeshProUGUI>(_row, "fieldNameText").text == _field);
         }
 
         private static void ClaimReward()

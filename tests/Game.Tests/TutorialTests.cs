@@ -1,5 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using Scripts.Core.Types;
+using Scripts.Models.Player.Jobs;
+using Scripts.Tutorial;
+using Scripts.UI.Panels.EsportReward;
+using Scripts.UI.Panels.Jobs;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -7,65 +14,122 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The main tutorial and the side tutorials, driven by the player's taps on the tutorial overlay.
+    /// The main tutorial (its scripted battle included) and the side tutorials, played as a player
+    /// does: each frame the player taps what the tutorial overlay offers (its button, the target it
+    /// points at), swipes the way it draws, or answers the real panel the step waits on.
     /// </summary>
     public class TutorialTests
     {
+        private static readonly Type[] MainSteps = { typeof(TutorialStep1), typeof(TutorialStep2), typeof(TutorialStep3), typeof(TutorialStep4), typeof(TutorialStep5), typeof(TutorialStep6) };
+
+        private static PlayerDataModel Data => Singleton<PlayerData>.Instance.DataModel;
+
         [Fact]
-        public void Explore()
+        public void ANewPlayerIsLedThroughTheMainTutorialAndItsBattleOnlyOnce()
         {
-            World.Run(ExploreBody);
+            string folder = World.NewDataFolder();
+            World.Run(MainTutorial, folder);
+            World.Run(NoMainTutorialOnTheNextStart, folder);
         }
 
-        private static void ExploreBody()
+        [Fact]
+        public void EachSideTutorialStartsWhenItsConditionHoldsAndIsNotShownAgain()
+        {
+            string folder = World.NewDataFolder();
+            World.Run(SideTutorials, folder);
+            World.Run(NoTutorialOnTheNextStart, folder);
+        }
+
+        private static void MainTutorial()
         {
             World.StartToMap();
-            BuildPrefabs();
-            Console.WriteLine(string.Join("\n", Engine.LoggedErrors)); Console.WriteLine("XPVIEW " + (Scripts.UI.Rewards.PlayerRewardsPanel.PlayerExperience == null) + " " + UnityEngine.Object.FindObjectOfType<Scripts.UI.Rewards.PlayerRewardsPanel>());
-            Play(() => false, 3000);
-            Console.WriteLine(string.Join("\n", Engine.LoggedErrors));
+            PreparePrefabs();
+            List<int> saved = new List<int>();
+            TutorialManager.TutorialStepCompleteEvent += () => saved.Add(PlayerPrefs.GetInt("@@tutorial", 0));
+            bool? survived = null;
+            GameManager.OnGameFinished += () => survived = !GameManager.Instance.GameMode.MainSnake.IsDead;
+
+            Assert.True(Play(() => PlayerPrefs.GetInt("tutorial_completed", 0) == 1, 3000));
+            Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, saved.Distinct());
+            Assert.True(survived);
+            Assert.True(Data.Characters.HasCharacterById("SCIENTIST"));
+            Assert.False(Data.Characters.GetCharacterById("AARAV_BARISTA").IsDead());
+            Assert.True(Data.Characters.HasCharacterMoreThanLevel1());
+            Assert.Equal(new[] { "CONTAINER_TUTORIAL_MAYORGIFT1", "CONTAINER_TUTORIAL_MAYORGIFT2", "CONTAINER_TUTORIAL_MAYORGIFT3" },
+                Data.Parcels.Parcels.Select(_parcel => _parcel.ContainerName).Where(_name => _name.StartsWith("CONTAINER_TUTORIAL")));
+            Assert.IsType<RollPanel>(ScreenController.Instance.GetTop());
+            Assert.Empty(Engine.LoggedErrors);
         }
 
-        [Fact]
-        public void ExploreSide()
+        private static void NoMainTutorialOnTheNextStart()
         {
-            World.Run(ExploreSideBody);
+            World.StartToMap();
+            Assert.Equal(6, PlayerPrefs.GetInt("@@tutorial", 0));
+            Assert.DoesNotContain(TutorialManager.Step?.GetType(), MainSteps);
         }
-
-        private static void ExploreSideBody()
-        {
-            PlayerPrefs.SetInt("@@tutorial", 6);
-            Host.Scenes.Register();
-            UnityEngine.SceneManagement.SceneManager.LoadScene(Host.Scenes.Boot);
-            for (int f = 0; f < 400; f++)
-            {
-                Engine.Tick();
-                if (ScreenController.Instance == null) continue;
-                string now = string.Join(",", System.Linq.Enumerable.Select(ScreenController.Instance.GetComponentsInChildren<BasePanel>(true), _p => _p.GetType().Name)) + " step " + TutorialManager.Step;
-                if (now != last) { Console.WriteLine("BOOT " + f + " " + now); last = now; }
-            }
-            BuildPrefabs();
-            Play(() => !string.IsNullOrEmpty(Singleton<PlayerData>.Instance.AccountManager.DisplayName), 600);
-            Engine.RunFrames(5);
-            ESportTabElement tab = ScreenController.Instance.GetExistPanel<ESportPanelNew>().SelectedESportTab;
-            var data = Singleton<PlayerData>.Instance.DataModel;
-            Console.WriteLine("tickets " + data.Tickets.GetTicketsCount(TicketType.ESport_1) + " state " + tab.State + " coins " + data.Cash.Coins + " gems " + data.Cash.Gems);
-            for (int slot = 0; slot < 4; slot++)
-            {
-                tab.OnChangeSquadMember(slot);
-                ScrollRectExtentionActorModel cards = Get<ScrollRectExtentionActorModel>(ScreenController.Instance.GetExistPanel<ActorSelectPanel>(), "scrollRectExtentionActorModel");
-                System.Linq.Enumerable.First(cards.UIElementList, _card => Get<CharacterCardItemModel>(_card, "characterCardItemModel") != null).OnSelectCardClick();
-            }
-            Play(() => false, 5000);
-            Console.WriteLine("name " + Singleton<PlayerData>.Instance.AccountManager.DisplayName + " coins " + data.Cash.Coins + " gems " + data.Cash.Gems + " step2 " + PlayerPrefs.GetInt("@@tutorialStep2", 0)
-                + " tickets " + data.Tickets.GetTicketsCount(TicketType.ESport_1) + " parcels " + string.Join(",", System.Linq.Enumerable.Select(data.Parcels.Parcels, _p => _p.ContainerName + _p.count)));
-            Console.WriteLine(string.Join("\n", Engine.LoggedErrors));
-        }
-
-        private static string last;
 
         /// <summary>
-        /// Runs frames as a player would, tapping what the tutorial points at, until _done or _maxFrames.
+        /// A player past the main tutorial with no team name: esports 1 and 2 at once, then the xp,
+        /// jobs and store tutorials as a level-up, a finished job and a short wallet come, each
+        /// started when the map shows again.
+        /// </summary>
+        private static void SideTutorials()
+        {
+            PlayerPrefs.SetInt("@@tutorial", 6);
+            World.StartToMap();
+            PreparePrefabs();
+            Assert.IsType<TutorialStepEsport>(TutorialManager.Step);
+            Assert.True(Play(() => Singleton<PlayerData>.Instance.AccountManager.DisplayName == "Tester", 600));
+            ESportPanelNew esports = ScreenController.Instance.GetExistPanel<ESportPanelNew>();
+            for (int slot = 0; slot < 4; slot++)
+            {
+                esports.SelectedESportTab.OnChangeSquadMember(slot);
+                ScrollRectExtentionActorModel cards = Get<ScrollRectExtentionActorModel>(ScreenController.Instance.GetExistPanel<ActorSelectPanel>(), "scrollRectExtentionActorModel");
+                cards.UIElementList.First(_card => Get<CharacterCardItemModel>(_card, "characterCardItemModel") != null).OnSelectCardClick();
+            }
+            Assert.IsType<TutorialStepEsport2>(TutorialManager.Step);
+            Cash cash = Data.Cash;
+            int tickets = Data.Tickets.GetTicketsCount(TicketType.ESport_1);
+            Assert.True(Play(() => ScreenController.Instance.GetTop() is ESportRewardPanel, 600));
+            Assert.Equal((1, "Completed"), (PlayerPrefs.GetInt("@@tutorialStep2", 0), PlayerPrefs.GetString("@@tutorialStep2Current")));
+            Assert.Equal((cash.Coins + 135, cash.Gems + 6, tickets + 1), (Data.Cash.Coins, Data.Cash.Gems, Data.Tickets.GetTicketsCount(TicketType.ESport_1)));
+            Assert.Contains(Data.Parcels.Parcels, _parcel => _parcel.ContainerName == "CONTAINER_1");
+            ((ESportRewardPanel)ScreenController.Instance.GetTop()).OnCollectButton();
+            Assert.True(Play(() => ScreenController.Instance.GetTop() == esports, 600));
+
+            Data.AddXp(150, AddRewardReason.EndBattle);
+            esports.OnClickBackButton();
+            Assert.IsType<TutorialStepXp>(TutorialManager.Step);
+            Assert.True(Play(() => ScreenController.Instance.GetTop() is CityMapPanel, 600));
+            Assert.Equal(1, PlayerPrefs.GetInt("@@tutorialXp", 0));
+            // No finished job and a full wallet: neither the jobs nor the store tutorial followed.
+            Assert.IsType<TutorialStepXp>(TutorialManager.Step);
+
+            ActiveJobModel job = Data.Jobs.ActiveJobs[0];
+            job.AddProgress(job.ObjectiveValue);
+            ScreenController.Instance.GetExistPanel<CityMapPanel>().OnESportButtonClicked();
+            ScreenController.Instance.GetExistPanel<ESportPanelNew>().OnClickBackButton();
+            Assert.IsType<TutorialStepJobs>(TutorialManager.Step);
+            Assert.True(Play(() => PlayerPrefs.GetInt("@@tutorialJobs", 0) == 1, 600));
+            Assert.DoesNotContain(job, Data.Jobs.ActiveJobs);
+
+            Data.RemoveCash(new Cash(Data.Cash.Coins - 20, 0));
+            ScreenController.Instance.GetExistPanel<JobsPanel>().OnCloseButton();
+            Assert.IsType<TutorialStepStore>(TutorialManager.Step);
+            Assert.Equal(1, PlayerPrefs.GetInt("@@tutorialStore", 0));
+            Assert.True(Play(() => ScreenController.Instance.GetTop() is CityMapPanel, 600));
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        private static void NoTutorialOnTheNextStart()
+        {
+            World.StartToMap();
+            Assert.Null(TutorialManager.Step);
+            Assert.IsType<CityMapPanel>(ScreenController.Instance.GetTop());
+        }
+
+        /// <summary>
+        /// Runs frames until _done, each frame doing what a player does with what is on top.
         /// </summary>
         private static bool Play(Func<bool> _done, int _maxFrames)
         {
@@ -73,47 +137,55 @@ namespace Game.Tests
             {
                 Engine.Tick();
                 BasePanel top = ScreenController.Instance.GetTop();
-                string now = (TutorialManager.Step == null ? "-" : TutorialManager.Step.GetType().Name) + " top=" + (top == null ? "-" : top.GetType().Name)
-                    + " idx=" + PlayerPrefs.GetInt("@@tutorial", 0) + " panels=" + ScreenController.Instance.transform.childCount;
-                if (now != last)
+                InputPopupPanel input = ScreenController.Instance.GetExistPanel<InputPopupPanel>();
+                if (top is TutorialPanel tutorial && (Shown(tutorial, "continueButton") || Shown(tutorial, "pointer")))
                 {
-                    Console.WriteLine(i + ": " + now);
-                    last = now;
+                    tutorial.OnTutorialButtonClick();
                 }
-                Tap(top);
+                else if (top is TutorialPanel && Shown(top, "gesture"))
+                {
+                    Swipe(top.transform.Find("gesture").localRotation.eulerAngles.z * Mathf.Deg2Rad);
+                }
+                else if (top is ActorDublicatePanel dublicates)
+                {
+                    dublicates.OnCloseClick();
+                }
+                else if (input != null)
+                {
+                    Get<TMP_InputField>(input, "inputFiled").text = "Tester";
+                    input.OnOk();
+                }
             }
             return _done();
         }
 
-        private static void Tap(BasePanel _top)
+        private static bool Shown(BasePanel _panel, string _part)
         {
-            InputPopupPanel input = ScreenController.Instance.GetExistPanel<InputPopupPanel>();
-            if (_top is TutorialPanel panel && (Shown(panel, "continueButton") || Shown(panel, "pointer")))
-            {
-                panel.OnTutorialButtonClick();
-            }
-            else if (_top is ActorDublicatePanel dublicates)
-            {
-                dublicates.OnCloseClick();
-            }
-            else if (input != null)
-            {
-                input.transform.Find("inputFiled").GetComponent<TMP_InputField>().text = "Tester";
-                input.OnOk();
-            }
+            Transform part = _panel.transform.Find(_part);
+            return part != null && part.gameObject.activeInHierarchy;
+        }
+
+        private static void Swipe(float _angle)
+        {
+            Vector2 from = new Vector2(Screen.width / 2, Screen.height / 2);
+            Input.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
+            Engine.Tick();
+            Input.SetTouches(new Touch { position = from + new Vector2(Mathf.Cos(_angle), Mathf.Sin(_angle)) * 200, phase = TouchPhase.Ended });
+            Engine.Tick();
+            Input.SetTouches();
         }
 
         /// <summary>
         /// What the panel prefabs hold beyond blank references: the inventory arena's spawn points
-        /// carry their platform.
+        /// carry their platform, the esport tabs their tournament (unlocked), the esport result one
+        /// item a round whose reward template is a reward view.
         /// </summary>
-        private static void BuildPrefabs()
+        private static void PreparePrefabs()
         {
             InventoryArenaView arena = Get<InventoryArenaView>(Get<ScrollRectExtentionArenaModel>(Prefab<CharacterInventoryPanel>(), "scrollRectExtentionArenaModel"), "elementPrefab");
-            foreach (RectTransform point in Get<System.Collections.Generic.List<RectTransform>>(arena, "spawnPointsList"))
+            foreach (RectTransform point in Get<List<RectTransform>>(arena, "spawnPointsList"))
             {
-                point.gameObject.AddComponent<ArenaSelectedPlatform>();
-                Engine.FillPlaceholders(point.gameObject);
+                Carry<ArenaSelectedPlatform>(point.gameObject);
             }
             ESportPanelNew esports = Prefab<ESportPanelNew>();
             for (int i = 0; i < 4; i++)
@@ -121,18 +193,22 @@ namespace Game.Tests
                 Set(Get<ESportTabElement>(esports, "eSportTab_" + i), "tournamentID", "ESport_" + (i + 1));
                 Get<GameObject>(Get<TabButton>(esports, (i == 0 ? "e" : "E") + "SportTabButton_" + i), "lockImage").SetActive(false);
             }
-            Scripts.UI.Panels.EsportReward.ESportRewardPanel reward = Prefab<Scripts.UI.Panels.EsportReward.ESportRewardPanel>();
+            ESportRewardPanel reward = Prefab<ESportRewardPanel>();
             foreach (string rounds in new[] { "horizontalEsportItems", "verticalEsportItems" })
             {
-                var items = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Take(Get<Scripts.UI.Panels.EsportReward.EsportRewardItem[]>(reward, rounds), 5));
+                EsportRewardItem[] items = Get<EsportRewardItem[]>(reward, rounds).Take(5).ToArray();
                 Set(reward, rounds, items);
-                foreach (var item in items)
+                foreach (EsportRewardItem item in items)
                 {
-                    GameObject box = Get<GameObject>(Get<Scripts.UI.Panels.EsportReward.EsportRewardBox>(item, "rewardBox"), "prefab");
-                    box.AddComponent<Scripts.UI.Panels.EsportReward.EsportRewardBoxItem>();
-                    Engine.FillPlaceholders(box);
+                    Carry<EsportRewardBoxItem>(Get<GameObject>(Get<EsportRewardBox>(item, "rewardBox"), "prefab"));
                 }
             }
+        }
+
+        private static void Carry<T>(GameObject _template) where T : Component
+        {
+            _template.AddComponent<T>();
+            Engine.FillPlaceholders(_template);
         }
 
         private static T Prefab<T>() where T : BasePanel
@@ -142,35 +218,17 @@ namespace Game.Tests
 
         private static T Get<T>(object _target, string _field)
         {
-            for (Type type = _target.GetType(); type != null; type = type.BaseType)
-            {
-                System.Reflection.FieldInfo field = type.GetField(_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-                if (field != null)
-                {
-                    return (T)field.GetValue(_target);
-                }
-            }
-            throw new MissingFieldException(_field);
+            return (T)FieldOf(_target.GetType(), _field).GetValue(_target);
         }
 
         private static void Set(object _target, string _field, object _value)
         {
-            for (Type type = _target.GetType(); type != null; type = type.BaseType)
-            {
-                System.Reflection.FieldInfo field = type.GetField(_field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-                if (field != null)
-                {
-                    field.SetValue(_target, _value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(_field);
+            FieldOf(_target.GetType(), _field).SetValue(_target, _value);
         }
 
-        private static bool Shown(BasePanel _panel, string _child)
+        private static FieldInfo FieldOf(Type _type, string _field)
         {
-            Transform child = _panel.transform.Find(_child);
-            return child != null && child.gameObject.activeInHierarchy;
+            return _type.GetField(_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) ?? FieldOf(_type.BaseType, _field);
         }
     }
 }
