@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Scripts.UI.Panels.EsportReward;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -123,8 +124,8 @@ namespace Host
         }
 
         /// <summary>
-        /// What the battle's prefabs hold beyond blank placeholders: trigger sizes, loot amounts and
-        /// the type of a template that a plain GameObject field holds.
+        /// What the prefabs hold beyond blank placeholders: trigger sizes, loot amounts, the type of
+        /// a template that a plain GameObject field holds, and how many items a list holds.
         /// </summary>
         private static void BuildPrefabs()
         {
@@ -141,8 +142,34 @@ namespace Host
             }
             // The battle panel's effect icon template is an icon view.
             GameObject effect = Get<GameObject>(Get<EffectsGridView>(Resources.Load<BattlePanel>("Panels/BattlePanel"), "effectsGrid"), "effectElement");
-            effect.AddComponent<EffectElementView>();
-            Engine.FillPlaceholders(effect);
+            Carry<EffectElementView>(effect);
+            // The daily reward's day template and its award rows, the arena's spawn platforms, and
+            // the esport result's one item a round, each with its reward box template.
+            DailyRewardElementView day = Carry<DailyRewardElementView>(Get<GameObject>(Resources.Load<DailyRewardPanel>("Panels/DailyRewardPanel"), "objectToClone"));
+            Carry<SubInventoryElementView>(Get<GameObject>(Get<AwardView>(day, "awardView"), "objectToClone"));
+            object arena = Get<object>(Get<object>(Resources.Load<CharacterInventoryPanel>("Panels/CharacterInventoryPanel"), "scrollRectExtentionArenaModel"), "elementPrefab");
+            foreach (RectTransform point in Get<List<RectTransform>>(arena, "spawnPointsList"))
+            {
+                Carry<ArenaSelectedPlatform>(point.gameObject);
+            }
+            ESportRewardPanel reward = Resources.Load<ESportRewardPanel>("Panels/ESportRewardPanel");
+            foreach (string rounds in new[] { "horizontalEsportItems", "verticalEsportItems" })
+            {
+                EsportRewardItem[] items = new EsportRewardItem[5];
+                Array.Copy(Get<EsportRewardItem[]>(reward, rounds), items, 5);
+                Set(reward, rounds, items);
+                foreach (EsportRewardItem item in items)
+                {
+                    Carry<EsportRewardBoxItem>(Get<GameObject>(Get<object>(item, "rewardBox"), "prefab"));
+                }
+            }
+        }
+
+        private static T Carry<T>(GameObject _template) where T : Component
+        {
+            T item = _template.AddComponent<T>();
+            Engine.FillPlaceholders(_template);
+            return item;
         }
 
         private static T Child<T>(string _name, Transform _parent) where T : Component

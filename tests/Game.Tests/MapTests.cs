@@ -69,7 +69,6 @@ namespace Game.Tests
         private static void MapButtons()
         {
             CityMapPanel map = ToMap();
-            CompleteInventoryPrefab();
             foreach (string level in Host.Scenes.LevelNames)
             {
                 Opens<RollPanel>(() => map.OnSelectSquadButtonClicked(level));
@@ -130,7 +129,6 @@ namespace Game.Tests
         private static void Characters()
         {
             CityMapPanel map = ToMap();
-            CompleteInventoryPrefab();
             PlayerDataModel data = Singleton<PlayerData>.Instance.DataModel;
             CharacterModel barista = data.Characters.GetCharacterById("AARAV_BARISTA");
             // A second card of the barista, as a parcel grants it.
@@ -295,7 +293,6 @@ namespace Game.Tests
         private static void DailyRewards()
         {
             CityMapPanel map = ToMap();
-            CompleteDailyRewardPrefab();
             PlayerDataModel data = Singleton<PlayerData>.Instance.DataModel;
             // The last reward was taken yesterday by the server's clock.
             data.DailyRewardModel.LastRewardDate = DateTime.UtcNow.AddDays(-1);
@@ -325,7 +322,6 @@ namespace Game.Tests
         {
             AddBuildingsToMapPrefab();
             CityMapPanel map = ToMap();
-            CompleteDailyRewardPrefab();
             AddLevelUpControllers();
             PlayerDataModel data = Singleton<PlayerData>.Instance.DataModel;
             // Settings of a title whose jobs building opens at level 2 and whose first daily
@@ -438,35 +434,6 @@ namespace Game.Tests
         private static T Prefab<T>() where T : BasePanel
         {
             return Resources.Load<T>("Panels/" + typeof(T).Name);
-        }
-
-        /// <summary>The component that the code takes from a GameObject field (e.g. a template it clones).</summary>
-        private static T Holding<T>(GameObject _go) where T : Component
-        {
-            T component = _go.GetComponent<T>();
-            if (component == null)
-            {
-                component = _go.AddComponent<T>();
-                Engine.FillPlaceholders(_go);
-            }
-            return component;
-        }
-
-        /// <summary>Each spawn point of a collection's arena carries its platform.</summary>
-        private static void CompleteInventoryPrefab()
-        {
-            object arenas = Field<ScrollRectExtentionArenaModel>(Prefab<CharacterInventoryPanel>(), "scrollRectExtentionArenaModel");
-            foreach (RectTransform point in Field<List<RectTransform>>(Field<InventoryArenaView>(arenas, "elementPrefab"), "spawnPointsList"))
-            {
-                Holding<ArenaSelectedPlatform>(point.gameObject);
-            }
-        }
-
-        /// <summary>A day's template is a DailyRewardElementView, whose award rows are wallet elements.</summary>
-        private static void CompleteDailyRewardPrefab()
-        {
-            DailyRewardElementView day = Holding<DailyRewardElementView>(Field<GameObject>(Prefab<DailyRewardPanel>(), "objectToClone"));
-            Holding<SubInventoryElementView>(Field<GameObject>(Field<AwardView>(day, "awardView"), "objectToClone"));
         }
 
         /// <summary>The map's buildings that a level restriction can lock, each with its lock.</summary>

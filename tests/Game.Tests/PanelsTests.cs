@@ -204,9 +204,8 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// What the prefab files hold and a blank placeholder lacks: template objects carry their
-        /// item view, the arena's spawn points their platform, the esport result one item a round,
-        /// the level-up animator its shown and hidden states.
+        /// What the prefab files hold and a blank placeholder lacks: the level-up animator's shown
+        /// and hidden states.
         /// </summary>
         private static void PreparePrefabs()
         {
@@ -214,30 +213,6 @@ namespace Game.Tests
             AnimatorCondition hidden = new AnimatorCondition("isShown", AnimatorConditionMode.IfNot);
             Field<Animator>(Field<object>(Prefab<LevelUpPanel>(), "levelUpAnimator"), "animator").runtimeAnimatorController = new RuntimeAnimatorController()
                 .AddState("LU_idle_hide").AddState("LU_idle_show").AddTransition(null, "LU_idle_show", -1f, shown).AddTransition(null, "LU_idle_hide", -1f, hidden);
-            DailyRewardElementView day = Carry<DailyRewardElementView>(Field<GameObject>(Prefab<DailyRewardPanel>(), "objectToClone"));
-            Carry<SubInventoryElementView>(Field<GameObject>(Field<AwardView>(day, "awardView"), "objectToClone"));
-            object arena = Field<object>(Field<object>(Prefab<CharacterInventoryPanel>(), "scrollRectExtentionArenaModel"), "elementPrefab");
-            foreach (RectTransform point in Field<List<RectTransform>>(arena, "spawnPointsList"))
-            {
-                Carry<ArenaSelectedPlatform>(point.gameObject);
-            }
-            ESportRewardPanel reward = Prefab<ESportRewardPanel>();
-            foreach (string rounds in new[] { "horizontalEsportItems", "verticalEsportItems" })
-            {
-                EsportRewardItem[] items = Field<EsportRewardItem[]>(reward, rounds).Take(5).ToArray();
-                FieldOf(reward.GetType(), rounds).SetValue(reward, items);
-                foreach (EsportRewardItem item in items)
-                {
-                    Carry<EsportRewardBoxItem>(Field<GameObject>(Field<object>(item, "rewardBox"), "prefab"));
-                }
-            }
-        }
-
-        private static T Carry<T>(GameObject _template) where T : Component
-        {
-            T item = _template.AddComponent<T>();
-            Engine.FillPlaceholders(_template);
-            return item;
         }
 
         private static T Prefab<T>() where T : BasePanel

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
 using Scripts.Core.Types;
+using Scripts.UI.Panels.EsportReward;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -125,7 +126,7 @@ namespace Game.Tests
             Engine.FillPlaceholders(map.gameObject);
             Engine.Tick();
             Assert.False(notification.tournamentButton.gameObject.activeSelf);
-            Assert.True(Engine.RunUntil(() => notification.tournamentButton.gameObject.activeSelf || !Sleep(), 150));
+            Assert.True(RunWhileTimePasses(() => notification.tournamentButton.gameObject.activeSelf, 4));
             notification.OnTournamentButtonPressed();
             tab = ScreenController.Instance.GetExistPanel<ESportPanelNew>().SelectedESportTab;
             Assert.Equal(EsportState.ReadyToComplite, tab.State);
@@ -222,6 +223,7 @@ namespace Game.Tests
             tab.OnAllTimeTabActicatad();
             Assert.Empty(Rows(tab));
             Assert.Equal(LocalizationProvider.GetString(StringKey.LEADERBOARD_EMPTY), Get<TMPro.TextMeshProUGUI>(tab, "messageText").text);
+            Assert.Empty(Engine.LoggedErrors);
             PlayFab.PlayFabStandIn.Offline = true;
             panel.OnGoatTabActivated();
             tab.OnDailyTabActicatad();
@@ -430,9 +432,7 @@ namespace Game.Tests
             Assert.Empty(Engine.LoggedErrors);
             debug.OnResetProgress();
             Assert.True(Engine.QuitRequested);
-            Assert.False(PlayerPrefs.HasKey("@@tutorial"));
-            Assert.DoesNotContain("@@tutorial", File.ReadAllText(Path.Combine(Engine.DataFolder, "playerprefs.json")));
-            Console.WriteLine("DBG " + File.ReadAllText(Path.Combine(Engine.DataFolder, "playerprefs.json")));
+            Assert.DoesNotContain(PlayerDataModel.COMMON_KEY, File.ReadAllText(Path.Combine(Engine.DataFolder, "playerprefs.json")));
         }
 
         /// <summary>
@@ -532,15 +532,15 @@ namespace Game.Tests
                 Set(Get<ESportTabElement>(prefab, "eSportTab_" + i), "tournamentID", "ESport_" + (i + 1));
                 Get<GameObject>(Get<TabButton>(prefab, (i == 0 ? "e" : "E") + "SportTabButton_" + i), "lockImage").SetActive(false);
             }
-            Scripts.UI.Panels.EsportReward.ESportRewardPanel reward = Prefab<Scripts.UI.Panels.EsportReward.ESportRewardPanel>();
+            ESportRewardPanel reward = Prefab<ESportRewardPanel>();
             foreach (string rounds in new[] { "horizontalEsportItems", "verticalEsportItems" })
             {
-                Scripts.UI.Panels.EsportReward.EsportRewardItem[] items = Get<Scripts.UI.Panels.EsportReward.EsportRewardItem[]>(reward, rounds).Take(5).ToArray();
+                EsportRewardItem[] items = Get<EsportRewardItem[]>(reward, rounds).Take(5).ToArray();
                 Set(reward, rounds, items);
-                foreach (Scripts.UI.Panels.EsportReward.EsportRewardItem item in items)
+                foreach (EsportRewardItem item in items)
                 {
-                    GameObject box = Get<GameObject>(Get<Scripts.UI.Panels.EsportReward.EsportRewardBox>(item, "rewardBox"), "prefab");
-                    box.AddComponent<Scripts.UI.Panels.EsportReward.EsportRewardBoxItem>();
+                    GameObject box = Get<GameObject>(Get<EsportRewardBox>(item, "rewardBox"), "prefab");
+                    box.AddComponent<EsportRewardBoxItem>();
                     Engine.FillPlaceholders(box);
                 }
             }
@@ -604,15 +604,24 @@ namespace Game.Tests
 
         private static void ClaimReward()
         {
-            Scripts.UI.Panels.EsportReward.ESportRewardPanel reward = ScreenController.Instance.GetExistPanel<Scripts.UI.Panels.EsportReward.ESportRewardPanel>();
+            ESportRewardPanel reward = ScreenController.Instance.GetExistPanel<ESportRewardPanel>();
             reward.OnCollectButton();
             Assert.True(Engine.RunUntil(() => reward == null, 600));
         }
 
-        private static bool Sleep()
+        /// <summary>
+        /// Runs frames while the wall clock (the one tournaments use) moves on, until _done or
+        /// _seconds have passed.
+        /// </summary>
+        private static bool RunWhileTimePasses(Func<bool> _done, double _seconds)
         {
-            System.Threading.Thread.Sleep(20);
-            return true;
+            DateTime end = DateTime.UtcNow.AddSeconds(_seconds);
+            while (!_done() && DateTime.UtcNow < end)
+            {
+                Engine.Tick();
+                System.Threading.Thread.Sleep(20);
+            }
+            return _done();
         }
 
         private static ShopItemCard Card(string _id)

@@ -176,44 +176,17 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// What the panel prefabs hold beyond blank references: the inventory arena's spawn points
-        /// carry their platform, the esport tabs their tournament (unlocked), the esport result one
-        /// item a round whose reward template is a reward view.
+        /// What the esport panel prefab holds beyond blank references: each tab its tournament,
+        /// unlocked.
         /// </summary>
         private static void PreparePrefabs()
         {
-            InventoryArenaView arena = Get<InventoryArenaView>(Get<ScrollRectExtentionArenaModel>(Prefab<CharacterInventoryPanel>(), "scrollRectExtentionArenaModel"), "elementPrefab");
-            foreach (RectTransform point in Get<List<RectTransform>>(arena, "spawnPointsList"))
-            {
-                Carry<ArenaSelectedPlatform>(point.gameObject);
-            }
-            ESportPanelNew esports = Prefab<ESportPanelNew>();
+            ESportPanelNew esports = Resources.Load<ESportPanelNew>("Panels/ESportPanelNew");
             for (int i = 0; i < 4; i++)
             {
                 Set(Get<ESportTabElement>(esports, "eSportTab_" + i), "tournamentID", "ESport_" + (i + 1));
                 Get<GameObject>(Get<TabButton>(esports, (i == 0 ? "e" : "E") + "SportTabButton_" + i), "lockImage").SetActive(false);
             }
-            ESportRewardPanel reward = Prefab<ESportRewardPanel>();
-            foreach (string rounds in new[] { "horizontalEsportItems", "verticalEsportItems" })
-            {
-                EsportRewardItem[] items = Get<EsportRewardItem[]>(reward, rounds).Take(5).ToArray();
-                Set(reward, rounds, items);
-                foreach (EsportRewardItem item in items)
-                {
-                    Carry<EsportRewardBoxItem>(Get<GameObject>(Get<EsportRewardBox>(item, "rewardBox"), "prefab"));
-                }
-            }
-        }
-
-        private static void Carry<T>(GameObject _template) where T : Component
-        {
-            _template.AddComponent<T>();
-            Engine.FillPlaceholders(_template);
-        }
-
-        private static T Prefab<T>() where T : BasePanel
-        {
-            return Resources.Load<T>("Panels/" + typeof(T).Name);
         }
 
         private static T Get<T>(object _target, string _field)
