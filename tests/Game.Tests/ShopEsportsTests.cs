@@ -532,18 +532,6 @@ namespace Game.Tests
                 Set(Get<ESportTabElement>(prefab, "eSportTab_" + i), "tournamentID", "ESport_" + (i + 1));
                 Get<GameObject>(Get<TabButton>(prefab, (i == 0 ? "e" : "E") + "SportTabButton_" + i), "lockImage").SetActive(false);
             }
-            ESportRewardPanel reward = Prefab<ESportRewardPanel>();
-            foreach (string rounds in new[] { "horizontalEsportItems", "verticalEsportItems" })
-            {
-                EsportRewardItem[] items = Get<EsportRewardItem[]>(reward, rounds).Take(5).ToArray();
-                Set(reward, rounds, items);
-                foreach (EsportRewardItem item in items)
-                {
-                    GameObject box = Get<GameObject>(Get<EsportRewardBox>(item, "rewardBox"), "prefab");
-                    box.AddComponent<EsportRewardBoxItem>();
-                    Engine.FillPlaceholders(box);
-                }
-            }
             ScreenController.Instance.GetExistPanel<CityMapPanel>().OnESportButtonClicked();
             EnterName("Rival One");
             CloseTutorial();
