@@ -196,12 +196,12 @@ namespace Host
         }
 
         /// <summary>A private serialized field, as the scene or prefab file sets it.</summary>
-        private static void Set(object _target, string _field, object _value)
+        public static void Set(object _target, string _field, object _value)
         {
             Field(_target, _field).SetValue(_target, _value);
         }
 
-        private static T Get<T>(object _target, string _field)
+        public static T Get<T>(object _target, string _field)
         {
             return (T)Field(_target, _field).GetValue(_target);
         }

@@ -7,6 +7,7 @@ using Scripts.UI.Panels.PayToContinue;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Host.Scenes;
 
 namespace Game.Tests
 {
@@ -223,12 +224,7 @@ namespace Game.Tests
         /// </summary>
         private static GameManager ToBattle(GameObjective _objective)
         {
-            PlayerPrefs.SetInt("@@tutorial", 6);
-            foreach (string key in new[] { "@@tutorialXp", "@@tutorialJobs", "@@tutorialStore", "@@tutorialStep2" })
-            {
-                PlayerPrefs.SetInt(key, 1);
-            }
-            World.StartToMap();
+            World.StartPastTutorial();
             ScreenController.Instance.GetExistPanel<TutorialPanel>()?.Close();
             InventoryManager.GetCurrentRollDataForLevel("Office").GameObjective = (int)_objective;
             DifficultySetup difficulty = new LevelRollModel(0, (int)_objective, 0).DifficultySettings;
@@ -317,11 +313,6 @@ namespace Game.Tests
         {
             return _dir == InputMovementDirection.Up ? Vector2.up : _dir == InputMovementDirection.Down ? Vector2.down
                 : _dir == InputMovementDirection.Left ? Vector2.left : Vector2.right;
-        }
-
-        private static T Get<T>(object _target, string _field)
-        {
-            return (T)_target.GetType().GetField(_field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(_target);
         }
     }
 }

@@ -30,18 +30,7 @@ namespace Game.Tests
         {
             // Jobs are offered before the server time arrives: a device zone ahead of UTC must
             // not start them in the future.
-            string zone = Environment.GetEnvironmentVariable("TZ");
-            Environment.SetEnvironmentVariable("TZ", "Asia/Dubai");
-            TimeZoneInfo.ClearCachedData();
-            try
-            {
-                World.Run(FirstJob);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("TZ", zone);
-                TimeZoneInfo.ClearCachedData();
-            }
+            World.RunInZone("Asia/Dubai", FirstJob);
         }
 
         [Fact]
@@ -264,8 +253,7 @@ namespace Game.Tests
         /// </summary>
         private static void Start()
         {
-            PlayerPrefs.SetInt("@@tutorial", 6);
-            World.StartToMap();
+            World.StartPastTutorial(false);
             Assert.True(Engine.RunUntil(() => SingletonMonoBehaviour<ServerTimeService>.Instance.IsInitialized, 300));
         }
 

@@ -15,6 +15,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Host.Scenes;
 
 namespace Game.Tests
 {
@@ -80,7 +81,7 @@ namespace Game.Tests
             Opens<CharacterInventoryPanel>(map.OnInventoryButtonClicked);
             Opens<RSSPanel>(map.OnRSSTheatreButtonClicked);
             Opens<ParcelOpenPanel>(() => map.subInventoryPanel.parcelsModelView.OnElementClick(true));
-            Opens<ShopPanel>(() => Field<List<SubInventoryElementView>>(map.subInventoryPanel, "uiElementList")[2].OnElementClick(false));
+            Opens<ShopPanel>(() => Get<List<SubInventoryElementView>>(map.subInventoryPanel, "uiElementList")[2].OnElementClick(false));
 
             // A level that the map's setups do not hold opens nothing but a popup.
             Opens<ConfirmPopupPanel>(() => map.OnSelectSquadButtonClicked("Moon"));
@@ -97,7 +98,7 @@ namespace Game.Tests
             CityMapPanel map = ToMap();
             map.OnSettingsButtonClicked();
             SettingsMenuPanel settings = ScreenController.Instance.GetExistPanel<SettingsMenuPanel>();
-            Slider sound = Field<Slider>(settings, "soundSlider");
+            Slider sound = Get<Slider>(settings, "soundSlider");
             sound.value = 0.4f;
             settings.OnSoundValueChange();
             settings.OnSoundToggleClick();
@@ -112,10 +113,10 @@ namespace Game.Tests
             map.OnSettingsButtonClicked();
             settings = ScreenController.Instance.GetExistPanel<SettingsMenuPanel>();
             settings.OnSoundToggleClick();
-            Assert.Equal(0.4f, Field<Slider>(settings, "soundSlider").value);
-            Field<LocalizedButton>(settings, "termsOfServiceButton").GetComponent<Button>().onClick.Invoke();
+            Assert.Equal(0.4f, Get<Slider>(settings, "soundSlider").value);
+            Get<LocalizedButton>(settings, "termsOfServiceButton").GetComponent<Button>().onClick.Invoke();
             Assert.Equal("https://www.publisher.example/terms-of-service", Application.LastOpenedUrl);
-            Field<LocalizedButton>(settings, "privacyPolicyButton").GetComponent<Button>().onClick.Invoke();
+            Get<LocalizedButton>(settings, "privacyPolicyButton").GetComponent<Button>().onClick.Invoke();
             Assert.Equal("https://www.publisher.example/privacy-policy", Application.LastOpenedUrl);
             settings.OnClickHowToPlay();
             Assert.IsType<HelpPanel>(ScreenController.Instance.GetTop());
@@ -137,7 +138,7 @@ namespace Game.Tests
 
             SelectCharacterPanel card = SelectInInventory(barista.ID);
             card.OnGetInfoClicked();
-            Assert.Same(barista, Field<CharacterModel>(ScreenController.Instance.GetExistPanel<CharacterDetailInfoPanel>(), "characterModel"));
+            Assert.Same(barista, Get<CharacterModel>(ScreenController.Instance.GetExistPanel<CharacterDetailInfoPanel>(), "characterModel"));
             ScreenController.Instance.GetTop().Close();
 
             // Level 0 to 1 takes one duplicate and 50 coins.
@@ -177,7 +178,7 @@ namespace Game.Tests
             int before = guard.SecondsToResurect();
             SelectInInventory(guard.ID).OnUseDeathTicketButtonClick();
             tickets = ScreenController.Instance.GetExistPanel<SelectDeathTicketPanel>();
-            Field<VideoDeathTicketButton>(tickets, "videoTicketButton").OnTicketButtonClick();
+            Get<VideoDeathTicketButton>(tickets, "videoTicketButton").OnTicketButtonClick();
             Assert.True(Engine.RunUntil(() => guard.VideoReductionUsed, 60));
             Assert.InRange(before - guard.SecondsToResurect(), 3 * 60, 3 * 60 + 2);
             Assert.True(guard.IsDead());
@@ -199,7 +200,7 @@ namespace Game.Tests
             data.Parcels.Add("CONTAINER_TUTORIAL_MAYORGIFT1", AddRewardReason.Tutorial, 1, false);
             map.subInventoryPanel.parcelsModelView.OnElementClick(true);
             ParcelOpenPanel panel = ScreenController.Instance.GetExistPanel<ParcelOpenPanel>();
-            GameObject next = Field<GameObject>(panel, "nextParcelGameobj");
+            GameObject next = Get<GameObject>(panel, "nextParcelGameobj");
 
             // The tutorial parcel: the barista again, a new scientist and 1-4 gems.
             OpenAndSeeDuplicate(panel, "AARAV_BARISTA");
@@ -332,7 +333,7 @@ namespace Game.Tests
 
             ClaimDailyReward(map, false);
             LockBuilding[] locks = map.GetComponentsInChildren<LockBuilding>(true);
-            Func<BuildingID, bool> locked = _id => locks.First(l => Field<BuildingID>(l, "buildingID") == _id).gameObject.activeSelf;
+            Func<BuildingID, bool> locked = _id => locks.First(l => Get<BuildingID>(l, "buildingID") == _id).gameObject.activeSelf;
             Assert.True(locked(BuildingID.Jobs));
             Assert.False(locked(BuildingID.Esport));
             ScreenController.Instance.GetExistPanel<DailyRewardPanel>().OnCollectRewardClicked();
@@ -344,7 +345,7 @@ namespace Game.Tests
             LevelUpPanel levelUp = ScreenController.Instance.GetExistPanel<LevelUpPanel>();
             FlyItemView[] rewards = levelUp.GetComponentsInChildren<LevelUpRewardItem>().Select(r => r.FlyItem).ToArray();
             Assert.Equal((RewardItemType.Coins, 100), (rewards.Single().ItemType, rewards.Single().MaxCount));
-            Button close = Field<LocalizedButton>(levelUp, "closeButton").GetComponent<Button>();
+            Button close = Get<LocalizedButton>(levelUp, "closeButton").GetComponent<Button>();
             Assert.True(Engine.RunUntil(() => close.interactable, 60));
             close.onClick.Invoke();
             Assert.True(Engine.RunUntil(() => !ScreenController.Instance.HasPanel<LevelUpPanel>(), 600));
@@ -360,8 +361,7 @@ namespace Game.Tests
         /// </summary>
         private static CityMapPanel ToMap()
         {
-            PlayerPrefs.SetInt("@@tutorial", 6);
-            World.StartToMap();
+            World.StartPastTutorial(false);
             Assert.True(Engine.RunUntil(() => ScreenController.Instance.GetTop() is TutorialPanel, 300));
             ScreenController.Instance.GetTop().Close();
             Engine.Tick();
@@ -424,32 +424,27 @@ namespace Game.Tests
             }
             Assert.True(Engine.RunUntil(() => ScreenController.Instance.HasPanel<ActorDublicatePanel>(), 600));
             ActorDublicatePanel shown = ScreenController.Instance.GetExistPanel<ActorDublicatePanel>();
-            Assert.Equal(_duplicate, Field<CharacterModel>(shown, "characterModel").ID);
-            Assert.Equal("+1", Field<TextMeshProUGUI>(shown, "characterDublicatesText").text);
+            Assert.Equal(_duplicate, Get<CharacterModel>(shown, "characterModel").ID);
+            Assert.Equal("+1", Get<TextMeshProUGUI>(shown, "characterDublicatesText").text);
             shown.OnCloseClick();
         }
 
         // What prefabs and animation assets hold that blank placeholders cannot know.
 
-        private static T Prefab<T>() where T : BasePanel
-        {
-            return Resources.Load<T>("Panels/" + typeof(T).Name);
-        }
-
         /// <summary>The map's buildings that a level restriction can lock, each with its lock.</summary>
         private static void AddBuildingsToMapPrefab()
         {
-            CityMapPanel prefab = Prefab<CityMapPanel>();
-            List<MapBuilding> buildings = Field<List<MapBuilding>>(prefab.gameObject.AddComponent<BuildingHandler>(), "mapBuildings");
+            CityMapPanel prefab = World.Prefab<CityMapPanel>();
+            List<MapBuilding> buildings = Get<List<MapBuilding>>(prefab.gameObject.AddComponent<BuildingHandler>(), "mapBuildings");
             foreach (BuildingID id in new[] { BuildingID.Esport, BuildingID.Jobs })
             {
                 LockBuilding lockBuilding = new GameObject(id + "Lock").AddComponent<LockBuilding>();
                 lockBuilding.transform.SetParent(prefab.transform, false);
-                SetField(lockBuilding, "buildingID", id);
+                Set(lockBuilding, "buildingID", id);
                 MapBuilding building = new MapBuilding();
-                SetField(building, "buildingID", id);
-                SetField(building, "canBeLocked", true);
-                SetField(building, "lockBuilding", lockBuilding);
+                Set(building, "buildingID", id);
+                Set(building, "canBeLocked", true);
+                Set(building, "lockBuilding", lockBuilding);
                 buildings.Add(building);
             }
         }
@@ -461,12 +456,12 @@ namespace Game.Tests
         /// </summary>
         private static void AddLevelUpControllers()
         {
-            Field<Animator>(PlayerRewardsPanel.PlayerExperience, "animator").runtimeAnimatorController = new RuntimeAnimatorController()
+            Get<Animator>(PlayerRewardsPanel.PlayerExperience, "animator").runtimeAnimatorController = new RuntimeAnimatorController()
                 .AddState("Idle")
                 .AddState("LevelUp", 1f, ScriptableObject.CreateInstance<LevelUpClipEvent>())
                 .AddTransition(null, "LevelUp", -1f, new AnimatorCondition("LevelUp", AnimatorConditionMode.If))
                 .AddTransition("LevelUp", "Idle", 1f);
-            Field<Animator>(Field<LevelUpAnimator>(Prefab<LevelUpPanel>(), "levelUpAnimator"), "animator").runtimeAnimatorController = new RuntimeAnimatorController()
+            Get<Animator>(Get<LevelUpAnimator>(World.Prefab<LevelUpPanel>(), "levelUpAnimator"), "animator").runtimeAnimatorController = new RuntimeAnimatorController()
                 .AddState("LU_idle_hide")
                 .AddState("LU_idle_show")
                 .AddTransition("LU_idle_hide", "LU_idle_show", -1f, new AnimatorCondition("isShown", AnimatorConditionMode.If))
@@ -480,29 +475,6 @@ namespace Game.Tests
             {
                 PlayerRewardsPanel.PlayerExperience.UpdateLevelUpText();
             }
-        }
-
-        private static T Field<T>(object _owner, string _name)
-        {
-            return (T)FindField(_owner, _name).GetValue(_owner);
-        }
-
-        private static void SetField(object _owner, string _name, object _value)
-        {
-            FindField(_owner, _name).SetValue(_owner, _value);
-        }
-
-        private static FieldInfo FindField(object _owner, string _name)
-        {
-            for (Type type = _owner.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(_name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null)
-                {
-                    return field;
-                }
-            }
-            throw new MissingFieldException(_owner.GetType().Name, _name);
         }
 
         // What the server stand-in saved for the player.

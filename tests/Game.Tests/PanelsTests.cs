@@ -10,6 +10,7 @@ using Scripts.UI.Panels.LevelUp;
 using Scripts.UI.Panels.PayToContinue;
 using UnityEngine;
 using Xunit;
+using static Host.Scenes;
 
 namespace Game.Tests
 {
@@ -160,12 +161,7 @@ namespace Game.Tests
         private static void StartOnTheMap()
         {
             PreparePrefabs();
-            PlayerPrefs.SetInt("@@tutorial", 6);
-            foreach (string key in new[] { "@@tutorialXp", "@@tutorialJobs", "@@tutorialStore", "@@tutorialStep2" })
-            {
-                PlayerPrefs.SetInt(key, 1);
-            }
-            World.StartToMap();
+            World.StartPastTutorial();
             ScreenController.Instance.CloseAll();
             Engine.Tick();
             Assert.IsType<CityMapPanel>(ScreenController.Instance.GetTop());
@@ -211,24 +207,8 @@ namespace Game.Tests
         {
             AnimatorCondition shown = new AnimatorCondition("isShown", AnimatorConditionMode.If);
             AnimatorCondition hidden = new AnimatorCondition("isShown", AnimatorConditionMode.IfNot);
-            Field<Animator>(Field<object>(Prefab<LevelUpPanel>(), "levelUpAnimator"), "animator").runtimeAnimatorController = new RuntimeAnimatorController()
+            Get<Animator>(Get<object>(World.Prefab<LevelUpPanel>(), "levelUpAnimator"), "animator").runtimeAnimatorController = new RuntimeAnimatorController()
                 .AddState("LU_idle_hide").AddState("LU_idle_show").AddTransition(null, "LU_idle_show", -1f, shown).AddTransition(null, "LU_idle_hide", -1f, hidden);
-        }
-
-        private static T Prefab<T>() where T : BasePanel
-        {
-            return Resources.Load<T>("Panels/" + typeof(T).Name);
-        }
-
-        private static T Field<T>(object _target, string _name)
-        {
-            return (T)FieldOf(_target.GetType(), _name).GetValue(_target);
-        }
-
-        private static FieldInfo FieldOf(Type _type, string _name)
-        {
-            FieldInfo field = _type.GetField(_name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            return field ?? FieldOf(_type.BaseType, _name);
         }
     }
 }

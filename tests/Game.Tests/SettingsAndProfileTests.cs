@@ -66,18 +66,7 @@ namespace Game.Tests
         [Fact]
         public void ServerTimeIsTheServersUtcTimeWhateverTheDeviceZone()
         {
-            string zone = Environment.GetEnvironmentVariable("TZ");
-            Environment.SetEnvironmentVariable("TZ", "Asia/Kathmandu");
-            TimeZoneInfo.ClearCachedData();
-            try
-            {
-                World.Run(ServerTime);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("TZ", zone);
-                TimeZoneInfo.ClearCachedData();
-            }
+            World.RunInZone("Asia/Kathmandu", ServerTime);
         }
 
         [Fact]

@@ -9,6 +9,7 @@ using Scripts.UI.Panels.EsportReward;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static Host.Scenes;
 
 namespace Game.Tests
 {
@@ -486,12 +487,7 @@ namespace Game.Tests
         /// </summary>
         private static void StartPastTutorial()
         {
-            PlayerPrefs.SetInt("@@tutorial", 6);
-            foreach (string key in new[] { "@@tutorialXp", "@@tutorialJobs", "@@tutorialStore", "@@tutorialStep2" })
-            {
-                PlayerPrefs.SetInt(key, 1);
-            }
-            World.StartToMap();
+            World.StartPastTutorial();
             CloseTutorial();
         }
 
@@ -509,7 +505,7 @@ namespace Game.Tests
         /// </summary>
         private static void OpenShop()
         {
-            List<ShopCategoryBlockView> blocks = Get<List<ShopCategoryBlockView>>(Prefab<ShopPanel>(), "shopBlocks");
+            List<ShopCategoryBlockView> blocks = Get<List<ShopCategoryBlockView>>(World.Prefab<ShopPanel>(), "shopBlocks");
             for (int i = 0; i < blocks.Count; i++)
             {
                 Set(blocks[i], "shopType", (ShopType)i);
@@ -526,7 +522,7 @@ namespace Game.Tests
         /// </summary>
         private static ESportTabElement OpenEsports()
         {
-            ESportPanelNew prefab = Prefab<ESportPanelNew>();
+            ESportPanelNew prefab = World.Prefab<ESportPanelNew>();
             for (int i = 0; i < 4; i++)
             {
                 Set(Get<ESportTabElement>(prefab, "eSportTab_" + i), "tournamentID", "ESport_" + (i + 1));
@@ -637,27 +633,6 @@ namespace Game.Tests
         private static JToken ServerPlayer()
         {
             return JObject.Parse(File.ReadAllText(Path.Combine(Engine.DataFolder, "playfab.json")))["Players"][AccountManager.PlayFabId];
-        }
-
-        private static T Prefab<T>() where T : BasePanel
-        {
-            return Resources.Load<T>("Panels/" + typeof(T).Name);
-        }
-
-        private static T Get<T>(object _target, string _field)
-        {
-            return (T)FieldOf(_target.GetType(), _field).GetValue(_target);
-        }
-
-        private static void Set(object _target, string _field, object _value)
-        {
-            FieldOf(_target.GetType(), _field).SetValue(_target, _value);
-        }
-
-        private static FieldInfo FieldOf(Type _type, string _field)
-        {
-            FieldInfo field = _type.GetField(_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            return field ?? FieldOf(_type.BaseType, _field);
         }
     }
 }

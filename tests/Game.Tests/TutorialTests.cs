@@ -10,6 +10,7 @@ using Scripts.UI.Panels.Jobs;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static Host.Scenes;
 
 namespace Game.Tests
 {
@@ -75,8 +76,7 @@ namespace Game.Tests
         /// </summary>
         private static void SideTutorials()
         {
-            PlayerPrefs.SetInt("@@tutorial", 6);
-            World.StartToMap();
+            World.StartPastTutorial(false);
             PreparePrefabs();
             Assert.IsType<TutorialStepEsport>(TutorialManager.Step);
             Assert.True(Play(() => Singleton<PlayerData>.Instance.AccountManager.DisplayName == "Tester", 600));
@@ -187,21 +187,6 @@ namespace Game.Tests
                 Set(Get<ESportTabElement>(esports, "eSportTab_" + i), "tournamentID", "ESport_" + (i + 1));
                 Get<GameObject>(Get<TabButton>(esports, (i == 0 ? "e" : "E") + "SportTabButton_" + i), "lockImage").SetActive(false);
             }
-        }
-
-        private static T Get<T>(object _target, string _field)
-        {
-            return (T)FieldOf(_target.GetType(), _field).GetValue(_target);
-        }
-
-        private static void Set(object _target, string _field, object _value)
-        {
-            FieldOf(_target.GetType(), _field).SetValue(_target, _value);
-        }
-
-        private static FieldInfo FieldOf(Type _type, string _field)
-        {
-            return _type.GetField(_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) ?? FieldOf(_type.BaseType, _field);
         }
     }
 }

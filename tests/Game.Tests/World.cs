@@ -58,6 +58,43 @@ namespace Game.Tests
             Engine.RunFrames(5);
         }
 
+        /// <summary>
+        /// Inside a world: marks the main tutorial done as TutorialManager saves it (and the side
+        /// tutorials, unless asked not to) and starts to the map.
+        /// </summary>
+        public static void StartPastTutorial(bool _sideTutorialsToo = true)
+        {
+            PlayerPrefs.SetInt("@@tutorial", 6);
+            foreach (string key in _sideTutorialsToo ? new[] { "@@tutorialXp", "@@tutorialJobs", "@@tutorialStore", "@@tutorialStep2" } : new string[0])
+            {
+                PlayerPrefs.SetInt(key, 1);
+            }
+            StartToMap();
+        }
+
+        /// <summary>Runs a world with the device's time zone set to _zone.</summary>
+        public static void RunInZone(string _zone, Action _body)
+        {
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", _zone);
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                Run(_body);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+
+        /// <summary>Inside a world: the panel prefab that ScreenController instantiates.</summary>
+        public static T Prefab<T>() where T : BasePanel
+        {
+            return Resources.Load<T>("Panels/" + typeof(T).Name);
+        }
+
         private class Context : AssemblyLoadContext
         {
             public Context() : base(true)
