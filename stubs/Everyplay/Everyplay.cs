@@ -15,8 +15,6 @@ public class Everyplay : MonoBehaviour
     public static event RecordingStartedDelegate RecordingStarted;
     public static event RecordingStoppedDelegate RecordingStopped;
 
-    private static readonly Queue<Action> pending = new Queue<Action>();
-    private static Everyplay instance;
     private static bool recording;
     private static bool paused;
 
@@ -37,7 +35,7 @@ public class Everyplay : MonoBehaviour
 
     public static void Initialize()
     {
-        NextFrame(() => ReadyForRecording?.Invoke(true));
+        Engine.NextFrame(() => ReadyForRecording?.Invoke(true));
     }
 
     public static void StartRecording()
@@ -48,7 +46,7 @@ public class Everyplay : MonoBehaviour
         }
         recording = true;
         paused = false;
-        NextFrame(() => RecordingStarted?.Invoke());
+        Engine.NextFrame(() => RecordingStarted?.Invoke());
     }
 
     public static void StopRecording()
@@ -59,7 +57,7 @@ public class Everyplay : MonoBehaviour
         }
         recording = false;
         paused = false;
-        NextFrame(() => RecordingStopped?.Invoke());
+        Engine.NextFrame(() => RecordingStopped?.Invoke());
     }
 
     public static void PauseRecording()
@@ -80,25 +78,5 @@ public class Everyplay : MonoBehaviour
     /// <summary>There is no Everyplay UI to open.</summary>
     public static void ShowWithPath(string path)
     {
-    }
-
-    private static void NextFrame(Action action)
-    {
-        if (instance == null)
-        {
-            pending.Clear();
-            GameObject go = new GameObject("Everyplay");
-            DontDestroyOnLoad(go);
-            instance = go.AddComponent<Everyplay>();
-        }
-        pending.Enqueue(action);
-    }
-
-    private void Update()
-    {
-        for (int n = pending.Count; n > 0; n--)
-        {
-            pending.Dequeue()();
-        }
     }
 }

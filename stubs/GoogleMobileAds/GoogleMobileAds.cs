@@ -67,7 +67,7 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            AdsFrameRunner.NextFrame(() =>
+            Engine.NextFrame(() =>
             {
                 loaded = true;
                 OnAdLoaded?.Invoke(this, EventArgs.Empty);
@@ -81,38 +81,11 @@ namespace GoogleMobileAds.Api
                 return;
             }
             loaded = false;
-            AdsFrameRunner.NextFrame(() =>
+            Engine.NextFrame(() =>
             {
                 OnAdRewarded?.Invoke(this, new Reward { Type = "Reward", Amount = 1 });
                 OnAdClosed?.Invoke(this, EventArgs.Empty);
             });
-        }
-    }
-
-    /// <summary>Raises the ads' events on a later frame from a hidden object.</summary>
-    internal sealed class AdsFrameRunner : MonoBehaviour
-    {
-        private static readonly Queue<Action> pending = new Queue<Action>();
-        private static AdsFrameRunner instance;
-
-        internal static void NextFrame(Action action)
-        {
-            if (instance == null)
-            {
-                pending.Clear();
-                GameObject go = new GameObject("[GoogleMobileAds]");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<AdsFrameRunner>();
-            }
-            pending.Enqueue(action);
-        }
-
-        private void Update()
-        {
-            for (int n = pending.Count; n > 0; n--)
-            {
-                pending.Dequeue()();
-            }
         }
     }
 }

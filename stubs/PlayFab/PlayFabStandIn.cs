@@ -1,5 +1,5 @@
 // Stand-in for the PlayFab Unity SDK (the game's server): the server's state, its data files and the frame queue
-// that delivers answers. PlayFabStandIn.Reset and PlayFabStandIn.Offline are stand-in only.
+// that delivers answers. PlayFabStandIn.Offline is stand-in only.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,28 +18,9 @@ namespace PlayFab
 
         private static ServerState state;
         private static ServerData data;
-        private static List<Action> pending = new List<Action>();
-        private static QueueRunner runner;
         internal static readonly System.Random Random = new System.Random();
         internal static string SessionPlayFabId;
         internal static bool Dirty;
-
-        /// <summary>
-        /// Forgets the session, the queued answers and the loaded state, as after a restart of both ends; the
-        /// saved state is read again on the next call unless deleteSavedState also removes it.
-        /// </summary>
-        public static void Reset(bool deleteSavedState = false)
-        {
-            if (deleteSavedState && File.Exists(StatePath))
-            {
-                File.Delete(StatePath);
-            }
-            state = null;
-            SessionPlayFabId = null;
-            Dirty = false;
-            pending.Clear();
-            Offline = OfflineFromEnvironment();
-        }
 
         private static bool OfflineFromEnvironment()
         {
@@ -104,38 +85,7 @@ namespace PlayFab
         /// <summary>Queues an answer for the next engine frame, as the SDK answers after its web request.</summary>
         internal static void Post(Action answer)
         {
-            pending.Add(answer);
-            if (runner == null)
-            {
-                GameObject host = new GameObject("PlayFabStandIn");
-                UnityEngine.Object.DontDestroyOnLoad(host);
-                runner = host.AddComponent<QueueRunner>();
-            }
-        }
-
-        internal static void RunPending()
-        {
-            List<Action> now = pending;
-            pending = new List<Action>();
-            foreach (Action answer in now)
-            {
-                try
-                {
-                    answer();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogError(e);
-                }
-            }
-        }
-
-        private class QueueRunner : MonoBehaviour
-        {
-            private void Update()
-            {
-                RunPending();
-            }
+            Engine.NextFrame(answer);
         }
     }
 

@@ -22,6 +22,7 @@ namespace UnityEngine
         private static readonly List<Behaviour> s_StartQueue = new List<Behaviour>();
         private static readonly List<Object> s_PendingDestroy = new List<Object>();
         private static bool s_InTick, s_FocusSent;
+        private static List<Action> s_NextFrame = new List<Action>();
 
         /// <summary>Folder where PlayerPrefs and other stand-ins save: env GAME_DATA_DIR, default ~/.game-standin (read again by Reset).</summary>
         public static string DataFolder { get; private set; }
@@ -62,6 +63,7 @@ namespace UnityEngine
                     BroadcastAll("OnApplicationFocus", true);
                 }
                 RunFixedSteps();
+                RunNextFrameActions();
                 Broadcast("Update");
                 RunCoroutines(false);
                 Broadcast("LateUpdate");
@@ -78,6 +80,32 @@ namespace UnityEngine
         }
 
         /// <summary>Runs n frames, or fewer once Application.Quit was called.</summary>
+        /// <summary>
+        /// Stand-in only: runs action on the next frame, before Update, the way an SDK's answer arrives after
+        /// its request. The SDK stand-ins answer through it; an exception is logged and the others still run.
+        /// </summary>
+        public static void NextFrame(Action action)
+        {
+            s_NextFrame.Add(action);
+        }
+
+        private static void RunNextFrameActions()
+        {
+            List<Action> now = s_NextFrame;
+            s_NextFrame = new List<Action>();
+            foreach (Action action in now)
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+        }
+
         public static void RunFrames(int n)
         {
             for (int i = 0; i < n && !QuitRequested; i++) Tick();
@@ -113,6 +141,7 @@ namespace UnityEngine
             s_FocusSent = false;
             s_Coroutines.Clear();
             s_PolledOperations.Clear();
+            s_NextFrame.Clear();
             LoggedErrors.Clear();
             QuitRequested = false;
             ReadDataFolder();

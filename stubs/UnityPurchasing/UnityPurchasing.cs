@@ -192,7 +192,7 @@ namespace UnityEngine.Purchasing
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             Product[] products = builder.products.Select(d => new Product(d, new ProductMetadata(UnityPurchasingStandIn.Prices.TryGetValue(d.id, out string price) ? price : "$0.01"))).ToArray();
-            StoreFrameRunner.NextFrame(() =>
+            Engine.NextFrame(() =>
             {
                 if (products.Length == 0)
                 {
@@ -231,7 +231,7 @@ namespace UnityEngine.Purchasing
             }
             bool pay = UnityPurchasingStandIn.PayNextPurchase;
             UnityPurchasingStandIn.PayNextPurchase = false;
-            StoreFrameRunner.NextFrame(() =>
+            Engine.NextFrame(() =>
             {
                 if (!pay)
                 {
@@ -258,33 +258,6 @@ namespace UnityEngine.Purchasing
                 { "TransactionID", Guid.NewGuid().ToString() },
                 { "Payload", payload }
             });
-        }
-    }
-
-    /// <summary>Answers the store's calls on a later frame from a hidden object.</summary>
-    internal sealed class StoreFrameRunner : MonoBehaviour
-    {
-        private static readonly Queue<Action> pending = new Queue<Action>();
-        private static StoreFrameRunner instance;
-
-        internal static void NextFrame(Action action)
-        {
-            if (instance == null)
-            {
-                pending.Clear();
-                GameObject go = new GameObject("[UnityPurchasing]");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<StoreFrameRunner>();
-            }
-            pending.Enqueue(action);
-        }
-
-        private void Update()
-        {
-            for (int n = pending.Count; n > 0; n--)
-            {
-                pending.Dequeue()();
-            }
         }
     }
 }
