@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Scripts.UI.Panels.EsportReward;
+using Scripts.UI.Panels.LevelUp;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -30,13 +31,23 @@ namespace Host
             SceneManager.RegisterScene(Game, () => BuildGame<SimpleGameMode>());
             SceneManager.RegisterScene(TutorialGame, () => BuildGame<TutorialGameMode>());
             BuildPrefabs();
+            BuildPanelPrefabs();
         }
 
         private static void BuildBoot()
         {
             GameObject root = BuildScreenRoot();
             Root<LoaderPanel>("LoaderPanel").transform.SetParent(root.transform, false);
-            Root<Scripts.UI.Rewards.PlayerRewardsPanel>("PlayerRewardsPanel").transform.SetParent(root.transform, false);
+            Scripts.UI.Rewards.PlayerRewardsPanel rewards = Root<Scripts.UI.Rewards.PlayerRewardsPanel>("PlayerRewardsPanel");
+            rewards.transform.SetParent(root.transform, false);
+            // The XP bar's LevelUp clip, whose animation event calls UpdateLevelUpText.
+            Engine.FillPlaceholders(rewards.gameObject);
+            Scripts.UI.Rewards.PlayerExperienceView bar = Get<Scripts.UI.Rewards.PlayerExperienceView>(rewards, "playerExperienceView");
+            Get<Animator>(bar, "animator").runtimeAnimatorController = new RuntimeAnimatorController()
+                .AddState("Idle")
+                .AddState("LevelUp", 1f, ScriptableObject.CreateInstance<LevelUpClipEvent>())
+                .AddTransition(null, "LevelUp", -1f, new AnimatorCondition("LevelUp", AnimatorConditionMode.If))
+                .AddTransition("LevelUp", "Idle", 1f);
         }
 
         private static void BuildMain()
@@ -162,6 +173,52 @@ namespace Host
                 {
                     Carry<EsportRewardBoxItem>(Get<GameObject>(Get<object>(item, "rewardBox"), "prefab"));
                 }
+            }
+        }
+
+        /// <summary>
+        /// The screens' prefabs: the shop's blocks each show one shop type and make ShopItemCards;
+        /// the esport tabs each hold their tournament, unlocked; the level-up animator settles in
+        /// LU_idle_show or LU_idle_hide as isShown says; the map holds its lockable buildings.
+        /// </summary>
+        private static void BuildPanelPrefabs()
+        {
+            List<ShopCategoryBlockView> blocks = Get<List<ShopCategoryBlockView>>(Resources.Load<ShopPanel>("Panels/ShopPanel"), "shopBlocks");
+            for (int i = 0; i < blocks.Count; i++)
+            {
+                Set(blocks[i], "shopType", (ShopType)i);
+                Carry<ShopItemCard>(Get<GameObject>(blocks[i], "shopItemPrefab"));
+            }
+            ESportPanelNew esports = Resources.Load<ESportPanelNew>("Panels/ESportPanelNew");
+            for (int i = 0; i < 4; i++)
+            {
+                Set(Get<ESportTabElement>(esports, "eSportTab_" + i), "tournamentID", "ESport_" + (i + 1));
+                Get<GameObject>(Get<TabButton>(esports, (i == 0 ? "e" : "E") + "SportTabButton_" + i), "lockImage").SetActive(false);
+            }
+            Get<Animator>(Get<object>(Resources.Load<LevelUpPanel>("Panels/LevelUpPanel"), "levelUpAnimator"), "animator").runtimeAnimatorController = new RuntimeAnimatorController()
+                .AddState("LU_idle_hide").AddState("LU_idle_show")
+                .AddTransition(null, "LU_idle_show", -1f, new AnimatorCondition("isShown", AnimatorConditionMode.If))
+                .AddTransition(null, "LU_idle_hide", -1f, new AnimatorCondition("isShown", AnimatorConditionMode.IfNot));
+            CityMapPanel map = Resources.Load<CityMapPanel>("Panels/CityMapPanel");
+            List<MapBuilding> buildings = Get<List<MapBuilding>>(map.gameObject.AddComponent<BuildingHandler>(), "mapBuildings");
+            foreach (BuildingID id in new[] { BuildingID.Esport, BuildingID.Jobs })
+            {
+                LockBuilding lockBuilding = Child<LockBuilding>(id + "Lock", map.transform);
+                Set(lockBuilding, "buildingID", id);
+                MapBuilding building = new MapBuilding();
+                Set(building, "buildingID", id);
+                Set(building, "canBeLocked", true);
+                Set(building, "lockBuilding", lockBuilding);
+                buildings.Add(building);
+            }
+        }
+
+        /// <summary>The XP bar's LevelUp clip event, sent to the bar that owns the animator.</summary>
+        private class LevelUpClipEvent : StateMachineBehaviour
+        {
+            public override void OnStateEnter(Animator _animator, AnimatorStateInfo _stateInfo, int _layerIndex)
+            {
+                Scripts.UI.Rewards.PlayerRewardsPanel.PlayerExperience.UpdateLevelUpText();
             }
         }
 

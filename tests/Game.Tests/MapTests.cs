@@ -321,9 +321,7 @@ namespace Game.Tests
 
         private static void XpAndLevelUp()
         {
-            AddBuildingsToMapPrefab();
             CityMapPanel map = ToMap();
-            AddLevelUpControllers();
             PlayerDataModel data = Singleton<PlayerData>.Instance.DataModel;
             // Settings of a title whose jobs building opens at level 2 and whose first daily
             // reward gives 120 XP (level 2 starts at 100 XP).
@@ -427,54 +425,6 @@ namespace Game.Tests
             Assert.Equal(_duplicate, Get<CharacterModel>(shown, "characterModel").ID);
             Assert.Equal("+1", Get<TextMeshProUGUI>(shown, "characterDublicatesText").text);
             shown.OnCloseClick();
-        }
-
-        // What prefabs and animation assets hold that blank placeholders cannot know.
-
-        /// <summary>The map's buildings that a level restriction can lock, each with its lock.</summary>
-        private static void AddBuildingsToMapPrefab()
-        {
-            CityMapPanel prefab = World.Prefab<CityMapPanel>();
-            List<MapBuilding> buildings = Get<List<MapBuilding>>(prefab.gameObject.AddComponent<BuildingHandler>(), "mapBuildings");
-            foreach (BuildingID id in new[] { BuildingID.Esport, BuildingID.Jobs })
-            {
-                LockBuilding lockBuilding = new GameObject(id + "Lock").AddComponent<LockBuilding>();
-                lockBuilding.transform.SetParent(prefab.transform, false);
-                Set(lockBuilding, "buildingID", id);
-                MapBuilding building = new MapBuilding();
-                Set(building, "buildingID", id);
-                Set(building, "canBeLocked", true);
-                Set(building, "lockBuilding", lockBuilding);
-                buildings.Add(building);
-            }
-        }
-
-        /// <summary>
-        /// The animator controllers of the XP bar and of the level-up panel: the bar's LevelUp
-        /// clip has an animation event that calls UpdateLevelUpText; the panel's animator settles
-        /// in LU_idle_show or LU_idle_hide as its isShown parameter says.
-        /// </summary>
-        private static void AddLevelUpControllers()
-        {
-            Get<Animator>(PlayerRewardsPanel.PlayerExperience, "animator").runtimeAnimatorController = new RuntimeAnimatorController()
-                .AddState("Idle")
-                .AddState("LevelUp", 1f, ScriptableObject.CreateInstance<LevelUpClipEvent>())
-                .AddTransition(null, "LevelUp", -1f, new AnimatorCondition("LevelUp", AnimatorConditionMode.If))
-                .AddTransition("LevelUp", "Idle", 1f);
-            Get<Animator>(Get<LevelUpAnimator>(World.Prefab<LevelUpPanel>(), "levelUpAnimator"), "animator").runtimeAnimatorController = new RuntimeAnimatorController()
-                .AddState("LU_idle_hide")
-                .AddState("LU_idle_show")
-                .AddTransition("LU_idle_hide", "LU_idle_show", -1f, new AnimatorCondition("isShown", AnimatorConditionMode.If))
-                .AddTransition("LU_idle_show", "LU_idle_hide", -1f, new AnimatorCondition("isShown", AnimatorConditionMode.IfNot));
-        }
-
-        /// <summary>The LevelUp clip's animation event, sent to the XP bar that owns the animator.</summary>
-        private class LevelUpClipEvent : StateMachineBehaviour
-        {
-            public override void OnStateEnter(Animator _animator, AnimatorStateInfo _stateInfo, int _layerIndex)
-            {
-                PlayerRewardsPanel.PlayerExperience.UpdateLevelUpText();
-            }
         }
 
         // What the server stand-in saved for the player.

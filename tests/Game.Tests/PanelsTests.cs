@@ -160,7 +160,6 @@ namespace Game.Tests
         /// </summary>
         private static void StartOnTheMap()
         {
-            PreparePrefabs();
             World.StartPastTutorial();
             ScreenController.Instance.CloseAll();
             Engine.Tick();
@@ -199,16 +198,5 @@ namespace Game.Tests
             Engine.Tick();
         }
 
-        /// <summary>
-        /// What the prefab files hold and a blank placeholder lacks: the level-up animator's shown
-        /// and hidden states.
-        /// </summary>
-        private static void PreparePrefabs()
-        {
-            AnimatorCondition shown = new AnimatorCondition("isShown", AnimatorConditionMode.If);
-            AnimatorCondition hidden = new AnimatorCondition("isShown", AnimatorConditionMode.IfNot);
-            Get<Animator>(Get<object>(World.Prefab<LevelUpPanel>(), "levelUpAnimator"), "animator").runtimeAnimatorController = new RuntimeAnimatorController()
-                .AddState("LU_idle_hide").AddState("LU_idle_show").AddTransition(null, "LU_idle_show", -1f, shown).AddTransition(null, "LU_idle_hide", -1f, hidden);
-        }
     }
 }

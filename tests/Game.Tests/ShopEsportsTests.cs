@@ -500,34 +500,17 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>
-        /// The shop prefab's blocks each show one shop type and make their cards from a card prefab.
-        /// </summary>
+        /// <summary>Opens the shop from the map.</summary>
         private static void OpenShop()
         {
-            List<ShopCategoryBlockView> blocks = Get<List<ShopCategoryBlockView>>(World.Prefab<ShopPanel>(), "shopBlocks");
-            for (int i = 0; i < blocks.Count; i++)
-            {
-                Set(blocks[i], "shopType", (ShopType)i);
-                GameObject card = Get<GameObject>(blocks[i], "shopItemPrefab");
-                card.AddComponent<ShopItemCard>();
-                Engine.FillPlaceholders(card);
-            }
             ScreenController.Instance.GetExistPanel<CityMapPanel>().OnShopButtonClicked();
         }
 
         /// <summary>
-        /// The esport prefab's four tabs each hold their tournament's id. Opens the panel from the
-        /// map, enters a name when asked and shows the basic tab.
+        /// Opens the esport panel from the map, enters a name when asked and shows the basic tab.
         /// </summary>
         private static ESportTabElement OpenEsports()
         {
-            ESportPanelNew prefab = World.Prefab<ESportPanelNew>();
-            for (int i = 0; i < 4; i++)
-            {
-                Set(Get<ESportTabElement>(prefab, "eSportTab_" + i), "tournamentID", "ESport_" + (i + 1));
-                Get<GameObject>(Get<TabButton>(prefab, (i == 0 ? "e" : "E") + "SportTabButton_" + i), "lockImage").SetActive(false);
-            }
             ScreenController.Instance.GetExistPanel<CityMapPanel>().OnESportButtonClicked();
             EnterName("Rival One");
             CloseTutorial();

@@ -44,7 +44,6 @@ namespace Game.Tests
         private static void MainTutorial()
         {
             World.StartToMap();
-            PreparePrefabs();
             List<int> saved = new List<int>();
             TutorialManager.TutorialStepCompleteEvent += () => saved.Add(PlayerPrefs.GetInt("@@tutorial", 0));
             bool? survived = null;
@@ -77,7 +76,6 @@ namespace Game.Tests
         private static void SideTutorials()
         {
             World.StartPastTutorial(false);
-            PreparePrefabs();
             Assert.IsType<TutorialStepEsport>(TutorialManager.Step);
             Assert.True(Play(() => Singleton<PlayerData>.Instance.AccountManager.DisplayName == "Tester", 600));
             ESportPanelNew esports = ScreenController.Instance.GetExistPanel<ESportPanelNew>();
@@ -175,18 +173,5 @@ namespace Game.Tests
             Input.SetTouches();
         }
 
-        /// <summary>
-        /// What the esport panel prefab holds beyond blank references: each tab its tournament,
-        /// unlocked.
-        /// </summary>
-        private static void PreparePrefabs()
-        {
-            ESportPanelNew esports = Resources.Load<ESportPanelNew>("Panels/ESportPanelNew");
-            for (int i = 0; i < 4; i++)
-            {
-                Set(Get<ESportTabElement>(esports, "eSportTab_" + i), "tournamentID", "ESport_" + (i + 1));
-                Get<GameObject>(Get<TabButton>(esports, (i == 0 ? "e" : "E") + "SportTabButton_" + i), "lockImage").SetActive(false);
-            }
-        }
     }
 }

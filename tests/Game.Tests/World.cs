@@ -89,12 +89,6 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>Inside a world: the panel prefab that ScreenController instantiates.</summary>
-        public static T Prefab<T>() where T : BasePanel
-        {
-            return Resources.Load<T>("Panels/" + typeof(T).Name);
-        }
-
         private class Context : AssemblyLoadContext
         {
             public Context() : base(true)
