@@ -55,6 +55,7 @@ namespace Host
             BuildScreenRoot();
             Root<StoreManager>("StoreManager");
             Root<LocalPushNotificationsManager>("LocalPushNotificationsManager");
+            Root<DynamicLinksHandler>("DynamicLinksHandler");
             MainController controller = Root<MainController>("MainController");
             controller.LevelSetups = new List<LevelSetup>();
             foreach (string name in LevelNames)
@@ -179,7 +180,8 @@ namespace Host
         /// <summary>
         /// The screens' prefabs: the shop's blocks each show one shop type and make ShopItemCards;
         /// the esport tabs each hold their tournament, unlocked; the level-up animator settles in
-        /// LU_idle_show or LU_idle_hide as isShown says; the map holds its lockable buildings.
+        /// LU_idle_show or LU_idle_hide as isShown says; the map holds the esport notification and
+        /// its lockable buildings.
         /// </summary>
         private static void BuildPanelPrefabs()
         {
@@ -200,6 +202,7 @@ namespace Host
                 .AddTransition(null, "LU_idle_show", -1f, new AnimatorCondition("isShown", AnimatorConditionMode.If))
                 .AddTransition(null, "LU_idle_hide", -1f, new AnimatorCondition("isShown", AnimatorConditionMode.IfNot));
             CityMapPanel map = Resources.Load<CityMapPanel>("Panels/CityMapPanel");
+            Carry<EsportsTournamentNotification>(map.gameObject);
             List<MapBuilding> buildings = Get<List<MapBuilding>>(map.gameObject.AddComponent<BuildingHandler>(), "mapBuildings");
             foreach (BuildingID id in new[] { BuildingID.Esport, BuildingID.Jobs })
             {

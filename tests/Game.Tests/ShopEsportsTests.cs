@@ -123,8 +123,7 @@ namespace Game.Tests
             Assert.Equal(2, Data.Tickets.GetTicketsCount(TicketType.ESport_1));
             ScreenController.Instance.GetExistPanel<ESportPanelNew>().OnClickBackButton();
             CityMapPanel map = ScreenController.Instance.GetExistPanel<CityMapPanel>();
-            EsportsTournamentNotification notification = map.gameObject.AddComponent<EsportsTournamentNotification>();
-            Engine.FillPlaceholders(map.gameObject);
+            EsportsTournamentNotification notification = map.GetComponent<EsportsTournamentNotification>();
             Engine.Tick();
             Assert.False(notification.tournamentButton.gameObject.activeSelf);
             Assert.True(RunWhileTimePasses(() => notification.tournamentButton.gameObject.activeSelf, 4));
@@ -347,7 +346,6 @@ namespace Game.Tests
             try
             {
                 StartPastTutorial();
-                new GameObject("DynamicLinksHandler").AddComponent<DynamicLinksHandler>();
                 Data.Characters.Characters[0].DieInBattle();
                 Engine.Tick();
                 Firebase.DynamicLinks.DynamicLinks.ReceiveLink("https://game.example/invite?from=42");
