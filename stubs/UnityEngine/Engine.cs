@@ -124,7 +124,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Forgets every object, scene and coroutine without running their messages, and resets
-        /// Time, Input, Random (fixed seed), Screen, PlayerPrefs cache (GAME_DATA_DIR is read again),
+        /// Time, Input, Random (a new seed), Screen, PlayerPrefs cache (GAME_DATA_DIR is read again),
         /// Resources cache, scene events and LoggedErrors. Registered scenes stay registered.
         /// </summary>
         public static void Reset()
@@ -147,7 +147,7 @@ namespace UnityEngine
             ReadDataFolder();
             Time.Reset();
             Input.Reset();
-            Random.InitState(Random.DefaultSeed);
+            Random.Reseed();
             Screen.Reset();
             PlayerPrefs.ResetCache();
             Physics2D.Reset();

@@ -335,13 +335,14 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Deterministic: seeded with a fixed seed at start and by Engine.Reset; tests may call InitState.</summary>
+    /// <summary>Seeded from the clock at start and by Engine.Reset, as the engine seeds it; tests that need repeatable draws call InitState.</summary>
     public static class Random
     {
-        internal const int DefaultSeed = 12345;
-        private static System.Random s_Rng = new System.Random(DefaultSeed);
+        private static System.Random s_Rng = new System.Random();
 
         public static void InitState(int seed) => s_Rng = new System.Random(seed);
+
+        internal static void Reseed() => s_Rng = new System.Random();
 
         public static float Range(float minInclusive, float maxInclusive) => minInclusive + (float)s_Rng.NextDouble() * (maxInclusive - minInclusive);
 

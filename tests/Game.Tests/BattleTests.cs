@@ -224,6 +224,7 @@ namespace Game.Tests
         /// </summary>
         private static GameManager ToBattle(GameObjective _objective)
         {
+            UnityEngine.Random.InitState(12345);
             World.StartPastTutorial();
             ScreenController.Instance.GetExistPanel<TutorialPanel>()?.Close();
             InventoryManager.GetCurrentRollDataForLevel("Office").GameObjective = (int)_objective;
