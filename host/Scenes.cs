@@ -4,6 +4,7 @@ using System.Reflection;
 using Scripts.UI.Panels.EsportReward;
 using Scripts.UI.Panels.LevelUp;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -32,6 +33,8 @@ namespace Host
             SceneManager.RegisterScene(TutorialGame, () => BuildGame<TutorialGameMode>());
             BuildPrefabs();
             BuildPanelPrefabs();
+            BuildSquadSlots();
+            BuildTabBars();
         }
 
         private static void BuildBoot()
@@ -214,6 +217,73 @@ namespace Host
                 Set(building, "lockBuilding", lockBuilding);
                 buildings.Add(building);
             }
+        }
+
+        /// <summary>The squad screens' slot cards, each with its slot's index.</summary>
+        private static void BuildSquadSlots()
+        {
+            List<SelectCharacterCardItem[]> squads = new List<SelectCharacterCardItem[]> { Get<SelectCharacterCardItem[]>(Resources.Load<SelectSquadPanel>("Panels/SelectSquadPanel"), "selectCharacterCardItem") };
+            ESportPanelNew esports = Resources.Load<ESportPanelNew>("Panels/ESportPanelNew");
+            for (int i = 0; i < 4; i++)
+            {
+                squads.Add(Get<SelectCharacterCardItem[]>(Get<ESportTabElement>(esports, "eSportTab_" + i), "selectCharacterCardItem"));
+            }
+            foreach (SelectCharacterCardItem[] cards in squads)
+            {
+                for (int i = 0; i < cards.Length; i++)
+                {
+                    Set(cards[i], "slotIndex", i);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The tab bars: each tab button belongs to its panel's bar and calls the handler that the
+        /// prefab wires to it; the leaderboard's period bar reloads its tab when a tier tab presses
+        /// it again; the inventory's tab fields hold their own tab types.
+        /// </summary>
+        private static void BuildTabBars()
+        {
+            LeaderboardPanel leaderboard = Resources.Load<LeaderboardPanel>("Panels/LeaderboardPanel");
+            TabBar(leaderboard, Child<BaseTabBar>("TabBar", leaderboard.transform), ("tabButton_0", leaderboard.OnBasicTabActivated),
+                ("tabButton_1", leaderboard.OnLowKeyTabActivated), ("tabButton_2", leaderboard.OnBoujeeTabActivated), ("tabButton_3", leaderboard.OnGoatTabActivated));
+            LeaderboardTabView board = Get<LeaderboardTabView>(leaderboard, "tab_0");
+            BaseTabBar periods = Get<BaseTabBar>(board, "baseTabBar");
+            Set(periods, "canActivatedAgain", true);
+            TabBar(board, periods, ("tabButton_0", board.OnDailyTabActicatad), ("tabButton_1", board.OnWeekTabActicatad), ("tabButton_2", board.OnAllTimeTabActicatad));
+            ESportPanelNew esports = Resources.Load<ESportPanelNew>("Panels/ESportPanelNew");
+            TabBar(esports, Child<BaseTabBar>("TabBar", esports.transform), ("eSportTabButton_0", esports.OnBasicTabActivated),
+                ("ESportTabButton_1", esports.OnLowKeyTabActivated), ("ESportTabButton_2", esports.OnBoujeeTabActivated), ("ESportTabButton_3", esports.OnGoatTabActivated));
+            InventoryPanel inventory = Resources.Load<InventoryPanel>("Panels/InventoryPanel");
+            Set(InventoryTab<InventoryCharactersTab>(inventory, "charactersTab"), "inventoryPanel", inventory);
+            InventoryTab<InventoryItemsTab>(inventory, "itemsTab");
+            InventoryTab<InventoryChestsTab>(inventory, "chestsTab");
+            Engine.FillPlaceholders(inventory.gameObject);
+            TabBar(inventory, Child<BaseTabBar>("TabBar", inventory.transform), ("charactersTabButton", inventory.OnCharactersTabActivated),
+                ("itemsTabButton", inventory.OnItemsTabActivated), ("chestTabButton", inventory.OnChestsTabActivated));
+        }
+
+        private static void TabBar(Component _owner, BaseTabBar _bar, params (string field, UnityAction handler)[] _tabs)
+        {
+            List<TabButton> buttons = new List<TabButton>();
+            foreach ((string field, UnityAction handler) in _tabs)
+            {
+                TabButton button = Get<TabButton>(_owner, field);
+                Set(button, "tabBar", _bar);
+                Get<UnityEvent>(button, "onTabActivated").AddPersistentListener(handler);
+                buttons.Add(button);
+            }
+            Set(_bar, "tabButtonsList", buttons);
+        }
+
+        /// <summary>The inventory's tab object carries its own tab type in place of a blank tab.</summary>
+        private static T InventoryTab<T>(InventoryPanel _inventory, string _field) where T : BaseTabPanel
+        {
+            BaseTabPanel blank = Get<BaseTabPanel>(_inventory, _field);
+            T tab = blank.gameObject.AddComponent<T>();
+            UnityEngine.Object.DestroyImmediate(blank);
+            Set(_inventory, _field, tab);
+            return tab;
         }
 
         /// <summary>The XP bar's LevelUp clip event, sent to the bar that owns the animator.</summary>

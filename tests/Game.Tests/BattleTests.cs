@@ -238,7 +238,13 @@ namespace Game.Tests
             ScreenController.Instance.GetExistPanel<RollPanel>().OnSelectSquadButtonClick();
             Engine.RunFrames(2);
             SelectSquadPanel squad = ScreenController.Instance.GetExistPanel<SelectSquadPanel>();
-            squad.SetModels(Data.Characters.Characters.Where(c => c.SettingsActorModel != null).Take(3).ToList(), string.Empty);
+            // Three fighters, one slot tap and one pick each.
+            for (int slot = 0; slot < 3; slot++)
+            {
+                Get<SelectCharacterCardItem[]>(squad, "selectCharacterCardItem")[slot].OnClickSlotButton();
+                ScreenController.Instance.GetExistPanel<ActorSelectPanel>().GetComponentsInChildren<SelectCharacterCardItem>(true)
+                    .First(c => c.GetModel != null).OnSelectCardClick();
+            }
             squad.OnGoToBattle();
             Assert.True(Engine.RunUntil(() => GameManager.Instance != null && GameManager.Instance.GameMode.MainSnake != null
                 && ScreenController.Instance.GetTop() is BattlePanel, 300));

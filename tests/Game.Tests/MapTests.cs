@@ -405,9 +405,10 @@ namespace Game.Tests
             return ScreenController.Instance.GetExistPanel<SelectCharacterPanel>();
         }
 
+        /// <summary>Taps the squad's slot card, then the fighter in the picker.</summary>
         private static void PickSquadMember(SelectSquadPanel _squad, int _slot, string _id)
         {
-            _squad.OnChangeSquadMember(_slot);
+            Get<SelectCharacterCardItem[]>(_squad, "selectCharacterCardItem")[_slot].OnClickSlotButton();
             ScreenController.Instance.GetExistPanel<ActorSelectPanel>().GetComponentsInChildren<SelectCharacterCardItem>(true)
                 .First(c => c.GetModel != null && c.GetModel.characterModel.ID == _id).OnSelectCardClick();
             Assert.False(ScreenController.Instance.HasPanel<ActorSelectPanel>());

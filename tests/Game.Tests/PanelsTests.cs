@@ -73,7 +73,7 @@ namespace Game.Tests
             Open<LevelUpPanel>(opened, _p => _p.Initialize(2));
             Open<ESportRewardPanel>(opened, _p => _p.Init(tournament, 10), "+1");
             Open<PayToContinuePanel>(opened, _p => _p.Setup(new PayToContinueManager("Low Income", "Easy"), lost, () => { }, () => { }));
-            Open<InventoryPanel>(opened, null);
+            Open<InventoryPanel>(opened, InventoryTabs);
             Open<DebugPanel>(opened, null);
             Open<FontTestPanel>(opened, null);
             Open<RSSPanel>(opened, _p => _p.Init());
@@ -182,6 +182,21 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => panel == null, 300), typeof(T).Name + " closes");
             Assert.True(Engine.LoggedErrors.Count == 0, typeof(T).Name + ": " + string.Join("; ", Engine.LoggedErrors));
             _opened.Add(typeof(T));
+        }
+
+        /// <summary>The inventory opens on its characters; each tab button's tap shows its tab.</summary>
+        private static void InventoryTabs(InventoryPanel _panel)
+        {
+            InventoryCharactersTab characters = Assert.IsType<InventoryCharactersTab>(Get<BaseTabPanel>(_panel, "currentTab"));
+            Assert.Equal(Singleton<PlayerData>.Instance.DataModel.Characters.Characters.Count,
+                Get<ScrollRectExtentionInventoryCharacterModel>(characters, "inventoryCharacterModelScroll").UIElementList.Count);
+            foreach ((string button, string tab) in new[] { ("itemsTabButton", "itemsTab"), ("chestTabButton", "chestsTab"), ("charactersTabButton", "charactersTab") })
+            {
+                Get<TabButton>(_panel, button).OnTabClick();
+                BaseTabPanel shown = Get<BaseTabPanel>(_panel, tab);
+                Assert.Same(shown, Get<BaseTabPanel>(_panel, "currentTab"));
+                Assert.True(Get<GameObject>(shown, "rootGameObject").activeSelf);
+            }
         }
 
         private static bool Shows(BasePanel _panel, params string[] _texts)

@@ -208,25 +208,36 @@ namespace Game.Tests
                 new PlayFab.ClientModels.StatisticUpdate { StatisticName = "ESport_1_Weekly", Value = 10 }
             }, null, null);
             OpenEsports();
-            ScreenController.Instance.GetExistPanel<ESportPanelNew>().OnLeaderboardClick();
+            // A tier tab tap selects its tier; LowKey, locked at level 1, says from which level it opens.
+            ESportPanelNew esports = ScreenController.Instance.GetExistPanel<ESportPanelNew>();
+            Get<TabButton>(esports, "ESportTabButton_1").OnTabClick();
+            Assert.Same(Get<ESportTabElement>(esports, "eSportTab_1"), esports.SelectedESportTab);
+            Assert.Equal(string.Format(LocalizationProvider.GetString(StringKey.ESPORT_REQUIRED_LEVEL), 2), Get<TMPro.TextMeshProUGUI>(esports, "lockDescription").text);
+            Get<TabButton>(esports, "eSportTabButton_0").OnTabClick();
+            Assert.Same(Get<ESportTabElement>(esports, "eSportTab_0"), esports.SelectedESportTab);
+
+            // The leaderboard opens on the Basic daily board; each tab tap switches it.
+            esports.OnLeaderboardClick();
             LeaderboardPanel panel = ScreenController.Instance.GetExistPanel<LeaderboardPanel>();
-            panel.OnBasicTabActivated();
             LeaderboardTabView tab = Get<LeaderboardTabView>(panel, "tab_0");
-            tab.OnDailyTabActicatad();
             List<LeaderboardItemModel> rows = Rows(tab);
             Assert.Equal(51, rows.Count);
             Assert.Equal(("Rival 49", 1, 149), (rows[0].Name, rows[0].Position, rows[0].Score));
             Assert.Equal(("Rival One", 51, 10, true), (rows[50].Name, rows[50].Position, rows[50].Score, rows[50].IsCurrentPlayer));
-            tab.OnWeekTabActicatad();
+            Get<TabButton>(tab, "tabButton_1").OnTabClick();
             Assert.Equal(new[] { 22, 21, 20, 10 }, Rows(tab).Select(_row => _row.Score));
             Assert.True(Rows(tab)[3].IsCurrentPlayer);
-            tab.OnAllTimeTabActicatad();
+            // Another tier keeps the period and loads its own board.
+            Get<TabButton>(panel, "tabButton_1").OnTabClick();
+            Assert.Empty(Rows(tab));
+            Get<TabButton>(panel, "tabButton_0").OnTabClick();
+            Assert.Equal(4, Rows(tab).Count);
+            Get<TabButton>(tab, "tabButton_2").OnTabClick();
             Assert.Empty(Rows(tab));
             Assert.Equal(LocalizationProvider.GetString(StringKey.LEADERBOARD_EMPTY), Get<TMPro.TextMeshProUGUI>(tab, "messageText").text);
             Assert.Empty(Engine.LoggedErrors);
             PlayFab.PlayFabStandIn.Offline = true;
-            panel.OnGoatTabActivated();
-            tab.OnDailyTabActicatad();
+            Get<TabButton>(panel, "tabButton_3").OnTabClick();
             Assert.Empty(Rows(tab));
             Assert.Equal(LocalizationProvider.GetString(StringKey.LEADERBOARD_FAIL_LOAD), Get<TMPro.TextMeshProUGUI>(tab, "messageText").text);
         }
@@ -524,13 +535,14 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Fills the squad's four slots through the character picker and starts the tournament.
+        /// Fills the squad's four slots, a slot card tap and a pick in the character picker each,
+        /// and starts the tournament.
         /// </summary>
         private static void StartTournament(ESportTabElement _tab)
         {
             for (int slot = 0; slot < 4; slot++)
             {
-                _tab.OnChangeSquadMember(slot);
+                Get<SelectCharacterCardItem[]>(_tab, "selectCharacterCardItem")[slot].OnClickSlotButton();
                 ScrollRectExtentionActorModel cards = Get<ScrollRectExtentionActorModel>(ScreenController.Instance.GetExistPanel<ActorSelectPanel>(), "scrollRectExtentionActorModel");
                 cards.UIElementList.First(_card => Get<CharacterCardItemModel>(_card, "characterCardItemModel") != null).OnSelectCardClick();
             }
