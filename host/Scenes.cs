@@ -271,6 +271,7 @@ namespace Host
                 TabButton button = Get<TabButton>(_owner, field);
                 Set(button, "tabBar", _bar);
                 Get<UnityEvent>(button, "onTabActivated").AddPersistentListener(handler);
+                Get<Button>(button, "button").onClick.AddPersistentListener(button.OnTabClick);
                 buttons.Add(button);
             }
             Set(_bar, "tabButtonsList", buttons);

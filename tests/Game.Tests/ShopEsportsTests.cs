@@ -210,10 +210,10 @@ namespace Game.Tests
             OpenEsports();
             // A tier tab tap selects its tier; LowKey, locked at level 1, says from which level it opens.
             ESportPanelNew esports = ScreenController.Instance.GetExistPanel<ESportPanelNew>();
-            Get<TabButton>(esports, "ESportTabButton_1").OnTabClick();
+            Get<UnityEngine.UI.Button>(Get<TabButton>(esports, "ESportTabButton_1"), "button").onClick.Invoke();
             Assert.Same(Get<ESportTabElement>(esports, "eSportTab_1"), esports.SelectedESportTab);
             Assert.Equal(string.Format(LocalizationProvider.GetString(StringKey.ESPORT_REQUIRED_LEVEL), 2), Get<TMPro.TextMeshProUGUI>(esports, "lockDescription").text);
-            Get<TabButton>(esports, "eSportTabButton_0").OnTabClick();
+            Get<UnityEngine.UI.Button>(Get<TabButton>(esports, "eSportTabButton_0"), "button").onClick.Invoke();
             Assert.Same(Get<ESportTabElement>(esports, "eSportTab_0"), esports.SelectedESportTab);
 
             // The leaderboard opens on the Basic daily board; each tab tap switches it.
@@ -224,20 +224,20 @@ namespace Game.Tests
             Assert.Equal(51, rows.Count);
             Assert.Equal(("Rival 49", 1, 149), (rows[0].Name, rows[0].Position, rows[0].Score));
             Assert.Equal(("Rival One", 51, 10, true), (rows[50].Name, rows[50].Position, rows[50].Score, rows[50].IsCurrentPlayer));
-            Get<TabButton>(tab, "tabButton_1").OnTabClick();
+            Get<UnityEngine.UI.Button>(Get<TabButton>(tab, "tabButton_1"), "button").onClick.Invoke();
             Assert.Equal(new[] { 22, 21, 20, 10 }, Rows(tab).Select(_row => _row.Score));
             Assert.True(Rows(tab)[3].IsCurrentPlayer);
             // Another tier keeps the period and loads its own board.
-            Get<TabButton>(panel, "tabButton_1").OnTabClick();
+            Get<UnityEngine.UI.Button>(Get<TabButton>(panel, "tabButton_1"), "button").onClick.Invoke();
             Assert.Empty(Rows(tab));
-            Get<TabButton>(panel, "tabButton_0").OnTabClick();
+            Get<UnityEngine.UI.Button>(Get<TabButton>(panel, "tabButton_0"), "button").onClick.Invoke();
             Assert.Equal(4, Rows(tab).Count);
-            Get<TabButton>(tab, "tabButton_2").OnTabClick();
+            Get<UnityEngine.UI.Button>(Get<TabButton>(tab, "tabButton_2"), "button").onClick.Invoke();
             Assert.Empty(Rows(tab));
             Assert.Equal(LocalizationProvider.GetString(StringKey.LEADERBOARD_EMPTY), Get<TMPro.TextMeshProUGUI>(tab, "messageText").text);
             Assert.Empty(Engine.LoggedErrors);
             PlayFab.PlayFabStandIn.Offline = true;
-            Get<TabButton>(panel, "tabButton_3").OnTabClick();
+            Get<UnityEngine.UI.Button>(Get<TabButton>(panel, "tabButton_3"), "button").onClick.Invoke();
             Assert.Empty(Rows(tab));
             Assert.Equal(LocalizationProvider.GetString(StringKey.LEADERBOARD_FAIL_LOAD), Get<TMPro.TextMeshProUGUI>(tab, "messageText").text);
         }
