@@ -67,7 +67,8 @@ namespace Host
 
         /// <summary>
         /// One root: the manager, its game mode (actors under it), the camera with the battle's
-        /// listener, the ground with its wall and one tileset template, and the battle's singletons.
+        /// listener, the ground with its wall and one tileset template (spawn zones, and crates
+        /// outside the tutorial), and the battle's singletons.
         /// </summary>
         private static void BuildGame<T>() where T : SimpleGameMode
         {
@@ -111,13 +112,18 @@ namespace Host
             {
                 BuildTutorialRound(tutorial, zones);
             }
+            else
+            {
+                BuildCrates(tileset);
+            }
             Engine.FillPlaceholders(root);
             root.SetActive(true);
         }
 
         /// <summary>
         /// The tutorial round's layout for its scripted swipes: the squad starts on the left, the
-        /// crate whose loot is the tutorial parcel lies on its last way down, the portal below.
+        /// crate whose loot is the tutorial parcel lies on its last way down, the two enemies and
+        /// the portal below.
         /// </summary>
         private static void BuildTutorialRound(TutorialGameMode _mode, Transform _zones)
         {
@@ -128,11 +134,30 @@ namespace Host
             Trigger(crate.gameObject, 32);
             crate.gameObject.AddComponent<HealthComponent>();
             _mode.destructable = crate.gameObject.AddComponent<DamagableComponent>();
-            Resources.Load<DestroyedObjectLootFieldComponent>("Prefabs/Collectables/DamagableDestroyedVFX");
+            _mode.enemyPos1 = Child<Transform>("EnemyPos1", _mode.transform);
+            _mode.enemyPos1.localPosition = new Vector2(544, -448);
+            _mode.enemyPos2 = Child<Transform>("EnemyPos2", _mode.transform);
+            _mode.enemyPos2.localPosition = new Vector2(544, -608);
             _mode.portalPos = Child<Transform>("PortalPos", _mode.transform);
             _mode.portalPos.localPosition = new Vector2(544, -672);
             _mode.containerTutorial = Resources.Load<TutorialContainerActor>("Prefabs/Collectables/ContainerTutorial").gameObject;
             Trigger(_mode.containerTutorial, 64);
+        }
+
+        /// <summary>
+        /// The destroyable crates of a level's tileset: each drops the roll's gameplay loot when
+        /// destroyed.
+        /// </summary>
+        private static void BuildCrates(Transform _tileset)
+        {
+            foreach (Vector2 position in new[] { new Vector2(192, -192), new Vector2(576, -192), new Vector2(192, -576), new Vector2(576, -576) })
+            {
+                SpriteDamagable crate = Child<SpriteDamagable>("Crate", _tileset);
+                crate.transform.localPosition = position;
+                Trigger(crate.gameObject, 32);
+                crate.gameObject.AddComponent<HealthComponent>();
+                crate.gameObject.AddComponent<DamagableComponent>();
+            }
         }
 
         /// <summary>
@@ -152,6 +177,10 @@ namespace Host
                 xp.amount = amount;
                 Trigger(xp.gameObject, 32);
             }
+            // The power-ups that the gameplay drop tables name, and the destroyed crate's effect.
+            Trigger(Resources.Load<UberPowerUpActor>("Prefabs/Collectables/PowerUp_BOMB100").gameObject, 32);
+            Trigger(Resources.Load<YOLOPowerUpActor>("Prefabs/Collectables/PowerUp_YOLO").gameObject, 32);
+            Resources.Load<DestroyedObjectLootFieldComponent>("Prefabs/Collectables/DamagableDestroyedVFX");
             // The battle panel's effect icon template is an icon view.
             GameObject effect = Get<GameObject>(Get<EffectsGridView>(Resources.Load<BattlePanel>("Panels/BattlePanel"), "effectsGrid"), "effectElement");
             Carry<EffectElementView>(effect);

@@ -146,14 +146,23 @@ namespace Game.Tests
             World.Run(_objective == GameObjective.Payday ? PaydayBody : _objective == GameObjective.Battle ? BattleBody : BossBody);
         }
 
+        /// <summary>
+        /// The squad breaks the field's crates and collects the loot they drop until the coins meet
+        /// the goal, then leaves through the portal; the coins reach the profile.
+        /// </summary>
         private static void PaydayBody()
         {
             GameManager manager = ToBattle(GameObjective.Payday);
-            BaseActor head = manager.GameMode.MainSnake.HeadActor;
-            GameObject coin = manager.GameMode.SpawnLootByName(head.TargetPosition + head.ForwardDirection * 96, "Coins_10");
-            Vector2 at = coin.transform.position;
-            Assert.True(Play(() => Portal != null, () => at, 600));
-            Assert.Equal(10, manager.CoinsCollected);
+            long coins = Data.Cash.Coins;
+            Assert.True(Play(() => Portal != null, () => LootOrCrate, 3000));
+            Assert.True(manager.RoundStats.DestructiblesDestroyed > 0);
+            Assert.True(manager.CoinsCollected >= 10);
+            Assert.True(Play(() => Top is EndGameplayPanel, () => Portal, 3000));
+            EndGameModel end = Get<EndGameModel>(Top, "endGameModel");
+            Assert.Equal(EndGameState.Victory, end.EndGameState);
+            Assert.True(end.CoinsCount >= manager.CoinsCollected);
+            Assert.Equal(coins + end.CoinsCount, Data.Cash.Coins);
+            Assert.Empty(Engine.LoggedErrors);
         }
 
         private static void BattleBody()
@@ -173,6 +182,23 @@ namespace Game.Tests
             Assert.Null(Portal);
             boss.GetComponent<DamagableComponent>().ReceiveDamage(-10000, null, DeadReason.OutOfHealth);
             Assert.True(Engine.RunUntil(() => Portal != null, 10));
+        }
+
+        [Fact]
+        public void BombCheatSpawnsAPowerUpThatIsPickedUp()
+        {
+            World.Run(BombBody);
+        }
+
+        /// <summary>The power-up lands on the head, which picks it up: its strikes start.</summary>
+        private static void BombBody()
+        {
+            GameManager manager = ToBattle(GameObjective.Survival);
+            ScreenController.Instance.GetExistPanel<BattlePanel>().OnAddBomb();
+            Engine.RunFrames(2);
+            Assert.Equal(1, manager.RoundStats.PowerupsUsed);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<UberlineMissle>());
+            Assert.Empty(Engine.LoggedErrors);
         }
 
         /// <summary>Enemy fighters take deadly hits one by one, as the squad's attacks deal them.</summary>
@@ -196,6 +222,21 @@ namespace Game.Tests
                 BaseActor enemy = GameManager.Instance.GameMode.ActorsHolder.GetComponentsInChildren<BaseActor>()
                     .FirstOrDefault(a => a.Owner != null && !a.Owner.IsMainSnake && !a.IsDestroyed);
                 return enemy != null ? enemy.CurrentPosition : (Vector2?)null;
+            }
+        }
+
+        /// <summary>The nearest loot on the field, else the nearest crate still standing.</summary>
+        private static Vector2? LootOrCrate
+        {
+            get
+            {
+                Vector2 head = GameManager.Instance.GameMode.MainSnake.HeadActor.TargetPosition;
+                IEnumerable<Component> targets = GameManager.Instance.GetComponentsInChildren<ImageLootFieldComponent>();
+                if (!targets.Any())
+                {
+                    targets = GameManager.Instance.GetComponentsInChildren<SpriteDamagable>().Where(c => c.enabled);
+                }
+                return targets.Select(c => (Vector2?)(Vector2)c.transform.position).OrderBy(p => (p.Value - head).sqrMagnitude).FirstOrDefault();
             }
         }
 

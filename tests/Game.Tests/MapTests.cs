@@ -56,6 +56,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void StartsRollDifferently()
+        {
+            HashSet<object> rolls = new HashSet<object>();
+            for (int i = 0; i < 5; i++)
+            {
+                World.Run(RollOnce);
+                rolls.Add(AppContext.GetData("roll"));
+            }
+            Assert.True(rolls.Count > 1);
+        }
+
+        [Fact]
         public void DailyRewardIsClaimedOncePerServerDay()
         {
             World.Run(DailyRewards);
@@ -231,6 +243,16 @@ namespace Game.Tests
             ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>().OnOk();
             Assert.True(ScreenController.Instance.HasPanel<ShopPanel>());
             Assert.Empty(Engine.LoggedErrors);
+        }
+
+        /// <summary>A new player's first roll on the Office level, handed out of the world.</summary>
+        private static void RollOnce()
+        {
+            ToMap().OnSelectSquadButtonClicked("Office");
+            Engine.Tick();
+            ScreenController.Instance.GetExistPanel<RollPanel>().OnRollButtonClick();
+            PlayerDataRollLevelModel saved = InventoryManager.GetCurrentRollDataForLevel("Office");
+            AppDomain.CurrentDomain.SetData("roll", saved.Difficulty + "/" + saved.GameObjective + "/" + saved.Loot);
         }
 
         private static void RollAndSquad()

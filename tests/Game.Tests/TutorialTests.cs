@@ -49,6 +49,10 @@ namespace Game.Tests
             bool? survived = null;
             GameManager.OnGameFinished += () => survived = !GameManager.Instance.GameMode.MainSnake.IsDead;
 
+            Assert.True(Play(() => Round?.firstEnemy.Model != null, 3000));
+            AheadOfTheSquad(Round.firstEnemy);
+            Assert.True(Play(() => Round.secondEnemy.Model != null, 600));
+            AheadOfTheSquad(Round.secondEnemy);
             Assert.True(Play(() => PlayerPrefs.GetInt("tutorial_completed", 0) == 1, 3000));
             Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, saved.Distinct());
             Assert.True(survived);
@@ -59,6 +63,17 @@ namespace Game.Tests
                 Data.Parcels.Parcels.Select(_parcel => _parcel.ContainerName).Where(_name => _name.StartsWith("CONTAINER_TUTORIAL")));
             Assert.IsType<RollPanel>(ScreenController.Instance.GetTop());
             Assert.Empty(Engine.LoggedErrors);
+        }
+
+        private static TutorialGameMode Round => GameManager.Instance?.GameMode as TutorialGameMode;
+
+        /// <summary>The scripted enemy stands on the squad's way, a few tiles ahead of its head.</summary>
+        private static void AheadOfTheSquad(BaseActor _enemy)
+        {
+            BaseActor head = Round.MainSnake.HeadActor;
+            Vector2 ahead = _enemy.CurrentPosition - head.TargetPosition;
+            Assert.Equal(head.ForwardDirection, ahead.normalized);
+            Assert.InRange(ahead.magnitude, 64f, 256f);
         }
 
         private static void NoMainTutorialOnTheNextStart()
