@@ -147,7 +147,7 @@ namespace Game.Tests
             PlayerPrefs.SetString("SettingsProvider_Actors", "not json");
             SettingsProvider.Instance.LoadLocalSettings(null);
             SettingsProvider settings = SettingsProvider.Instance;
-            Assert.Equal(36, settings.Actors.ListOfActors.Count);
+            Assert.Equal(64, settings.Actors.ListOfActors.Count);
             Assert.Equal(2, settings.CharacterCollectionList.CharacterCollectionModelList.Count);
             // The version stays bundled, so the next server check fetches the streams again;
             // the other saved streams still apply.

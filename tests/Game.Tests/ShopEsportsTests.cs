@@ -162,6 +162,74 @@ namespace Game.Tests
             Assert.Empty(Engine.LoggedErrors);
         }
 
+        [Fact]
+        public void EveryTierOpensAtItsLevelAndIsEnteredWithItsTicketsAndFourCharactersOfItsRarity()
+        {
+            World.Run(EveryTierEntered);
+        }
+
+        /// <summary>
+        /// Tiers 3 and 4 say their level until the player reaches it; each tier above the first
+        /// is then entered with tickets bought in the shop and four characters of its rarity from
+        /// parcels bought there and opened from the map's wallet.
+        /// </summary>
+        private static void EveryTierEntered()
+        {
+            StartPastTutorial();
+            ESportTabElement tab = OpenEsports();
+            ESportPanelNew panel = ScreenController.Instance.GetExistPanel<ESportPanelNew>();
+            TMPro.TextMeshProUGUI lockText = Get<TMPro.TextMeshProUGUI>(panel, "lockDescription");
+            panel.OnBoujeeTabActivated();
+            Assert.Equal(string.Format(LocalizationProvider.GetString(StringKey.ESPORT_REQUIRED_LEVEL), 3), lockText.text);
+            panel.OnGoatTabActivated();
+            Assert.Equal(string.Format(LocalizationProvider.GetString(StringKey.ESPORT_REQUIRED_LEVEL), 4), lockText.text);
+            panel.OnBasicTabActivated();
+            StartTournament(tab);
+            panel.OnClickBackButton();
+            Data.AddXp(1000, AddRewardReason.Reward);
+            Data.AddCash(new Cash(2000, 1000), AddRewardReason.Reward);
+            CityMapPanel map = ScreenController.Instance.GetExistPanel<CityMapPanel>();
+            string[] tickets = { "SHOP_ITEM_7", "SHOP_ITEM_8", "SHOP_ITEM_9" };
+            string[] parcels = { "SHOP_ITEM_1", "SHOP_ITEM_5", "SHOP_ITEM_6" };
+            for (int tier = 1; tier < 4; tier++)
+            {
+                OpenShop();
+                Card(tickets[tier - 1]).OnBuyItemClick();
+                ScreenController.Instance.GetExistPanel<ShopPanel>().OnClickBackButton();
+                for (int i = 0; i < 40 && Owned((ActorRarity)tier) < 4; i++)
+                {
+                    if (Data.Parcels.Count == 0)
+                    {
+                        OpenShop();
+                        Card(parcels[tier - 1]).OnBuyItemClick();
+                        ScreenController.Instance.GetExistPanel<ShopPanel>().OnClickBackButton();
+                    }
+                    map.subInventoryPanel.parcelsModelView.OnElementClick(true);
+                    ParcelOpenPanel parcel = ScreenController.Instance.GetExistPanel<ParcelOpenPanel>();
+                    for (int tap = 0; tap < 6; tap++)
+                    {
+                        parcel.OnParcelClick();
+                    }
+                    Assert.True(Engine.RunUntil(() => !PlayerParcelsKeeper.IsWaitingParcel, 600));
+                    parcel.Close();
+                }
+                map.OnESportButtonClicked();
+                panel = ScreenController.Instance.GetExistPanel<ESportPanelNew>();
+                new Action[] { panel.OnLowKeyTabActivated, panel.OnBoujeeTabActivated, panel.OnGoatTabActivated }[tier - 1]();
+                StartTournament(panel.SelectedESportTab);
+                Assert.Equal(2, Data.Tickets.GetTicketsCount((TicketType)tier));
+                panel.OnClickBackButton();
+            }
+            Assert.Equal(4, Data.ESports.EsportsRecords.Count(_record => _record.endsAt != 0));
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        /// <summary>The number of characters of _rarity the player owns.</summary>
+        private static int Owned(ActorRarity _rarity)
+        {
+            return Data.Characters.Characters.Count(_character => _character.SettingsActorModel.Rarity == _rarity);
+        }
+
         private static void NameSetAndChanged()
         {
             StartPastTutorial();
