@@ -179,11 +179,11 @@ namespace Game.Tests
             ESportTabElement tab = OpenEsports();
             ESportPanelNew panel = ScreenController.Instance.GetExistPanel<ESportPanelNew>();
             TMPro.TextMeshProUGUI lockText = Get<TMPro.TextMeshProUGUI>(panel, "lockDescription");
-            panel.OnBoujeeTabActivated();
+            TapTab(panel, "ESportTabButton_2");
             Assert.Equal(string.Format(LocalizationProvider.GetString(StringKey.ESPORT_REQUIRED_LEVEL), 3), lockText.text);
-            panel.OnGoatTabActivated();
+            TapTab(panel, "ESportTabButton_3");
             Assert.Equal(string.Format(LocalizationProvider.GetString(StringKey.ESPORT_REQUIRED_LEVEL), 4), lockText.text);
-            panel.OnBasicTabActivated();
+            TapTab(panel, "eSportTabButton_0");
             StartTournament(tab);
             panel.OnClickBackButton();
             Data.AddXp(1000, AddRewardReason.Reward);
@@ -215,13 +215,19 @@ namespace Game.Tests
                 }
                 map.OnESportButtonClicked();
                 panel = ScreenController.Instance.GetExistPanel<ESportPanelNew>();
-                new Action[] { panel.OnLowKeyTabActivated, panel.OnBoujeeTabActivated, panel.OnGoatTabActivated }[tier - 1]();
+                TapTab(panel, "ESportTabButton_" + tier);
                 StartTournament(panel.SelectedESportTab);
                 Assert.Equal(2, Data.Tickets.GetTicketsCount((TicketType)tier));
                 panel.OnClickBackButton();
             }
             Assert.Equal(4, Data.ESports.EsportsRecords.Count(_record => _record.endsAt != 0));
             Assert.Empty(Engine.LoggedErrors);
+        }
+
+        /// <summary>A tap on a tab button of _owner's tab bar.</summary>
+        private static void TapTab(object _owner, string _field)
+        {
+            Get<UnityEngine.UI.Button>(Get<TabButton>(_owner, _field), "button").onClick.Invoke();
         }
 
         /// <summary>The number of characters of _rarity the player owns.</summary>
@@ -278,10 +284,10 @@ namespace Game.Tests
             OpenEsports();
             // A tier tab tap selects its tier; LowKey, locked at level 1, says from which level it opens.
             ESportPanelNew esports = ScreenController.Instance.GetExistPanel<ESportPanelNew>();
-            Get<UnityEngine.UI.Button>(Get<TabButton>(esports, "ESportTabButton_1"), "button").onClick.Invoke();
+            TapTab(esports, "ESportTabButton_1");
             Assert.Same(Get<ESportTabElement>(esports, "eSportTab_1"), esports.SelectedESportTab);
             Assert.Equal(string.Format(LocalizationProvider.GetString(StringKey.ESPORT_REQUIRED_LEVEL), 2), Get<TMPro.TextMeshProUGUI>(esports, "lockDescription").text);
-            Get<UnityEngine.UI.Button>(Get<TabButton>(esports, "eSportTabButton_0"), "button").onClick.Invoke();
+            TapTab(esports, "eSportTabButton_0");
             Assert.Same(Get<ESportTabElement>(esports, "eSportTab_0"), esports.SelectedESportTab);
 
             // The leaderboard opens on the Basic daily board; each tab tap switches it.
@@ -292,20 +298,20 @@ namespace Game.Tests
             Assert.Equal(51, rows.Count);
             Assert.Equal(("Rival 49", 1, 149), (rows[0].Name, rows[0].Position, rows[0].Score));
             Assert.Equal(("Rival One", 51, 10, true), (rows[50].Name, rows[50].Position, rows[50].Score, rows[50].IsCurrentPlayer));
-            Get<UnityEngine.UI.Button>(Get<TabButton>(tab, "tabButton_1"), "button").onClick.Invoke();
+            TapTab(tab, "tabButton_1");
             Assert.Equal(new[] { 22, 21, 20, 10 }, Rows(tab).Select(_row => _row.Score));
             Assert.True(Rows(tab)[3].IsCurrentPlayer);
             // Another tier keeps the period and loads its own board.
-            Get<UnityEngine.UI.Button>(Get<TabButton>(panel, "tabButton_1"), "button").onClick.Invoke();
+            TapTab(panel, "tabButton_1");
             Assert.Empty(Rows(tab));
-            Get<UnityEngine.UI.Button>(Get<TabButton>(panel, "tabButton_0"), "button").onClick.Invoke();
+            TapTab(panel, "tabButton_0");
             Assert.Equal(4, Rows(tab).Count);
-            Get<UnityEngine.UI.Button>(Get<TabButton>(tab, "tabButton_2"), "button").onClick.Invoke();
+            TapTab(tab, "tabButton_2");
             Assert.Empty(Rows(tab));
             Assert.Equal(LocalizationProvider.GetString(StringKey.LEADERBOARD_EMPTY), Get<TMPro.TextMeshProUGUI>(tab, "messageText").text);
             Assert.Empty(Engine.LoggedErrors);
             PlayFab.PlayFabStandIn.Offline = true;
-            Get<UnityEngine.UI.Button>(Get<TabButton>(panel, "tabButton_3"), "button").onClick.Invoke();
+            TapTab(panel, "tabButton_3");
             Assert.Empty(Rows(tab));
             Assert.Equal(LocalizationProvider.GetString(StringKey.LEADERBOARD_FAIL_LOAD), Get<TMPro.TextMeshProUGUI>(tab, "messageText").text);
         }
