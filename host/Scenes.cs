@@ -32,6 +32,7 @@ namespace Host
             SceneManager.RegisterScene(TutorialGame, () => BuildGame<TutorialGameMode>());
             BuildPrefabs();
             BuildPanelPrefabs();
+            BuildMapAndRewardPrefabs();
         }
 
         private static void BuildBoot()
@@ -48,6 +49,19 @@ namespace Host
                 .AddState("LevelUp", 1f, ScriptableObject.CreateInstance<LevelUpClipEvent>())
                 .AddTransition(null, "LevelUp", -1f, new AnimatorCondition("LevelUp", AnimatorConditionMode.If))
                 .AddTransition("LevelUp", "Idle", 1f);
+            BuildRewardPopup(rewards);
+        }
+
+        /// <summary>
+        /// The reward popup's show/hide animator settles in ShownIdle or HidenIdle as IsShown says.
+        /// </summary>
+        private static void BuildRewardPopup(Scripts.UI.Rewards.PlayerRewardsPanel _rewards)
+        {
+            Scripts.UI.Rewards.ShowHideAnimator popup = Get<Scripts.UI.Rewards.ShowHideAnimator>(Get<Scripts.UI.Rewards.AnimatedRewardView>(_rewards, "animatedRewardView"), "showHideAnimator");
+            Get<Animator>(popup, "animator").runtimeAnimatorController = new RuntimeAnimatorController()
+                .AddState("HidenIdle").AddState("ShownIdle")
+                .AddTransition(null, "ShownIdle", -1f, new AnimatorCondition("IsShown", AnimatorConditionMode.If))
+                .AddTransition(null, "HidenIdle", -1f, new AnimatorCondition("IsShown", AnimatorConditionMode.IfNot));
         }
 
         private static void BuildMain()
@@ -213,6 +227,37 @@ namespace Host
                 Set(building, "canBeLocked", true);
                 Set(building, "lockBuilding", lockBuilding);
                 buildings.Add(building);
+            }
+        }
+
+        /// <summary>
+        /// The map's locks share one floating text manager; the wallet cells draw their own icon
+        /// and count (no fly item); each esport result side claims the reward boxes of its rounds.
+        /// </summary>
+        private static void BuildMapAndRewardPrefabs()
+        {
+            CityMapPanel map = Resources.Load<CityMapPanel>("Panels/CityMapPanel");
+            MovableManager texts = Child<MovableManager>("LevelTexts", map.transform);
+            Set(texts, "prefab", Resources.Load<MovableText>("Prefabs/UI/MovableText").gameObject);
+            Set(texts, "defaultStartPosition", Child<Transform>("TextsStart", texts.transform));
+            Set(texts, "maxCountOfMovables", 3);
+            foreach (LockBuilding lockBuilding in map.GetComponentsInChildren<LockBuilding>(true))
+            {
+                Set(lockBuilding, "movableManager", texts);
+            }
+            foreach (SubInventoryElementView cell in Get<List<SubInventoryElementView>>(map.subInventoryPanel, "uiElementList"))
+            {
+                Set(cell, "flyItemView", null);
+            }
+            ESportRewardPanel reward = Resources.Load<ESportRewardPanel>("Panels/ESportRewardPanel");
+            foreach (string side in new[] { "horizontal", "vertical" })
+            {
+                List<Scripts.UI.Rewards.Fly.FlyItemsTypedContainerView> boxes = new List<Scripts.UI.Rewards.Fly.FlyItemsTypedContainerView>();
+                foreach (EsportRewardItem item in Get<EsportRewardItem[]>(reward, side + "EsportItems"))
+                {
+                    boxes.Add(Get<Scripts.UI.Rewards.Fly.FlyItemsTypedContainerView>(Get<EsportRewardBox>(item, "rewardBox"), "flyItemsContainer"));
+                }
+                Set(Get<Scripts.UI.Rewards.Fly.FlyItemsListContainersView>(reward, side + "RewardsContainersView"), "listContainers", boxes);
             }
         }
 

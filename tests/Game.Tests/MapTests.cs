@@ -70,6 +70,9 @@ namespace Game.Tests
         private static void MapButtons()
         {
             CityMapPanel map = ToMap();
+            // The wallet bar: the tutorial's parcel, 3 tickets, 100 coins and 10 gems.
+            List<SubInventoryElementView> wallet = Get<List<SubInventoryElementView>>(map.subInventoryPanel, "uiElementList");
+            Assert.Equal(new[] { "1", "3", "100", "10" }, wallet.Take(4).Select(_cell => Get<TextMeshProUGUI>(_cell, "countText").text));
             foreach (string level in Host.Scenes.LevelNames)
             {
                 Opens<RollPanel>(() => map.OnSelectSquadButtonClicked(level));
@@ -323,23 +326,30 @@ namespace Game.Tests
         {
             CityMapPanel map = ToMap();
             PlayerDataModel data = Singleton<PlayerData>.Instance.DataModel;
-            // Settings of a title whose jobs building opens at level 2 and whose first daily
-            // reward gives 120 XP (level 2 starts at 100 XP).
-            Singleton<SettingsProvider>.Instance.LevelRestrictions.LocationRestrictions.Find(r => r.ID == "Jobs").UnlockAtLevel = 2;
+            // Settings of a title whose first daily reward gives 120 XP (level 2, which opens the
+            // jobs building, starts at 100 XP).
             Singleton<SettingsProvider>.Instance.DailyRewardCollection.RewardsList[0].Award.xp = 120;
             data.DailyRewardModel.LastRewardDate = DateTime.UtcNow.AddDays(-1);
 
-            ClaimDailyReward(map, false);
             LockBuilding[] locks = map.GetComponentsInChildren<LockBuilding>(true);
             Func<BuildingID, bool> locked = _id => locks.First(l => Get<BuildingID>(l, "buildingID") == _id).gameObject.activeSelf;
             Assert.True(locked(BuildingID.Jobs));
             Assert.False(locked(BuildingID.Esport));
+            // Tapping the locked building floats the level it opens at.
+            LockBuilding jobsLock = locks.First(l => Get<BuildingID>(l, "buildingID") == BuildingID.Jobs);
+            jobsLock.OnClick();
+            Engine.Tick();
+            MovableText text = Get<MovableManager>(jobsLock, "movableManager").GetComponentsInChildren<MovableText>().Single();
+            Assert.Equal("Opens at level 2", Get<TextMeshProUGUI>(text, "label").text);
+
+            ClaimDailyReward(map, false);
             ScreenController.Instance.GetExistPanel<DailyRewardPanel>().OnCollectRewardClicked();
 
             // Level 2 at once, with its reward of 100 coins next to the day's 50.
             Assert.Equal((2, 120, 250), (data.PlayerDataModelCommon.PlayerExperience.Level, data.PlayerDataModelCommon.PlayerExperience.Experience, data.Cash.Coins));
             Assert.False(locked(BuildingID.Jobs));
             Assert.True(Engine.RunUntil(() => ScreenController.Instance.HasPanel<LevelUpPanel>(), 600));
+            Assert.Equal("2", Get<TextMeshProUGUI>(PlayerRewardsPanel.PlayerExperience, "levelText").text);
             LevelUpPanel levelUp = ScreenController.Instance.GetExistPanel<LevelUpPanel>();
             FlyItemView[] rewards = levelUp.GetComponentsInChildren<LevelUpRewardItem>().Select(r => r.FlyItem).ToArray();
             Assert.Equal((RewardItemType.Coins, 100), (rewards.Single().ItemType, rewards.Single().MaxCount));

@@ -6,6 +6,7 @@ using System.Reflection;
 using Newtonsoft.Json.Linq;
 using Scripts.Core.Types;
 using Scripts.UI.Panels.EsportReward;
+using Scripts.UI.Rewards;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -130,8 +131,15 @@ namespace Game.Tests
             notification.OnTournamentButtonPressed();
             tab = ScreenController.Instance.GetExistPanel<ESportPanelNew>().SelectedESportTab;
             Assert.Equal(EsportState.ReadyToComplite, tab.State);
+            // 95 XP from earlier games, shown on the bar: the tournament's XP flies to the bar,
+            // which crosses level 2 and opens the level-up panel.
+            Data.AddXp(95, AddRewardReason.Reward);
+            Assert.True(Engine.RunUntil(() => !PlayerRewardsPanel.PlayerExperience.IsAnimated, 600));
             tab.OnCollectButtonClick();
             ClaimReward();
+            Assert.Equal(2, Data.PlayerDataModelCommon.PlayerExperience.Level);
+            Assert.True(ScreenController.Instance.HasPanel<Scripts.UI.Panels.LevelUp.LevelUpPanel>());
+            Assert.Equal("2", Get<TMPro.TextMeshProUGUI>(PlayerRewardsPanel.PlayerExperience, "levelText").text);
             int rating = Data.ESportsRaiting.GetRaiting("ESport_1");
             foreach (string board in new[] { "ESport_1_AllTime", "ESport_1_Daily", "ESport_1_Weekly" })
             {
