@@ -10,8 +10,12 @@ using Scripts.Services.Jobs.Providers.Objective.Events;
 using Scripts.Services.Jobs.Providers.Objective.Events.Abstract;
 using Scripts.Services.ServerTime;
 using Scripts.UI.Panels.Jobs;
+using Scripts.UI.Panels.LevelUp;
+using Scripts.UI.Rewards;
+using TMPro;
 using UnityEngine;
 using Xunit;
+using static Host.Scenes;
 
 namespace Game.Tests
 {
@@ -30,50 +34,52 @@ namespace Game.Tests
         {
             // Jobs are offered before the server time arrives: a device zone ahead of UTC must
             // not start them in the future.
-            World.RunInZone("Asia/Dubai", FirstJob);
+            string folder = World.NewDataFolder();
+            World.Run(ReachLevel2, folder);
+            World.RunInZone("Asia/Dubai", FirstJob, folder);
         }
 
         [Fact]
         public void EachMetaEventAdvancesOnlyTheJobOfItsObjective()
         {
-            World.Run(MetaEvents);
+            RunAtLevel2(MetaEvents);
         }
 
         [Fact]
         public void EachBattleEventAdvancesOnlyTheJobsOfItsObjectiveAndBattle()
         {
-            World.Run(BattleEvents);
+            RunAtLevel2(BattleEvents);
         }
 
         [Fact]
         public void ADefeatResetsTheWinStreakAndTheCashOfThatGameOnly()
         {
-            World.Run(Defeat);
+            RunAtLevel2(Defeat);
         }
 
         [Fact]
         public void ClaimingAFinishedJobOnTheBoardPaysItsRewardAndCoolsTheSlot()
         {
-            World.Run(Claim);
+            RunAtLevel2(Claim);
         }
 
         [Fact]
         public void PaidUnlockDismissAndCooldownSkipRefillTheSlotsAndASkippedJobComesBackWithAnotherObjective()
         {
-            World.Run(SlotsAndDismiss);
+            RunAtLevel2(SlotsAndDismiss);
         }
 
         [Fact]
         public void SkippingAJobIsPaidAndAWalletTooShortUnlocksNothing()
         {
-            World.Run(SkipJob);
+            RunAtLevel2(SkipJob);
         }
 
         [Fact]
         public void TheProgressOfAJobInProgressIsResetOnTheNextStartAndOtherProgressKept()
         {
             string folder = World.NewDataFolder();
-            World.Run(InProgressBeforeQuit, folder);
+            RunAtLevel2(InProgressBeforeQuit, folder);
             World.Run(InProgressAfterRestart, folder);
         }
 
@@ -176,11 +182,16 @@ namespace Game.Tests
             job.AddProgress(job.ObjectiveValue);
             RewardModel reward = job.Rewards.Single();
             int before = Amount(reward);
+            // The job pays 150 XP too: they fly to the bar, which crosses level 3 (250 XP) and
+            // opens the level-up panel.
+            job.Rewards.Add(new RewardModel { Type = "XP", Value = 150 });
             JobsPanel board = OpenBoard();
             board.GetComponentsInChildren<JobInformationView>().Single(_v => _v.ContextData == job).OnClickClaim();
-            Engine.RunFrames(120);
+            Assert.True(Engine.RunUntil(() => ScreenController.Instance.HasPanel<LevelUpPanel>(), 600));
 
-            Assert.Equal(before + reward.Value, Amount(reward));
+            Assert.Equal("3", Get<TextMeshProUGUI>(PlayerRewardsPanel.PlayerExperience, "levelText").text);
+            // Level 3 adds its reward, one CONTAINER_1 parcel.
+            Assert.Equal(before + reward.Value + (reward.Subtype == "CONTAINER_1" ? 1 : 0), Amount(reward));
             Assert.Empty(Keeper.ActiveJobs);
             Assert.Equal(1, Keeper.GetCompleteCount("JOB_DEFEAT"));
             Assert.InRange(Keeper.GetSlotByIndex(0).EndCoolDownTime - Now, 55, 60);
@@ -246,6 +257,29 @@ namespace Game.Tests
             Assert.Equal(("JOB_DEFEAT", 0), (Keeper.GetActiveJobInSlot(0).TemplateId, Keeper.GetActiveJobInSlot(0).Count));
             Assert.Equal(("JOB_PARCELS", 1), (Keeper.GetActiveJobInSlot(1).TemplateId, Keeper.GetActiveJobInSlot(1).Count));
             Assert.False(PlayerPrefs.HasKey("@@inProgressJobs"));
+        }
+
+        /// <summary>
+        /// Runs _body on a profile that reached level 2, which opens the jobs building, at an
+        /// earlier start.
+        /// </summary>
+        private static void RunAtLevel2(Action _body, string _folder = null)
+        {
+            string folder = _folder ?? World.NewDataFolder();
+            World.Run(ReachLevel2, folder);
+            World.Run(_body, folder);
+        }
+
+        /// <summary>
+        /// A first start that wins the XP of level 2 while the main tutorial still runs, so no
+        /// job is offered yet.
+        /// </summary>
+        private static void ReachLevel2()
+        {
+            World.StartToMap();
+            Data.AddXp(100, AddRewardReason.EndBattle);
+            Assert.Empty(Keeper.ActiveJobs);
+            Singleton<PlayerData>.Instance.SaveAll();
         }
 
         /// <summary>

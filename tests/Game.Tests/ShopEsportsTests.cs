@@ -262,6 +262,8 @@ namespace Game.Tests
             Assert.False(Get<VideoDeathTicketButton>(ScreenController.Instance.GetExistPanel<SelectDeathTicketPanel>(), "videoTicketButton").gameObject.activeSelf);
 
             Assert.True(Engine.RunUntil(() => SingletonMonoBehaviour<Scripts.Services.ServerTime.ServerTimeService>.Instance.IsInitialized, 300));
+            // The XP of a battle reaches level 2, which opens the jobs building.
+            Data.AddXp(100, AddRewardReason.EndBattle);
             Scripts.Models.Settings.Jobs.Slot.JobSlotModel slot = Singleton<SettingsProvider>.Instance.Jobs.GetSlotByIndex(0);
             slot.Cooldown = -1;
             Singleton<Scripts.Services.Jobs.JobsService>.Instance.Dismiss(Data.Jobs.GetActiveJobInSlot(0));

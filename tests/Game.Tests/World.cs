@@ -73,14 +73,14 @@ namespace Game.Tests
         }
 
         /// <summary>Runs a world with the device's time zone set to _zone.</summary>
-        public static void RunInZone(string _zone, Action _body)
+        public static void RunInZone(string _zone, Action _body, string _dataFolder = null)
         {
             string zone = Environment.GetEnvironmentVariable("TZ");
             Environment.SetEnvironmentVariable("TZ", _zone);
             TimeZoneInfo.ClearCachedData();
             try
             {
-                Run(_body);
+                Run(_body, _dataFolder);
             }
             finally
             {
