@@ -33,6 +33,7 @@ namespace Host
             BuildPrefabs();
             BuildPanelPrefabs();
             BuildMapAndRewardPrefabs();
+            BuildDevToolPrefabs();
         }
 
         private static void BuildBoot()
@@ -259,6 +260,13 @@ namespace Host
                 }
                 Set(Get<Scripts.UI.Rewards.Fly.FlyItemsListContainersView>(reward, side + "RewardsContainersView"), "listContainers", boxes);
             }
+        }
+
+        /// <summary>The dev tools' sliders: the debug panel adds up to 1000 XP, the font test sets sizes up to 100.</summary>
+        private static void BuildDevToolPrefabs()
+        {
+            Get<Slider>(Resources.Load<DebugPanel>("Panels/DebugPanel"), "slider").maxValue = 1000f;
+            Get<Slider>(Resources.Load<FontTestPanel>("Panels/FontTestPanel"), "slider").maxValue = 100f;
         }
 
         /// <summary>The XP bar's LevelUp clip event, sent to the bar that owns the animator.</summary>

@@ -425,7 +425,6 @@ namespace Game.Tests
             Assert.Equal(Singleton<SettingsProvider>.Instance.Actors.ListOfActors.Select(_actor => _actor.ID).Distinct().Count(), Data.Characters.Characters.Count);
             Assert.Equal(103, Data.Tickets.GetTicketsCount(TicketType.ESport_1));
             UnityEngine.UI.Slider slider = Get<UnityEngine.UI.Slider>(debug, "slider");
-            slider.maxValue = 1000f;
             slider.value = 40.7f;
             debug.OnSliderValueChange();
             Assert.Equal("add xp = 40", Get<UnityEngine.UI.Text>(debug, "xpButtonText").text);
@@ -434,7 +433,6 @@ namespace Game.Tests
             Assert.Equal(xp + 40, Data.PlayerDataModelCommon.PlayerExperience.Experience);
             FontTestPanel fonts = ScreenController.Instance.Show<FontTestPanel>(true);
             slider = Get<UnityEngine.UI.Slider>(fonts, "slider");
-            slider.maxValue = 100f;
             slider.value = 31f;
             fonts.OnChangeSliderValue();
             Assert.All(Get<List<TMPro.TextMeshProUGUI>>(fonts, "fontList"), _text => Assert.Equal(31f, _text.fontSize));
@@ -446,16 +444,12 @@ namespace Game.Tests
 
         /// <summary>
         /// The redactors read and write the project's own actors file under Application.dataPath
-        /// (here the build output) and list the atlases of its art folder; both are put back after.
+        /// (here the build output), put back after, and list the atlases of its art folder.
         /// </summary>
         private static void RedactorsSave()
         {
             string file = Application.dataPath + "/Resources/Settings/Jsons/actors.json";
-            string art = Application.dataPath + "/Art";
             string original = File.ReadAllText(file);
-            bool ownArt = !Directory.Exists(art);
-            Directory.CreateDirectory(art + "/Resources/Personages/Atlases");
-            File.WriteAllBytes(art + "/Resources/Personages/Atlases/body_9.png", new byte[0]);
             try
             {
                 ActorSettingsRedactor redactor = Tool<ActorSettingsRedactor>();
@@ -463,7 +457,8 @@ namespace Game.Tests
                 Get<TMPro.TMP_InputField>(death, "valueInput").text = "777";
                 death.OnValueEdited();
                 DropdownSettingsRecordItem body = Row<DropdownSettingsRecordItem>(redactor, "BodyAtlasId");
-                Get<UnityEngine.UI.Dropdown>(body, "dropdown").value = 0;
+                UnityEngine.UI.Dropdown atlases = Get<UnityEngine.UI.Dropdown>(body, "dropdown");
+                atlases.value = atlases.options.FindIndex(_option => _option.text == "body_9");
                 body.OnValueEdited();
                 redactor.OnButtonSave();
                 JToken saved = JObject.Parse(File.ReadAllText(file))["ListOfActors"].First(_actor => (string)_actor["ID"] == "AARAV_BARISTA" && (int)_actor["Level"] == 0);
@@ -475,10 +470,6 @@ namespace Game.Tests
             finally
             {
                 File.WriteAllText(file, original);
-                if (ownArt)
-                {
-                    Directory.Delete(art, true);
-                }
             }
         }
 
