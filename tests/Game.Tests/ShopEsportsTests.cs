@@ -6,6 +6,7 @@ using System.Reflection;
 using Newtonsoft.Json.Linq;
 using Scripts.Core.Types;
 using Scripts.UI.Panels.EsportReward;
+using Scripts.UI.Rewards;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -130,8 +131,15 @@ namespace Game.Tests
             notification.OnTournamentButtonPressed();
             tab = ScreenController.Instance.GetExistPanel<ESportPanelNew>().SelectedESportTab;
             Assert.Equal(EsportState.ReadyToComplite, tab.State);
+            // 95 XP from earlier games, shown on the bar: the tournament's XP flies to the bar,
+            // which crosses level 2 and opens the level-up panel.
+            Data.AddXp(95, AddRewardReason.Reward);
+            Assert.True(Engine.RunUntil(() => !PlayerRewardsPanel.PlayerExperience.IsAnimated, 600));
             tab.OnCollectButtonClick();
             ClaimReward();
+            Assert.Equal(2, Data.PlayerDataModelCommon.PlayerExperience.Level);
+            Assert.True(ScreenController.Instance.HasPanel<Scripts.UI.Panels.LevelUp.LevelUpPanel>());
+            Assert.Equal("2", Get<TMPro.TextMeshProUGUI>(PlayerRewardsPanel.PlayerExperience, "levelText").text);
             int rating = Data.ESportsRaiting.GetRaiting("ESport_1");
             foreach (string board in new[] { "ESport_1_AllTime", "ESport_1_Daily", "ESport_1_Weekly" })
             {
@@ -339,6 +347,8 @@ namespace Game.Tests
             Assert.False(Get<VideoDeathTicketButton>(ScreenController.Instance.GetExistPanel<SelectDeathTicketPanel>(), "videoTicketButton").gameObject.activeSelf);
 
             Assert.True(Engine.RunUntil(() => SingletonMonoBehaviour<Scripts.Services.ServerTime.ServerTimeService>.Instance.IsInitialized, 300));
+            // The XP of a battle reaches level 2, which opens the jobs building.
+            Data.AddXp(100, AddRewardReason.EndBattle);
             Scripts.Models.Settings.Jobs.Slot.JobSlotModel slot = Singleton<SettingsProvider>.Instance.Jobs.GetSlotByIndex(0);
             slot.Cooldown = -1;
             Singleton<Scripts.Services.Jobs.JobsService>.Instance.Dismiss(Data.Jobs.GetActiveJobInSlot(0));
@@ -500,7 +510,6 @@ namespace Game.Tests
             Assert.Equal(Singleton<SettingsProvider>.Instance.Actors.ListOfActors.Select(_actor => _actor.ID).Distinct().Count(), Data.Characters.Characters.Count);
             Assert.Equal(103, Data.Tickets.GetTicketsCount(TicketType.ESport_1));
             UnityEngine.UI.Slider slider = Get<UnityEngine.UI.Slider>(debug, "slider");
-            slider.maxValue = 1000f;
             slider.value = 40.7f;
             debug.OnSliderValueChange();
             Assert.Equal("add xp = 40", Get<UnityEngine.UI.Text>(debug, "xpButtonText").text);
@@ -509,7 +518,6 @@ namespace Game.Tests
             Assert.Equal(xp + 40, Data.PlayerDataModelCommon.PlayerExperience.Experience);
             FontTestPanel fonts = ScreenController.Instance.Show<FontTestPanel>(true);
             slider = Get<UnityEngine.UI.Slider>(fonts, "slider");
-            slider.maxValue = 100f;
             slider.value = 31f;
             fonts.OnChangeSliderValue();
             Assert.All(Get<List<TMPro.TextMeshProUGUI>>(fonts, "fontList"), _text => Assert.Equal(31f, _text.fontSize));
@@ -521,16 +529,12 @@ namespace Game.Tests
 
         /// <summary>
         /// The redactors read and write the project's own actors file under Application.dataPath
-        /// (here the build output) and list the atlases of its art folder; both are put back after.
+        /// (here the build output), put back after, and list the atlases of its art folder.
         /// </summary>
         private static void RedactorsSave()
         {
             string file = Application.dataPath + "/Resources/Settings/Jsons/actors.json";
-            string art = Application.dataPath + "/Art";
             string original = File.ReadAllText(file);
-            bool ownArt = !Directory.Exists(art);
-            Directory.CreateDirectory(art + "/Resources/Personages/Atlases");
-            File.WriteAllBytes(art + "/Resources/Personages/Atlases/body_9.png", new byte[0]);
             try
             {
                 ActorSettingsRedactor redactor = Tool<ActorSettingsRedactor>();
@@ -538,7 +542,8 @@ namespace Game.Tests
                 Get<TMPro.TMP_InputField>(death, "valueInput").text = "777";
                 death.OnValueEdited();
                 DropdownSettingsRecordItem body = Row<DropdownSettingsRecordItem>(redactor, "BodyAtlasId");
-                Get<UnityEngine.UI.Dropdown>(body, "dropdown").value = 0;
+                UnityEngine.UI.Dropdown atlases = Get<UnityEngine.UI.Dropdown>(body, "dropdown");
+                atlases.value = atlases.options.FindIndex(_option => _option.text == "body_9");
                 body.OnValueEdited();
                 redactor.OnButtonSave();
                 JToken saved = JObject.Parse(File.ReadAllText(file))["ListOfActors"].First(_actor => (string)_actor["ID"] == "AARAV_BARISTA" && (int)_actor["Level"] == 0);
@@ -550,10 +555,6 @@ namespace Game.Tests
             finally
             {
                 File.WriteAllText(file, original);
-                if (ownArt)
-                {
-                    Directory.Delete(art, true);
-                }
             }
         }
 
