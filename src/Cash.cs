@@ -107,12 +107,7 @@ public class Cash
     }
     public static Cash operator *(Cash _cash, int _number)
     {
-        // Multiplies the left operand in place and returns it, unlike the int-first overload which
-        // builds a new Cash.
-        _cash.Coins *= _number;
-        _cash.Gems *= _number;
-
-        return _cash;
+        return new Cash(_cash.Coins * _number, _cash.Gems * _number);
     }
 
     public static Cash operator *(int _number, Cash _cash)

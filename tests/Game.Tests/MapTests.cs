@@ -161,6 +161,13 @@ namespace Game.Tests
             ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>().OnOk();
             Assert.Equal((1, 70), (barista.Count, data.Cash.Coins));
 
+            // Two more sell at the same price.
+            data.Characters.OpenCharacter(barista.ID, false);
+            data.Characters.OpenCharacter(barista.ID, false);
+            card.OnSellDublicatesButtonClick();
+            ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>().OnOk();
+            Assert.Equal((1, 90), (barista.Count, data.Cash.Coins));
+
             // Dead for an hour: reviving for cash costs gems by the time left.
             barista.DieInBattle();
             Engine.Tick();
@@ -185,10 +192,11 @@ namespace Game.Tests
 
             Engine.RunFrames(2);
             JObject server = Server();
-            string[] spent = { "character_upgraded", "duplicates_sold", "death_timer_reduced", "death_timer_reduced" };
+            string[] spent = { "character_upgraded", "duplicates_sold", "duplicates_sold", "death_timer_reduced", "death_timer_reduced" };
             Assert.Equal(spent, Events(server).Where(spent.Contains).ToArray());
+            Assert.Equal(new[] { 20, 20 }, server["Events"].Where(e => (string)e["Name"] == "duplicates_sold").Select(e => (int)e["Body"]["CoinsEarned"]));
             Assert.Equal(1, (int)ServerCharacters(server)["AARAV_BARISTA"]["l"]);
-            Assert.Equal(70, (int)ServerData(server, "##COMMON")["Cash"]["coins"]);
+            Assert.Equal(90, (int)ServerData(server, "##COMMON")["Cash"]["coins"]);
             Assert.Empty(Engine.LoggedErrors);
         }
 
