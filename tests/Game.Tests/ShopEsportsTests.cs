@@ -44,8 +44,13 @@ namespace Game.Tests
             Card("SHOP_ITEM_2").OnBuyItemClick();
             Assert.Equal(6, data.Tickets.GetTicketsCount(TicketType.ESport_1));
             Assert.Equal(LocalizationProvider.GetString(StringKey.NEED_MONEY, Environment.NewLine, new Cash(100, 0).ToString()), Description(ScreenController.Instance.GetTop()));
+
+            // Second-tier tickets are of the second tier.
+            data.AddCash(new Cash(200, 0), AddRewardReason.Reward);
+            Card("SHOP_ITEM_5").OnBuyItemClick();
+            Assert.Equal((3, 6), (data.Tickets.GetTicketsCount(TicketType.ESport_2), data.Tickets.GetTicketsCount(TicketType.ESport_1)));
             Engine.RunFrames(5);
-            Assert.Equal(2, ServerEvents("purchase_made").Count);
+            Assert.Equal(3, ServerEvents("purchase_made").Count);
             Assert.Empty(Engine.LoggedErrors);
         }
 

@@ -897,7 +897,8 @@ public class TicketModel
 
     public static TicketType ParseTicketType(string name)
     {
-        return TicketType.ESport_1;
+        TicketType type;
+        return Enum.TryParse(name, out type) && Enum.IsDefined(typeof(TicketType), type) ? type : TicketType.FailedToParse;
     }
 }
 
