@@ -93,7 +93,7 @@ public class ParcelOpenPanel : BasePanel
         this.stateIndex = ParcelOpenState.Start;
         this.onClose = _onClose;
         this.modelToShow = _parcelModelToProcess;
-        this.modelProcessedId = this.modelToShow.ID;
+        this.modelProcessedId = this.modelToShow.ContainerName;
         this.onbackButtonClose = _onbackButtonClose;
 
         this.gachaStage2.Deactivate();

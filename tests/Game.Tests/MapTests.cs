@@ -229,7 +229,8 @@ namespace Game.Tests
 
             JObject server = Server();
             Assert.Empty(server["Inventory"]);
-            Assert.Equal(2, Events(server).Count(e => e == "parcel_opened"));
+            Assert.Equal(new[] { "CONTAINER_TUTORIAL", "CONTAINER_TUTORIAL_MAYORGIFT1" },
+                server["Events"].Where(e => (string)e["Name"] == "parcel_opened").Select(e => (string)e["Body"]["ParcelType"]));
             Assert.Empty((JArray)ServerData(server, "##PARCELS")["Parcels"]);
 
             // No parcel left: the wallet offers the shop.
