@@ -9,9 +9,13 @@ using Scripts.Services.Jobs;
 using Scripts.Services.Jobs.Providers.Objective.Events;
 using Scripts.Services.Jobs.Providers.Objective.Events.Abstract;
 using Scripts.Services.ServerTime;
+using Scripts.UI.Components;
 using Scripts.UI.Panels.Jobs;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+using static Host.Scenes;
 
 namespace Game.Tests
 {
@@ -82,7 +86,7 @@ namespace Game.Tests
             Start();
             Assert.Equal(new[] { 0 }, Keeper.AvailableJobSlots.Select(_s => _s.Index));
             ActiveJobModel job = Assert.Single(Keeper.ActiveJobs);
-            JobTemplateModel template = Template("JOB_DEFEAT");
+            JobTemplateModel template = Template("JOB_FIRST_DEFEAT");
             Assert.Equal((0, ObjectiveType.DefeatEnemiesOngoing, JobType.Regular), (job.SlotIndex, job.Objective, job.Type));
             Assert.InRange(job.ObjectiveValue, template.ObjectiveValue.Min, template.ObjectiveValue.Max);
             Assert.InRange(job.EndTime - job.StartTime, template.Timer.Min, template.Timer.Max - 1);
@@ -182,7 +186,7 @@ namespace Game.Tests
 
             Assert.Equal(before + reward.Value, Amount(reward));
             Assert.Empty(Keeper.ActiveJobs);
-            Assert.Equal(1, Keeper.GetCompleteCount("JOB_DEFEAT"));
+            Assert.Equal(1, Keeper.GetCompleteCount("JOB_FIRST_DEFEAT"));
             Assert.InRange(Keeper.GetSlotByIndex(0).EndCoolDownTime - Now, 55, 60);
             Assert.Empty(Engine.LoggedErrors);
         }
@@ -192,7 +196,7 @@ namespace Game.Tests
             Start();
             JobsService.Instance.UnlockSlot(Settings().GetSlotByIndex(1));
             Assert.Equal(0, Data.PlayerDataModelCommon.Cash.Gems);
-            Assert.Equal("JOB_PARCELS", Keeper.GetActiveJobInSlot(1).TemplateId);
+            Assert.Equal("JOB_FIRST_PARCELS", Keeper.GetActiveJobInSlot(1).TemplateId);
 
             JobsService.Instance.Dismiss(Keeper.GetActiveJobInSlot(0));
             Assert.Null(Keeper.GetActiveJobInSlot(0));
@@ -209,10 +213,27 @@ namespace Game.Tests
             Assert.True(Keeper.IsFirstJobsCompleted);
             Assert.Single(Keeper.GetHotJobs());
 
+            // A skipped regular job is not counted as done and its objective does not come back;
+            // two skips skip each of the slot's two other objectives once.
             Data.AddCash(new Cash(0, 5), AddRewardReason.Reward);
-            JobsService.Instance.SkipJob(regular);
-            Assert.IsType<ConfirmPopupPanel>(ScreenController.Instance.GetTop()).OnOk();
-            Assert.DoesNotContain(Keeper.GetActiveJobInSlot(0).Objective, new[] { regular.Objective, ObjectiveType.OpenParcels });
+            for (int i = 0; i < 2; i++)
+            {
+                ActiveJobModel skipped = Keeper.GetActiveJobInSlot(0);
+                JobsService.Instance.SkipJob(skipped);
+                Assert.IsType<ConfirmPopupPanel>(ScreenController.Instance.GetTop()).OnOk();
+                Assert.Equal(0, Keeper.GetCompleteCount(skipped.TemplateId));
+                Assert.DoesNotContain(Keeper.GetActiveJobInSlot(0).Objective, new[] { skipped.Objective, ObjectiveType.OpenParcels });
+            }
+
+            // The paid slot asks for a video once its job is gone, and the video frees it.
+            JobsService.Instance.Dismiss(Keeper.GetActiveJobInSlot(1));
+            Assert.True(Keeper.GetSlotByIndex(1).NeedWatchAd());
+            SlotInformationView slot = OpenBoard().GetComponentsInChildren<SlotInformationView>().Single(_v => _v.ContextData.Index == 1);
+            Assert.Equal(LocalizationProvider.GetString(StringKey.JOBS_SLOT_WATCH_AD_INFO), Get<TextMeshProUGUI>(slot, "informationText").text);
+            Get<LocalizedButton>(slot, "watchAdButton").GetComponent<Button>().onClick.Invoke();
+            Engine.RunFrames(3);
+            Assert.False(Keeper.GetSlotByIndex(1).NeedWatchAd());
+            Assert.NotNull(Keeper.GetActiveJobInSlot(1));
             Assert.Empty(Engine.LoggedErrors);
         }
 
@@ -222,7 +243,9 @@ namespace Game.Tests
             JobsService.Instance.SkipJob(Keeper.GetActiveJobInSlot(0));
             Assert.IsType<ConfirmPopupPanel>(ScreenController.Instance.GetTop()).OnOk();
             Assert.Equal(9, Data.PlayerDataModelCommon.Cash.Gems);
-            Assert.Equal("JOB_PARCELS", Keeper.GetActiveJobInSlot(0).TemplateId);
+            // A skipped first job counts as done, so the next first job takes its slot.
+            Assert.Equal(1, Keeper.GetCompleteCount("JOB_FIRST_DEFEAT"));
+            Assert.Equal("JOB_FIRST_PARCELS", Keeper.GetActiveJobInSlot(0).TemplateId);
 
             JobsService.Instance.UnlockSlot(Settings().GetSlotByIndex(1));
             Assert.IsType<ConfirmPopupPanel>(ScreenController.Instance.GetTop());
@@ -243,8 +266,8 @@ namespace Game.Tests
         private static void InProgressAfterRestart()
         {
             Start();
-            Assert.Equal(("JOB_DEFEAT", 0), (Keeper.GetActiveJobInSlot(0).TemplateId, Keeper.GetActiveJobInSlot(0).Count));
-            Assert.Equal(("JOB_PARCELS", 1), (Keeper.GetActiveJobInSlot(1).TemplateId, Keeper.GetActiveJobInSlot(1).Count));
+            Assert.Equal(("JOB_FIRST_DEFEAT", 0), (Keeper.GetActiveJobInSlot(0).TemplateId, Keeper.GetActiveJobInSlot(0).Count));
+            Assert.Equal(("JOB_FIRST_PARCELS", 1), (Keeper.GetActiveJobInSlot(1).TemplateId, Keeper.GetActiveJobInSlot(1).Count));
             Assert.False(PlayerPrefs.HasKey("@@inProgressJobs"));
         }
 

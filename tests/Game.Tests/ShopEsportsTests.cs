@@ -259,14 +259,14 @@ namespace Game.Tests
             Assert.False(Get<VideoDeathTicketButton>(ScreenController.Instance.GetExistPanel<SelectDeathTicketPanel>(), "videoTicketButton").gameObject.activeSelf);
 
             Assert.True(Engine.RunUntil(() => SingletonMonoBehaviour<Scripts.Services.ServerTime.ServerTimeService>.Instance.IsInitialized, 300));
-            Scripts.Models.Settings.Jobs.Slot.JobSlotModel slot = Singleton<SettingsProvider>.Instance.Jobs.GetSlotByIndex(0);
-            slot.Cooldown = -1;
-            Singleton<Scripts.Services.Jobs.JobsService>.Instance.Dismiss(Data.Jobs.GetActiveJobInSlot(0));
-            Assert.True(Data.Jobs.GetSlotByIndex(0).NeedWatchAd());
+            Scripts.Models.Settings.Jobs.Slot.JobSlotModel slot = Singleton<SettingsProvider>.Instance.Jobs.GetSlotByIndex(1);
+            Singleton<Scripts.Services.Jobs.JobsService>.Instance.UnlockSlot(slot);
+            Singleton<Scripts.Services.Jobs.JobsService>.Instance.Dismiss(Data.Jobs.GetActiveJobInSlot(1));
+            Assert.True(Data.Jobs.GetSlotByIndex(1).NeedWatchAd());
             Singleton<Scripts.Services.Jobs.JobsService>.Instance.WatchAd(slot);
             Engine.RunFrames(3);
-            Assert.False(Data.Jobs.GetSlotByIndex(0).NeedWatchAd());
-            Assert.NotNull(Data.Jobs.GetActiveJobInSlot(0));
+            Assert.False(Data.Jobs.GetSlotByIndex(1).NeedWatchAd());
+            Assert.NotNull(Data.Jobs.GetActiveJobInSlot(1));
             Assert.Empty(Engine.LoggedErrors);
         }
 
