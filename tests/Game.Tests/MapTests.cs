@@ -135,6 +135,9 @@ namespace Game.Tests
             // A second card of the barista, as a parcel grants it.
             data.Characters.OpenCharacter(barista.ID, false);
             map.OnInventoryButtonClicked();
+            // The first page, the YouTubers' collection, opens its channel from the profile.
+            Get<YoutuberProfileSubPanel>(ScreenController.Instance.GetExistPanel<CharacterInventoryPanel>(), "youtuberProfileSubPanel").OnProfileClick();
+            Assert.Equal("https://www.youtube.com/@example", Application.LastOpenedUrl);
 
             SelectCharacterPanel card = SelectInInventory(barista.ID);
             card.OnGetInfoClicked();

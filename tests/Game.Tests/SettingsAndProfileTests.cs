@@ -201,6 +201,8 @@ namespace Game.Tests
             Engine.RunFrames(5);
             Assert.False(ScreenController.Instance.HasPanel<CityMapPanel>());
             Assert.False(PlayFabClientAPI.IsClientLoggedIn());
+            ScreenController.Instance.GetExistPanel<AppUpdatePopupPanel>().OnOk();
+            Assert.Equal(new Scripts.Models.Settings.ServerVersion().AndroidStoreLink, Application.LastOpenedUrl);
         }
 
         private static void NoUpdate()
