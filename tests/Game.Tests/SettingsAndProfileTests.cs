@@ -29,6 +29,12 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NamesThatTheScreensBuildFromTheSettingsHaveTheirTexts()
+        {
+            World.Run(NamesHaveTexts);
+        }
+
+        [Fact]
         public void SavedSettingsReplaceOnlyTheStreamsTheSavedVersionNamesNewer()
         {
             World.Run(LoadNewerSavedStreams);
@@ -122,6 +128,32 @@ namespace Game.Tests
             Assert.Equal(100, settings.InitialSetting.Coins);
             Assert.NotEmpty(settings.Jobs.JobSlots);
             Assert.NotEmpty(settings.ParcelsConfig.Parcels);
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        private static void NamesHaveTexts()
+        {
+            World.StartToMap();
+            SettingsProvider settings = SettingsProvider.Instance;
+            // Each key with the text that the screens show for it.
+            Dictionary<string, string> shown = new Dictionary<string, string>();
+            foreach (ActorModel actor in settings.Actors.ListOfActors)
+            {
+                shown[StringKey.ACTOR_NAME_ + actor.ID] = actor.GetName();
+                shown[StringKey.JOB_NAME_ + actor.Job] = actor.GetJobName();
+            }
+            foreach (RollModel roll in settings.RollLoot.Rolls)
+            {
+                shown[StringKey.ROLL_LOOT_MODEL_NAME_ + roll.ID.ToString()] = roll.FullName;
+            }
+            IEnumerable<string> keys = settings.CharacterCollectionList.CharacterCollectionModelList.Select(_c => _c.Name)
+                .Concat(settings.JobsTemplatesCollection.JobTemplates.SelectMany(_t => new[] { _t.Name, _t.Description }))
+                .Concat(settings.XpLevelsConfig.XpLevels.Select(_l => _l.Description));
+            foreach (string key in keys)
+            {
+                shown[key] = LocalizationProvider.GetString(key);
+            }
+            Assert.Empty(shown.Where(_s => _s.Key == _s.Value).Select(_s => _s.Key));
             Assert.Empty(Engine.LoggedErrors);
         }
 
