@@ -150,6 +150,9 @@ namespace Game.Tests
             // A second card of the barista, as a parcel grants it.
             data.Characters.OpenCharacter(barista.ID, false);
             map.OnInventoryButtonClicked();
+            // The first page, the YouTubers' collection, opens its channel from the profile.
+            Get<YoutuberProfileSubPanel>(ScreenController.Instance.GetExistPanel<CharacterInventoryPanel>(), "youtuberProfileSubPanel").OnProfileClick();
+            Assert.Equal("https://www.youtube.com/@example", Application.LastOpenedUrl);
 
             SelectCharacterPanel card = SelectInInventory(barista.ID);
             card.OnGetInfoClicked();
@@ -176,6 +179,13 @@ namespace Game.Tests
             ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>().OnOk();
             Assert.Equal((1, 70), (barista.Count, data.Cash.Coins));
 
+            // Two more sell at the same price.
+            data.Characters.OpenCharacter(barista.ID, false);
+            data.Characters.OpenCharacter(barista.ID, false);
+            card.OnSellDublicatesButtonClick();
+            ScreenController.Instance.GetExistPanel<ConfirmPopupPanel>().OnOk();
+            Assert.Equal((1, 90), (barista.Count, data.Cash.Coins));
+
             // Dead for an hour: reviving for cash costs gems by the time left.
             barista.DieInBattle();
             Engine.Tick();
@@ -200,10 +210,11 @@ namespace Game.Tests
 
             Engine.RunFrames(2);
             JObject server = Server();
-            string[] spent = { "character_upgraded", "duplicates_sold", "death_timer_reduced", "death_timer_reduced" };
+            string[] spent = { "character_upgraded", "duplicates_sold", "duplicates_sold", "death_timer_reduced", "death_timer_reduced" };
             Assert.Equal(spent, Events(server).Where(spent.Contains).ToArray());
+            Assert.Equal(new[] { 20, 20 }, server["Events"].Where(e => (string)e["Name"] == "duplicates_sold").Select(e => (int)e["Body"]["CoinsEarned"]));
             Assert.Equal(1, (int)ServerCharacters(server)["AARAV_BARISTA"]["l"]);
-            Assert.Equal(70, (int)ServerData(server, "##COMMON")["Cash"]["coins"]);
+            Assert.Equal(90, (int)ServerData(server, "##COMMON")["Cash"]["coins"]);
             Assert.Empty(Engine.LoggedErrors);
         }
 
@@ -236,7 +247,8 @@ namespace Game.Tests
 
             JObject server = Server();
             Assert.Empty(server["Inventory"]);
-            Assert.Equal(2, Events(server).Count(e => e == "parcel_opened"));
+            Assert.Equal(new[] { "CONTAINER_TUTORIAL", "CONTAINER_TUTORIAL_MAYORGIFT1" },
+                server["Events"].Where(e => (string)e["Name"] == "parcel_opened").Select(e => (string)e["Body"]["ParcelType"]));
             Assert.Empty((JArray)ServerData(server, "##PARCELS")["Parcels"]);
 
             // No parcel left: the wallet offers the shop.

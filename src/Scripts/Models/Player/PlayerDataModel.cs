@@ -898,7 +898,7 @@ public class TicketModel
     public static TicketType ParseTicketType(string name)
     {
         TicketType type;
-        return Enum.TryParse(name, out type) ? type : TicketType.FailedToParse;
+        return Enum.TryParse(name, out type) && Enum.IsDefined(typeof(TicketType), type) ? type : TicketType.FailedToParse;
     }
 }
 
