@@ -141,6 +141,15 @@ namespace Game.Tests
             {
                 shown[StringKey.ACTOR_NAME_ + actor.ID] = actor.GetName();
                 shown[StringKey.JOB_NAME_ + actor.Job] = actor.GetJobName();
+                shown[StringKey.ACTOR_CATEGORY_ + actor.Tags[0]] = actor.GetCategoryName();
+            }
+            foreach (AbilityModel ability in settings.Abilities.ListOfAbilities)
+            {
+                shown[StringKey.ABILITY_NAME_ + ability.ID.ToString()] = ability.Name;
+            }
+            foreach (ShopItemModel item in settings.ShopCollection.ShopItems)
+            {
+                shown[StringKey.SHOP_CATEGORY_ + ((int)item.ShopItemType).ToString()] = ShopItemModel.GetShopCategoryByShopType(item.ShopItemType);
             }
             foreach (RollModel roll in settings.RollLoot.Rolls)
             {
@@ -148,7 +157,9 @@ namespace Game.Tests
             }
             IEnumerable<string> keys = settings.CharacterCollectionList.CharacterCollectionModelList.Select(_c => _c.Name)
                 .Concat(settings.JobsTemplatesCollection.JobTemplates.SelectMany(_t => new[] { _t.Name, _t.Description }))
-                .Concat(settings.XpLevelsConfig.XpLevels.Select(_l => _l.Description));
+                .Concat(settings.XpLevelsConfig.XpLevels.Select(_l => _l.Description))
+                .Concat(settings.SquadsBonus.SquadBonuses.Select(_b => _b.ID))
+                .Concat(Enum.GetNames(typeof(ActorOrderBySettings.ActorOrderBy)).Select(_name => "ACTOR_ORDER_BY_" + _name.ToUpper()));
             foreach (string key in keys)
             {
                 shown[key] = LocalizationProvider.GetString(key);
