@@ -147,11 +147,7 @@ namespace Host
         {
             _zones.Find("zone" + SpawnPointType.Player).localPosition = new Vector2(192, -384);
             _zones.Find("zone" + SpawnPointType.Player).GetComponent<SpawnPointZone>().TilesRight = 1;
-            SpriteDamagable crate = Child<SpriteDamagable>("Crate", _mode.transform);
-            crate.transform.localPosition = new Vector2(544, -320);
-            Trigger(crate.gameObject, 32);
-            crate.gameObject.AddComponent<HealthComponent>();
-            _mode.destructable = crate.gameObject.AddComponent<DamagableComponent>();
+            _mode.destructable = Crate(_mode.transform, new Vector2(544, -320));
             _mode.enemyPos1 = Child<Transform>("EnemyPos1", _mode.transform);
             _mode.enemyPos1.localPosition = new Vector2(544, -448);
             _mode.enemyPos2 = Child<Transform>("EnemyPos2", _mode.transform);
@@ -170,12 +166,18 @@ namespace Host
         {
             foreach (Vector2 position in new[] { new Vector2(192, -192), new Vector2(576, -192), new Vector2(192, -576), new Vector2(576, -576) })
             {
-                SpriteDamagable crate = Child<SpriteDamagable>("Crate", _tileset);
-                crate.transform.localPosition = position;
-                Trigger(crate.gameObject, 32);
-                crate.gameObject.AddComponent<HealthComponent>();
-                crate.gameObject.AddComponent<DamagableComponent>();
+                Crate(_tileset, position);
             }
+        }
+
+        /// <summary>One destroyable crate: its sprite, trigger, health and damage.</summary>
+        private static DamagableComponent Crate(Transform _parent, Vector2 _position)
+        {
+            SpriteDamagable crate = Child<SpriteDamagable>("Crate", _parent);
+            crate.transform.localPosition = _position;
+            Trigger(crate.gameObject, 32);
+            crate.gameObject.AddComponent<HealthComponent>();
+            return crate.gameObject.AddComponent<DamagableComponent>();
         }
 
         /// <summary>

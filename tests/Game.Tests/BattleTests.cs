@@ -282,9 +282,7 @@ namespace Game.Tests
             // Three fighters, one slot tap and one pick each.
             for (int slot = 0; slot < 3; slot++)
             {
-                Get<SelectCharacterCardItem[]>(squad, "selectCharacterCardItem")[slot].OnClickSlotButton();
-                ScreenController.Instance.GetExistPanel<ActorSelectPanel>().GetComponentsInChildren<SelectCharacterCardItem>(true)
-                    .First(c => c.GetModel != null).OnSelectCardClick();
+                World.PickSquadMember(squad, slot);
             }
             squad.OnGoToBattle();
             Assert.True(Engine.RunUntil(() => GameManager.Instance != null && GameManager.Instance.GameMode.MainSnake != null

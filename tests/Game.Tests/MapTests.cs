@@ -298,16 +298,16 @@ namespace Game.Tests
             SceneManager.activeSceneChanged += (_previous, _next) => loaded = _next.name;
 
             // Two fighters are too few for a battle.
-            PickSquadMember(squad, 0, fighters[0]);
-            PickSquadMember(squad, 1, fighters[1]);
+            World.PickSquadMember(squad, 0, fighters[0]);
+            World.PickSquadMember(squad, 1, fighters[1]);
             squad.OnGoToBattle();
             Assert.IsType<ConfirmPopupPanel>(ScreenController.Instance.GetTop());
             ScreenController.Instance.GetTop().Close();
             Engine.RunFrames(2);
             Assert.Null(loaded);
 
-            PickSquadMember(squad, 2, fighters[2]);
-            PickSquadMember(squad, 3, fighters[3]);
+            World.PickSquadMember(squad, 2, fighters[2]);
+            World.PickSquadMember(squad, 3, fighters[3]);
             Assert.Equal(fighters, InventoryManager.GetLastSelectedCharacters().Where(c => c != null).Select(c => c.ID).ToArray());
             // Two melee and two ranged fighters match both bonuses; the first is taken until the
             // player picks another.
@@ -447,15 +447,6 @@ namespace Game.Tests
             ScreenController.Instance.GetExistPanel<CharacterInventoryPanel>().GetComponentsInChildren<ArenaCharacterView>(true)
                 .First(v => v.CurrentCharacterModel != null && v.CurrentCharacterModel.ID == _id).OnCharacterClick();
             return ScreenController.Instance.GetExistPanel<SelectCharacterPanel>();
-        }
-
-        /// <summary>Taps the squad's slot card, then the fighter in the picker.</summary>
-        private static void PickSquadMember(SelectSquadPanel _squad, int _slot, string _id)
-        {
-            Get<SelectCharacterCardItem[]>(_squad, "selectCharacterCardItem")[_slot].OnClickSlotButton();
-            ScreenController.Instance.GetExistPanel<ActorSelectPanel>().GetComponentsInChildren<SelectCharacterCardItem>(true)
-                .First(c => c.GetModel != null && c.GetModel.characterModel.ID == _id).OnSelectCardClick();
-            Assert.False(ScreenController.Instance.HasPanel<ActorSelectPanel>());
         }
 
         /// <summary>Taps the parcel until it opens, then waits for the duplicate it shows and closes that.</summary>

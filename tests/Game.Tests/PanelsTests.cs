@@ -192,7 +192,7 @@ namespace Game.Tests
                 Get<ScrollRectExtentionInventoryCharacterModel>(characters, "inventoryCharacterModelScroll").UIElementList.Count);
             foreach ((string button, string tab) in new[] { ("itemsTabButton", "itemsTab"), ("chestTabButton", "chestsTab"), ("charactersTabButton", "charactersTab") })
             {
-                Get<UnityEngine.UI.Button>(Get<TabButton>(_panel, button), "button").onClick.Invoke();
+                World.TapTab(_panel, button);
                 BaseTabPanel shown = Get<BaseTabPanel>(_panel, tab);
                 Assert.Same(shown, Get<BaseTabPanel>(_panel, "currentTab"));
                 Assert.True(Get<GameObject>(shown, "rootGameObject").activeSelf);

@@ -187,11 +187,11 @@ namespace Game.Tests
             ESportTabElement tab = OpenEsports();
             ESportPanelNew panel = ScreenController.Instance.GetExistPanel<ESportPanelNew>();
             TMPro.TextMeshProUGUI lockText = Get<TMPro.TextMeshProUGUI>(panel, "lockDescription");
-            TapTab(panel, "ESportTabButton_2");
+            World.TapTab(panel, "ESportTabButton_2");
             Assert.Equal(string.Format(LocalizationProvider.GetString(StringKey.ESPORT_REQUIRED_LEVEL), 3), lockText.text);
-            TapTab(panel, "ESportTabButton_3");
+            World.TapTab(panel, "ESportTabButton_3");
             Assert.Equal(string.Format(LocalizationProvider.GetString(StringKey.ESPORT_REQUIRED_LEVEL), 4), lockText.text);
-            TapTab(panel, "eSportTabButton_0");
+            World.TapTab(panel, "eSportTabButton_0");
             StartTournament(tab);
             panel.OnClickBackButton();
             Data.AddXp(1000, AddRewardReason.Reward);
@@ -223,19 +223,13 @@ namespace Game.Tests
                 }
                 map.OnESportButtonClicked();
                 panel = ScreenController.Instance.GetExistPanel<ESportPanelNew>();
-                TapTab(panel, "ESportTabButton_" + tier);
+                World.TapTab(panel, "ESportTabButton_" + tier);
                 StartTournament(panel.SelectedESportTab);
                 Assert.Equal(2, Data.Tickets.GetTicketsCount((TicketType)tier));
                 panel.OnClickBackButton();
             }
             Assert.Equal(4, Data.ESports.EsportsRecords.Count(_record => _record.endsAt != 0));
             Assert.Empty(Engine.LoggedErrors);
-        }
-
-        /// <summary>A tap on a tab button of _owner's tab bar.</summary>
-        private static void TapTab(object _owner, string _field)
-        {
-            Get<UnityEngine.UI.Button>(Get<TabButton>(_owner, _field), "button").onClick.Invoke();
         }
 
         /// <summary>The number of characters of _rarity the player owns.</summary>
@@ -292,10 +286,10 @@ namespace Game.Tests
             OpenEsports();
             // A tier tab tap selects its tier; LowKey, locked at level 1, says from which level it opens.
             ESportPanelNew esports = ScreenController.Instance.GetExistPanel<ESportPanelNew>();
-            TapTab(esports, "ESportTabButton_1");
+            World.TapTab(esports, "ESportTabButton_1");
             Assert.Same(Get<ESportTabElement>(esports, "eSportTab_1"), esports.SelectedESportTab);
             Assert.Equal(string.Format(LocalizationProvider.GetString(StringKey.ESPORT_REQUIRED_LEVEL), 2), Get<TMPro.TextMeshProUGUI>(esports, "lockDescription").text);
-            TapTab(esports, "eSportTabButton_0");
+            World.TapTab(esports, "eSportTabButton_0");
             Assert.Same(Get<ESportTabElement>(esports, "eSportTab_0"), esports.SelectedESportTab);
 
             // The leaderboard opens on the Basic daily board; each tab tap switches it.
@@ -306,20 +300,20 @@ namespace Game.Tests
             Assert.Equal(51, rows.Count);
             Assert.Equal(("Rival 49", 1, 149), (rows[0].Name, rows[0].Position, rows[0].Score));
             Assert.Equal(("Rival One", 51, 10, true), (rows[50].Name, rows[50].Position, rows[50].Score, rows[50].IsCurrentPlayer));
-            TapTab(tab, "tabButton_1");
+            World.TapTab(tab, "tabButton_1");
             Assert.Equal(new[] { 22, 21, 20, 10 }, Rows(tab).Select(_row => _row.Score));
             Assert.True(Rows(tab)[3].IsCurrentPlayer);
             // Another tier keeps the period and loads its own board.
-            TapTab(panel, "tabButton_1");
+            World.TapTab(panel, "tabButton_1");
             Assert.Empty(Rows(tab));
-            TapTab(panel, "tabButton_0");
+            World.TapTab(panel, "tabButton_0");
             Assert.Equal(4, Rows(tab).Count);
-            TapTab(tab, "tabButton_2");
+            World.TapTab(tab, "tabButton_2");
             Assert.Empty(Rows(tab));
             Assert.Equal(LocalizationProvider.GetString(StringKey.LEADERBOARD_EMPTY), Get<TMPro.TextMeshProUGUI>(tab, "messageText").text);
             Assert.Empty(Engine.LoggedErrors);
             PlayFab.PlayFabStandIn.Offline = true;
-            TapTab(panel, "tabButton_3");
+            World.TapTab(panel, "tabButton_3");
             Assert.Empty(Rows(tab));
             Assert.Equal(LocalizationProvider.GetString(StringKey.LEADERBOARD_FAIL_LOAD), Get<TMPro.TextMeshProUGUI>(tab, "messageText").text);
         }
@@ -617,9 +611,7 @@ namespace Game.Tests
         {
             for (int slot = 0; slot < 4; slot++)
             {
-                Get<SelectCharacterCardItem[]>(_tab, "selectCharacterCardItem")[slot].OnClickSlotButton();
-                ScrollRectExtentionActorModel cards = Get<ScrollRectExtentionActorModel>(ScreenController.Instance.GetExistPanel<ActorSelectPanel>(), "scrollRectExtentionActorModel");
-                cards.UIElementList.First(_card => Get<CharacterCardItemModel>(_card, "characterCardItemModel") != null).OnSelectCardClick();
+                World.PickSquadMember(_tab, slot);
             }
             _tab.OnStartESportBattleClick();
             Engine.RunFrames(2);

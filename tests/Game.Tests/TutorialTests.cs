@@ -96,9 +96,7 @@ namespace Game.Tests
             ESportPanelNew esports = ScreenController.Instance.GetExistPanel<ESportPanelNew>();
             for (int slot = 0; slot < 4; slot++)
             {
-                Get<SelectCharacterCardItem[]>(esports.SelectedESportTab, "selectCharacterCardItem")[slot].OnClickSlotButton();
-                ScrollRectExtentionActorModel cards = Get<ScrollRectExtentionActorModel>(ScreenController.Instance.GetExistPanel<ActorSelectPanel>(), "scrollRectExtentionActorModel");
-                cards.UIElementList.First(_card => Get<CharacterCardItemModel>(_card, "characterCardItemModel") != null).OnSelectCardClick();
+                World.PickSquadMember(esports.SelectedESportTab, slot);
             }
             Assert.IsType<TutorialStepEsport2>(TutorialManager.Step);
             Cash cash = Data.Cash;

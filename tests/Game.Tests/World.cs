@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Loader;
@@ -70,6 +71,24 @@ namespace Game.Tests
                 PlayerPrefs.SetInt(key, 1);
             }
             StartToMap();
+        }
+
+        /// <summary>
+        /// Inside a world: taps slot _slot's card of a squad screen (SelectSquadPanel or
+        /// ESportTabElement), then fighter _id (else the first one offered) in the picker, which closes.
+        /// </summary>
+        public static void PickSquadMember(Component _squad, int _slot, string _id = null)
+        {
+            Host.Scenes.Get<SelectCharacterCardItem[]>(_squad, "selectCharacterCardItem")[_slot].OnClickSlotButton();
+            ScreenController.Instance.GetExistPanel<ActorSelectPanel>().GetComponentsInChildren<SelectCharacterCardItem>(true)
+                .First(c => c.GetModel != null && (_id == null || c.GetModel.characterModel.ID == _id)).OnSelectCardClick();
+            Assert.False(ScreenController.Instance.HasPanel<ActorSelectPanel>());
+        }
+
+        /// <summary>Inside a world: a tap on the tab button that _owner's field _field holds.</summary>
+        public static void TapTab(object _owner, string _field)
+        {
+            Host.Scenes.Get<UnityEngine.UI.Button>(Host.Scenes.Get<TabButton>(_owner, _field), "button").onClick.Invoke();
         }
 
         /// <summary>Runs a world with the device's time zone set to _zone.</summary>
