@@ -7,7 +7,8 @@ namespace Host
     /// <summary>
     /// The start: plays the engine's part. Registers the scenes, loads the boot scene and runs
     /// frames, printing each scene and top panel as they change.
-    /// Usage: dotnet run --project host [-- --frames N] (default 1800 frames, 30 s of game time).
+    /// Usage: dotnet run --project host [-- --frames N] [--scene NAME] (default 1800 frames, 30 s of
+    /// game time, from the boot scene; --scene ActorEditors opens the actor editors instead).
     /// </summary>
     public static class Program
     {
@@ -20,8 +21,9 @@ namespace Host
                 frames = int.Parse(_args[index + 1]);
             }
 
+            index = Array.IndexOf(_args, "--scene");
             Scenes.Register();
-            SceneManager.LoadScene(Scenes.Boot);
+            SceneManager.LoadScene(index >= 0 && index + 1 < _args.Length ? _args[index + 1] : Scenes.Boot);
             string lastScene = null;
             string lastPanel = null;
             bool mapShown = false;

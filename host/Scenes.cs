@@ -22,6 +22,7 @@ namespace Host
         public const string Main = "Main";
         public const string Game = "GameScene";
         public const string TutorialGame = "TutorialGameScene";
+        public const string ActorEditors = "ActorEditors";
 
         public static readonly string[] LevelNames = { "Office", "Mall", "MusicFestival" };
 
@@ -31,6 +32,7 @@ namespace Host
             SceneManager.RegisterScene(Main, BuildMain);
             SceneManager.RegisterScene(Game, () => BuildGame<SimpleGameMode>());
             SceneManager.RegisterScene(TutorialGame, () => BuildGame<TutorialGameMode>());
+            SceneManager.RegisterScene(ActorEditors, BuildActorEditors);
             BuildPrefabs();
             BuildPanelPrefabs();
             BuildSquadSlots();
@@ -208,8 +210,14 @@ namespace Host
             // the esport result's one item a round, each with its reward box template.
             DailyRewardElementView day = Carry<DailyRewardElementView>(Get<GameObject>(Resources.Load<DailyRewardPanel>("Panels/DailyRewardPanel"), "objectToClone"));
             Carry<SubInventoryElementView>(Get<GameObject>(Get<AwardView>(day, "awardView"), "objectToClone"));
-            object arena = Get<object>(Get<object>(Resources.Load<CharacterInventoryPanel>("Panels/CharacterInventoryPanel"), "scrollRectExtentionArenaModel"), "elementPrefab");
-            foreach (RectTransform point in Get<List<RectTransform>>(arena, "spawnPointsList"))
+            // The arena holds a platform for each character of the largest collection (11).
+            InventoryArenaView arena = Get<InventoryArenaView>(Get<object>(Resources.Load<CharacterInventoryPanel>("Panels/CharacterInventoryPanel"), "scrollRectExtentionArenaModel"), "elementPrefab");
+            List<RectTransform> points = Get<List<RectTransform>>(arena, "spawnPointsList");
+            while (points.Count < 11)
+            {
+                points.Add(Child<RectTransform>("spawnPointsList" + points.Count, arena.transform));
+            }
+            foreach (RectTransform point in points)
             {
                 Carry<ArenaSelectedPlatform>(point.gameObject);
             }
@@ -378,6 +386,32 @@ namespace Host
             {
                 Scripts.UI.Rewards.PlayerRewardsPanel.PlayerExperience.UpdateLevelUpText();
             }
+        }
+
+        /// <summary>
+        /// The actor editors' scene: both editors of actors.json, each with its dropdown, preview,
+        /// row templates (under an inactive holder) and the parent its rows go under.
+        /// </summary>
+        private static void BuildActorEditors()
+        {
+            Transform root = Root<RectTransform>("Canvas");
+            ActorEditor(Child<ActorSettingsRedactor>("ActorSettingsRedactor", root));
+            ActorLevelsSettingsRedactor levels = Child<ActorLevelsSettingsRedactor>("ActorLevelsSettingsRedactor", root);
+            Set(levels, "levelInRecordsParent", Child<RectTransform>("LevelRow", ActorEditor(levels)));
+        }
+
+        /// <summary>Returns the editor's holder of row templates.</summary>
+        private static Transform ActorEditor(MonoBehaviour _editor)
+        {
+            Set(_editor, "dropdown", Child<Dropdown>("Dropdown", _editor.transform));
+            Set(_editor, "keysetter", Child<MaterilaKeySetter>("Preview", _editor.transform));
+            Transform templates = Child<RectTransform>("Templates", _editor.transform);
+            templates.gameObject.SetActive(false);
+            Set(_editor, "settingsRecord", Child<SettingsRecordItem>("SettingsRecord", templates));
+            Set(_editor, "twoSettingsRecord", Child<TwoSettingsRecordItem>("TwoSettingsRecord", templates));
+            Set(_editor, "dropdownSettingsRecord", Child<DropdownSettingsRecordItem>("DropdownSettingsRecord", templates));
+            Set(_editor, "recordsParent", Child<RectTransform>("Records", _editor.transform));
+            return templates;
         }
 
         private static T Carry<T>(GameObject _template) where T : Component

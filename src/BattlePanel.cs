@@ -132,7 +132,7 @@ public class BattlePanel : BasePanel
     {
         GameManager.Instance.GameMode.AddplayerToSnake(
             Scripts.Core.Types.Singleton<PlayerData>.Instance.DataModel.Characters.Characters[Random.Range(0,
-            Scripts.Core.Types.Singleton<PlayerData>.Instance.DataModel.Characters.Characters.Count)].SettingsActorModel,
+            Scripts.Core.Types.Singleton<PlayerData>.Instance.DataModel.Characters.Characters.Count)].SettingsActorModel.CopyInitial(),
             GameManager.Instance.GameMode.MainSnake);
     }
 

@@ -64,7 +64,7 @@ public class LevelRollModel
     }
 
     public RollModel GameRoll { get; private set; }
-    public RollLootModel GameLoot { get; private set; }
+    public RollLootModel GameLoot { get; set; }
 
     public void GenerateLevel()
     {

@@ -171,17 +171,19 @@ public class SimpleGameMode : MonoBehaviour
             var update = setting.SquadBonusMatchModel.LootUpdateBonusModel;
             if (update != null)
             {
-                // Drop chances are multiplied in place on the shared drop table, so each call
-                // stacks again. For example, a coefficient of 0.5 turns a chance of 10 into 15,
-                // then 22.5 after a second call.
-                foreach (var dropTable in GameManager.Instance.GameMode.Settings.RollModel.GameLoot
-                    .LevelEndDroptable)
+                // The round draws from its own copy of the data's loot, with the matching drop
+                // chances raised once. For example, a coefficient of 0.5 turns a chance of 10 into
+                // 15, and the next round starts from 10 again.
+                LevelRollModel roll = GameManager.Instance.GameMode.Settings.RollModel;
+                roll.GameLoot = JsonUtility.FromJson<RollLootModel>(JsonUtility.ToJson(roll.GameRoll.GetLoot(roll.GameDifficult)));
+                foreach (var dropTable in roll.GameLoot.LevelEndDroptable)
                 {
                     if (dropTable.Value.Contains(update.DropLootKeyUpdate))
                     {
                         dropTable.Chance *= (1f + update.GetMatchCoeficient(setting.SquadBonusMatchModel.Rarity));
                     }
                 }
+                roll.GameLoot.CacheData();
             }
         }
 

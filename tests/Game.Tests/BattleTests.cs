@@ -201,6 +201,48 @@ namespace Game.Tests
             Assert.Empty(Engine.LoggedErrors);
         }
 
+        [Fact]
+        public void AddCheatJoinsAFighterWithItsOwnModel()
+        {
+            World.Run(AddBody);
+        }
+
+        /// <summary>The squad bonus raises the added fighters' stats, not the shared settings'.</summary>
+        private static void AddBody()
+        {
+            GameManager manager = ToBattle(GameObjective.Survival, "AARAV_BARISTA", "RYAN_MIDDLEAGED", "SECURITYGUARD");
+            Assert.Equal("MELEE_SQUAD", ((SimpleGameModeSetting)manager.GameMode.Settings).SquadBonusMatchModel.ID);
+            string actors = JsonUtility.ToJson(Singleton<SettingsProvider>.Instance.Actors);
+            ScreenController.Instance.GetExistPanel<BattlePanel>().OnAdd();
+            ScreenController.Instance.GetExistPanel<BattlePanel>().OnAdd();
+            Assert.Equal(5, manager.GameMode.MainSnake.ActorsInSnake.Count);
+            Assert.Equal(actors, JsonUtility.ToJson(Singleton<SettingsProvider>.Instance.Actors));
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        [Fact]
+        public void LootBonusRaisesTheRoundsDropChanceOnce()
+        {
+            World.Run(LootBonusBody);
+        }
+
+        /// <summary>
+        /// A ranged squad's bonus raises the container's level-end chance for the round's draw; the
+        /// settings keep the data's chance for the next round.
+        /// </summary>
+        private static void LootBonusBody()
+        {
+            GameManager manager = ToBattle(GameObjective.Survival, "SECURITYGUARD", "ACTOR_5", "ACTOR_9");
+            SimpleGameModeSetting setting = (SimpleGameModeSetting)manager.GameMode.Settings;
+            Assert.Equal("RANGED_SQUAD", setting.SquadBonusMatchModel.ID);
+            DropTableModel data = setting.RollModel.GameRoll.GetLoot(setting.RollModel.GameDifficult).LevelEndDroptable.Single(d => d.Value == "CONTAINER_1");
+            DropTableModel round = setting.RollModel.GameLoot.LevelEndDroptable.Single(d => d.Value == "CONTAINER_1");
+            Assert.Equal((1f, 1.1f), (data.Chance, round.Chance));
+            // The coins' chance of 3 comes first: the container is drawn in (3, 4.1].
+            Assert.True(round.IsChance(4.05f));
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
         /// <summary>Enemy fighters take deadly hits one by one, as the squad's attacks deal them.</summary>
         private static void KillEnemies(int _count)
         {
@@ -261,9 +303,10 @@ namespace Game.Tests
 
         /// <summary>
         /// Past the tutorials, the level's saved roll set to _objective with a goal of 2, a squad of
-        /// three chosen on the squad panel and its start button pressed; runs until the round starts.
+        /// three chosen on the squad panel (_squad, else the first offered) and its start button
+        /// pressed; runs until the round starts.
         /// </summary>
-        private static GameManager ToBattle(GameObjective _objective)
+        private static GameManager ToBattle(GameObjective _objective, params string[] _squad)
         {
             UnityEngine.Random.InitState(12345);
             World.StartPastTutorial();
@@ -282,7 +325,7 @@ namespace Game.Tests
             // Three fighters, one slot tap and one pick each.
             for (int slot = 0; slot < 3; slot++)
             {
-                World.PickSquadMember(squad, slot);
+                World.PickSquadMember(squad, slot, _squad.Length > slot ? _squad[slot] : null);
             }
             squad.OnGoToBattle();
             Assert.True(Engine.RunUntil(() => GameManager.Instance != null && GameManager.Instance.GameMode.MainSnake != null

@@ -147,8 +147,9 @@ namespace Game.Tests
             CityMapPanel map = ToMap();
             PlayerDataModel data = Singleton<PlayerData>.Instance.DataModel;
             CharacterModel barista = data.Characters.GetCharacterById("AARAV_BARISTA");
-            // A second card of the barista, as a parcel grants it.
+            // A second card of the barista, and the last character of the second collection, as parcels grant them.
             data.Characters.OpenCharacter(barista.ID, false);
+            data.Characters.OpenCharacter("ACTOR_16", false);
             map.OnInventoryButtonClicked();
             // The first page, the YouTubers' collection, opens its channel from the profile.
             Get<YoutuberProfileSubPanel>(ScreenController.Instance.GetExistPanel<CharacterInventoryPanel>(), "youtuberProfileSubPanel").OnProfileClick();
@@ -157,6 +158,9 @@ namespace Game.Tests
             SelectCharacterPanel card = SelectInInventory(barista.ID);
             card.OnGetInfoClicked();
             Assert.Same(barista, Get<CharacterModel>(ScreenController.Instance.GetExistPanel<CharacterDetailInfoPanel>(), "characterModel"));
+            ScreenController.Instance.GetTop().Close();
+            SelectInInventory("ACTOR_16").OnGetInfoClicked();
+            Assert.Equal("ACTOR_16", Get<CharacterModel>(ScreenController.Instance.GetExistPanel<CharacterDetailInfoPanel>(), "characterModel").ID);
             ScreenController.Instance.GetTop().Close();
 
             // Level 0 to 1 takes one duplicate and 50 coins.

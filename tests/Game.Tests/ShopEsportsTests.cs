@@ -522,8 +522,9 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The redactors read and write the project's own actors file under Application.dataPath
-        /// (here the build output), put back after, and list the atlases of its art folder.
+        /// The host's start opens the editors' scene. The redactors read and write the project's
+        /// own actors file under Application.dataPath (here the build output), put back after, and
+        /// list the atlases of its art folder; the level editor shows the saved change on Load.
         /// </summary>
         private static void RedactorsSave()
         {
@@ -531,7 +532,8 @@ namespace Game.Tests
             string original = File.ReadAllText(file);
             try
             {
-                ActorSettingsRedactor redactor = Tool<ActorSettingsRedactor>();
+                Host.Program.Main(new[] { "--scene", Host.Scenes.ActorEditors, "--frames", "1" });
+                ActorSettingsRedactor redactor = UnityEngine.Object.FindObjectOfType<ActorSettingsRedactor>();
                 SettingsRecordItem death = Row<SettingsRecordItem>(redactor, "DeathInSeconds");
                 Get<TMPro.TMP_InputField>(death, "valueInput").text = "777";
                 death.OnValueEdited();
@@ -542,7 +544,9 @@ namespace Game.Tests
                 redactor.OnButtonSave();
                 JToken saved = JObject.Parse(File.ReadAllText(file))["ListOfActors"].First(_actor => (string)_actor["ID"] == "AARAV_BARISTA" && (int)_actor["Level"] == 0);
                 Assert.Equal((777, "body_9"), ((int)saved["DeathInSeconds"], (string)saved["BodyAtlasId"]));
-                ActorLevelsSettingsRedactor levels = Tool<ActorLevelsSettingsRedactor>();
+                ActorLevelsSettingsRedactor levels = UnityEngine.Object.FindObjectOfType<ActorLevelsSettingsRedactor>();
+                levels.OnButtonLoad();
+                Engine.Tick();
                 Assert.Equal("777", Get<TMPro.TMP_InputField>(Row<SettingsRecordItem>(levels, "DeathInSeconds"), "valueInput").text);
                 Assert.Empty(Engine.LoggedErrors);
             }
@@ -625,17 +629,6 @@ namespace Game.Tests
         {
             Engine.RunFrames(3);
             return Get<List<LeaderboardItemModel>>(Get<ScrollRectExtentionLeaderboardModel>(_tab, "scrollRectExtentionLeaderboardModel"), "models");
-        }
-
-        /// <summary>
-        /// A dev tool as its own scene holds it: blank references, then its first frame.
-        /// </summary>
-        private static T Tool<T>() where T : Component
-        {
-            T tool = new GameObject(typeof(T).Name).AddComponent<T>();
-            Engine.FillPlaceholders(tool.gameObject);
-            Engine.Tick();
-            return tool;
         }
 
         /// <summary>
