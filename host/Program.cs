@@ -14,16 +14,9 @@ namespace Host
     {
         public static int Main(string[] _args)
         {
-            int frames = 1800;
-            int index = Array.IndexOf(_args, "--frames");
-            if (index >= 0 && index + 1 < _args.Length)
-            {
-                frames = int.Parse(_args[index + 1]);
-            }
-
-            index = Array.IndexOf(_args, "--scene");
+            int frames = int.Parse(Option(_args, "--frames") ?? "1800");
             Scenes.Register();
-            SceneManager.LoadScene(index >= 0 && index + 1 < _args.Length ? _args[index + 1] : Scenes.Boot);
+            SceneManager.LoadScene(Option(_args, "--scene") ?? Scenes.Boot);
             string lastScene = null;
             string lastPanel = null;
             bool mapShown = false;
@@ -47,6 +40,13 @@ namespace Host
             }
             PlayerPrefs.Save();
             return 0;
+        }
+
+        /// <summary>The value after _name on the command line, else null.</summary>
+        private static string Option(string[] _args, string _name)
+        {
+            int index = Array.IndexOf(_args, _name);
+            return index >= 0 && index + 1 < _args.Length ? _args[index + 1] : null;
         }
     }
 }

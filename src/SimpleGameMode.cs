@@ -174,7 +174,7 @@ public class SimpleGameMode : MonoBehaviour
                 // The round draws from its own copy of the data's loot, with the matching drop
                 // chances raised once. For example, a coefficient of 0.5 turns a chance of 10 into
                 // 15, and the next round starts from 10 again.
-                LevelRollModel roll = GameManager.Instance.GameMode.Settings.RollModel;
+                LevelRollModel roll = setting.RollModel;
                 roll.GameLoot = JsonUtility.FromJson<RollLootModel>(JsonUtility.ToJson(roll.GameRoll.GetLoot(roll.GameDifficult)));
                 foreach (var dropTable in roll.GameLoot.LevelEndDroptable)
                 {

@@ -213,8 +213,9 @@ namespace Game.Tests
             GameManager manager = ToBattle(GameObjective.Survival, "AARAV_BARISTA", "RYAN_MIDDLEAGED", "SECURITYGUARD");
             Assert.Equal("MELEE_SQUAD", ((SimpleGameModeSetting)manager.GameMode.Settings).SquadBonusMatchModel.ID);
             string actors = JsonUtility.ToJson(Singleton<SettingsProvider>.Instance.Actors);
-            ScreenController.Instance.GetExistPanel<BattlePanel>().OnAdd();
-            ScreenController.Instance.GetExistPanel<BattlePanel>().OnAdd();
+            BattlePanel panel = ScreenController.Instance.GetExistPanel<BattlePanel>();
+            panel.OnAdd();
+            panel.OnAdd();
             Assert.Equal(5, manager.GameMode.MainSnake.ActorsInSnake.Count);
             Assert.Equal(actors, JsonUtility.ToJson(Singleton<SettingsProvider>.Instance.Actors));
             Assert.Empty(Engine.LoggedErrors);
