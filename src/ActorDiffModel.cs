@@ -105,13 +105,13 @@ public class ActorDiffModel
             hasAbilityDiff = true;
         }
 
-        // Shown only when the death timer gets shorter. The value is minus the new timer as a
-        // percent of the old one, so 3600 down to 1800 gives -50. The check for zero avoids
+        // Shown only when the death timer gets shorter. The value is minus the reduction as a
+        // percent of the old timer, so 3600 down to 1800 gives -50. The check for zero avoids
         // dividing by zero.
         float deathTimerDiff = _prevActorLevel.DeathInSeconds - _currentActorLevel.DeathInSeconds;
         if (deathTimerDiff > 0 && _prevActorLevel.DeathInSeconds != 0)
         {
-            deathTimerPercentDiff = -UnityEngine.Mathf.Round(100 * _currentActorLevel.DeathInSeconds / _prevActorLevel.DeathInSeconds);
+            deathTimerPercentDiff = -UnityEngine.Mathf.Round(100 * deathTimerDiff / _prevActorLevel.DeathInSeconds);
             hasDeathTimerPercentDiff = true;
         }
     }
