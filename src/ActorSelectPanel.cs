@@ -364,6 +364,12 @@ public class ActorSelectPanel : BasePanel
 
     private void OnCategorySelected(int i)
     {
+        if (this.categoryDropdown.options.Count == 0)
+        {
+            this.UpdateItems();
+            return;
+        }
+
         if (this.orderBySettings.OrderBy == ActorOrderBySettings.ActorOrderBy.Class)
         {
             this.orderBySettings.ClassSelected = this.categoryDropdown.options[i].text;

@@ -197,6 +197,17 @@ namespace Game.Tests
             Data.AddXp(1000, AddRewardReason.Reward);
             Data.AddCash(new Cash(2000, 1000), AddRewardReason.Reward);
             CityMapPanel map = ScreenController.Instance.GetExistPanel<CityMapPanel>();
+            // The player has no character of the second tier's rarity yet: its picker, sorted by class,
+            // offers none.
+            map.OnESportButtonClicked();
+            panel = ScreenController.Instance.GetExistPanel<ESportPanelNew>();
+            World.TapTab(panel, "ESportTabButton_1");
+            Get<SelectCharacterCardItem[]>(panel.SelectedESportTab, "selectCharacterCardItem")[0].OnClickSlotButton();
+            ActorSelectPanel picker = ScreenController.Instance.GetExistPanel<ActorSelectPanel>();
+            Get<UnityEngine.UI.Dropdown>(picker, "orderByDropdown").value = (int)ActorOrderBySettings.ActorOrderBy.Class;
+            Assert.DoesNotContain(picker.GetComponentsInChildren<SelectCharacterCardItem>(true), _card => _card.GetModel != null);
+            picker.Close();
+            panel.OnClickBackButton();
             string[] tickets = { "SHOP_ITEM_7", "SHOP_ITEM_8", "SHOP_ITEM_9" };
             string[] parcels = { "SHOP_ITEM_1", "SHOP_ITEM_5", "SHOP_ITEM_6" };
             for (int tier = 1; tier < 4; tier++)
