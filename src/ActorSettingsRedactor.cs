@@ -75,12 +75,17 @@ public class ActorSettingsRedactor : MonoBehaviour
 	public void OnButtonRemove()
 	{
 		// Removal is not followed by ConvertListToDictionary, so the dictionary can still hold the
-		// removed entry until reload. On an emptied list, index 0 throws.
+		// removed entry until reload. The last remaining entry is kept.
+		if (actors.ListOfActors.Count <= 1)
+		{
+			return;
+		}
 		actors.ListOfActors.Remove(selectedActor);
 		selectedActor = actors.ListOfActors[0];
 		dropdown.ClearOptions();
 		dropdown.AddOptions(GetNames(actors.ListOfActors));
 		dropdown.value = 0;
+		OnActorSelected();
 	}
 
 	public void OnButtonLoad()
@@ -126,6 +131,9 @@ public class ActorSettingsRedactor : MonoBehaviour
 
 			return a.ID.CompareTo(b.ID);
 		});
+		actors.ConvertListToDictionary();
+		dropdown.options[dropdown.value].text = string.Format("{0}-{1}", selectedActor.ID, selectedActor.Level);
+		dropdown.RefreshShownValue();
 		UpdateUI();
 	}
 
