@@ -89,9 +89,9 @@ public class BaseTabBar : MonoBehaviour
 	{
 		for (int i = 0; i < this.tabButtonsList.Count; i++)
 		{
-			// Index Count - i is one past the last sibling on the first pass, which Unity clamps
-			// to the end.
-			this.tabButtonsList[i].CachedRectTransform.SetSiblingIndex(this.tabButtonsList.Count - i);
+			// Index Count - 1 - i reverses the list so the first button ends up as the last
+			// sibling.
+			this.tabButtonsList[i].CachedRectTransform.SetSiblingIndex(this.tabButtonsList.Count - 1 - i);
 		}
 	}
 }
