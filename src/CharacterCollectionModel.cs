@@ -88,8 +88,8 @@ public class CharacterCollectionModel
             
         Texture2D texture2D = null;
             
-        // Only HTTP errors are checked; on a network error GetContent may throw or return null.
-        if (!wwwTexture.isHttpError)
+        // Content is read only when the request had neither an HTTP nor a network error.
+        if (!wwwTexture.isHttpError && !wwwTexture.isNetworkError)
         {
             texture2D = DownloadHandlerTexture.GetContent(wwwTexture);
         }
