@@ -71,7 +71,7 @@ public class ConfirmPopupPanel : BasePanel
         base.Awake();
         // Stored before RefreshPanel may centre OK, so the two-button position can be restored
         // later.
-        okDefaultXPosition = buttonOk.transform.position.x;
+        okDefaultXPosition = buttonOk.transform.localPosition.x;
         RefreshPanel();
         isPopup = true;
         isUnique = true;

@@ -49,9 +49,8 @@ public class UpgradeActorPopup : BasePanel
 	protected override void Awake()
 	{
 		base.Awake();
-		// Stores the OK button's world-space X, which RefreshPanel later assigns as a local X in
-		// two-button mode.
-		this.okDefaultXPosition = this.buttonOk.transform.position.x;
+		// Stores the OK button's local X, which RefreshPanel restores in two-button mode.
+		this.okDefaultXPosition = this.buttonOk.transform.localPosition.x;
 		this.RefreshPanel();
 		// Set after base.Awake, so the base sees the default flags during its own Awake.
 		base.isPopup = true;
