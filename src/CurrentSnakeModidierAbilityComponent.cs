@@ -32,7 +32,7 @@ public class CurrentSnakeModidierAbilityComponent : BaseAbilityComponent
             {
                 tempList.Add(actor.ModelComponent);
             }
-            else if (actor.ModelComponent.InitialModel.Tags.Select(s => ContainsAllTags(s)).FirstOrDefault())
+            else if (tagsToContain.All(t => actor.ModelComponent.InitialModel.Tags.Contains(t)))
             {
                 tempList.Add(actor.ModelComponent);
             }
