@@ -27,6 +27,14 @@ public class DailyRewardPanel : BasePanel
         TutorialManager.CheckToSendTutorialEvent("tutorial_returned");
         DailyAwardCollection rewards = Singleton<SettingsProvider>.Instance.DailyRewardCollection;
 
+        foreach (Transform child in rewardRectTransformObject)
+        {
+            if (child.gameObject != objectToClone)
+            {
+                Destroy(child.gameObject);
+            }
+        }
+
         foreach (DailyRewardConfigModel reward in rewards)
         {
             DailyRewardElementModel dailyRewardElementModel = new DailyRewardElementModel
