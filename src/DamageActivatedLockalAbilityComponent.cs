@@ -38,7 +38,7 @@ public class DamageActivatedEnemySnakeAbilityComponent : DamageActivatedLockalAb
             if (chanse < randomChans)
                 return;
 
-            if (attacker == null)
+            if (attacker == null || attacker.Owner == null)
                 return;
 
             List<ModelHolderComponent> tempList = new List<ModelHolderComponent>();
