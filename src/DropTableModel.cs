@@ -19,10 +19,10 @@ public class DropTableModel : LotteryItemModel
     {
         get
         {
-            // Unity's integer Range excludes its upper bound, so MaxAmount itself is never
-            // returned, and with Min equal to Max it always returns Min. For example, Min 1 and
-            // Max 3 give 1 or 2.
-            return UnityEngine.Random.Range(MinAmount, MaxAmount);
+            // Unity's integer Range excludes its upper bound, so one is added to MaxAmount to
+            // include it, and with Min equal to Max it always returns Min. For example, Min 1 and
+            // Max 3 give 1, 2 or 3.
+            return UnityEngine.Random.Range(MinAmount, MaxAmount + 1);
         }
     }
 
