@@ -59,7 +59,8 @@ public class EndGameplayPanel : BasePanel
     onCloseCallback = onClose;
     rollModel = roll;
 
-    // Nothing clears this list, so calling Initialize again keeps adding to parcels already held.
+    // The list is cleared first, so calling Initialize again holds only this match's parcels.
+    parcelsReceived.Clear();
     parcelsReceived.AddRange(endGame.Parcels);
     // ShowUI must run before SaveRewards. On a victory it adds the chest award to endGameModel and
     // to parcelsReceived, and SaveRewards would otherwise miss those.
