@@ -142,7 +142,7 @@ public class GameManager : MonoBehaviour
         if(MainController.Instance.gameModeSettings == null)
         {
             Logger.Log(LogMode.Error, LoggerLogType.GamePlay, "not set game mode settings");
-            FinishGame(false);
+            OnCloseEndScreen();
             yield break;
         }
 
@@ -265,8 +265,8 @@ public class GameManager : MonoBehaviour
 
         if(!isVictory)
         {
-            // Reached by InitGame when gameModeSettings is null, this line would dereference null
-            // on a defeat; the defeat path requires settings with a RollModel and GameLoot.
+            // The defeat path requires settings with a RollModel and GameLoot; without settings
+            // InitGame goes back to the map instead of finishing.
             var lootPercent = MainController.Instance.gameModeSettings.RollModel.GameLoot.GetLootPercentAfterFail();
 
             var newCollectedParcels = new Dictionary<string, int>();
