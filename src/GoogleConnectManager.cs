@@ -183,9 +183,9 @@ public class GoogleConnectManager : MonoBehaviour, IAccounManager
                 googleAuthCode = GooglePlayGames.PlayGamesPlatform.Instance.GetServerAuthCode();
                 OnInitComplete();
             }
-            else if (OnFailLinkToCallback != null)
+            else
             {
-                OnFailLinkToCallback(this, null);
+                RaiseSignInFailure();
             }
         });
     }
@@ -193,7 +193,7 @@ public class GoogleConnectManager : MonoBehaviour, IAccounManager
     private void OnInitComplete()
     {
         // When Update has already counted the timer down to zero, the late sign-in result is
-        // dropped, because the timeout has already raised OnFailLinkToCallback. Setting the timer
+        // dropped, because the timeout has already raised the failure event. Setting the timer
         // to zero then stops Update from also reporting a timeout after a success.
         if (initTimer <= 0)
         {
@@ -271,21 +271,32 @@ public class GoogleConnectManager : MonoBehaviour, IAccounManager
         });
     }
 
+    private void RaiseSignInFailure()
+    {
+        if (callbackRunAfterLogin == (Callbacks.EmptyCallback)LoadProgressCallback)
+        {
+            if (OnFailLoadAccountCallback != null)
+            {
+                OnFailLoadAccountCallback(this);
+            }
+        }
+        else if (OnFailLinkToCallback != null)
+        {
+            OnFailLinkToCallback(this, null);
+        }
+    }
+
 	private void Update()
 	{
-		// The timeout always reports through OnFailLinkToCallback, even during a progress load, so
-		// load listeners never hear of it. With a 15-second limit and 60 frames per second, it
-		// fires after about 900 frames.
+		// The timeout reports through the failure event of the flow in progress. With a 15-second
+		// limit and 60 frames per second, it fires after about 900 frames.
 		if (initTimer > 0)
 		{
 			initTimer -= Time.deltaTime;
 			if (initTimer <= 0)
 			{
 				initTimer = 0;
-                if (OnFailLinkToCallback != null)
-                {
-                    OnFailLinkToCallback(this, null);
-                }
+                RaiseSignInFailure();
 			}
 		}
 	}
