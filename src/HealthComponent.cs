@@ -207,7 +207,7 @@ public class HealthComponent : MonoBehaviour
         WantedHealtAmount = Mathf.Min(WantedHealtAmount + damage, InitialHealtAmount);
         // Values are truncated before comparing. A change from 50.2 to 50.9 skips the effects and
         // the event.
-        if ((int)WantedHealtAmount != (int)CurrentHealtAmount)
+        if ((int)WantedHealtAmount != (int)CurrentHealtAmount || WantedHealtAmount <= 0)
         {
             ApplyHealthChageEffect(damage, reason);
             if (healthChangedEvent != null)
@@ -336,6 +336,7 @@ public class HealthComponent : MonoBehaviour
         }
         // The factor deltaTime*20 closes a third of the gap per frame at 60 fps. Mathf.Lerp clamps
         // the factor at 1, so below 20 fps health jumps straight to wanted.
-        CurrentHealtAmount = Mathf.Lerp(CurrentHealtAmount, WantedHealtAmount, Time.deltaTime * 20);
+        var nextHealthAmount = Mathf.Lerp(CurrentHealtAmount, WantedHealtAmount, Time.deltaTime * 20);
+        CurrentHealtAmount = nextHealthAmount == CurrentHealtAmount ? WantedHealtAmount : nextHealthAmount;
     }
 }
