@@ -80,9 +80,9 @@ public struct LABColor
 
         // Removes the sRGB transfer curve. Channels at or below 0.04045 use the linear segment
         // instead of the power curve.
-        float vR = (r > 0.04045f) ? Mathf.Pow((r + 0.055f) / 1.055f, 2.2f) : (r / 12.92f);
-        float vG = (g > 0.04045f) ? Mathf.Pow((g + 0.055f) / 1.055f, 2.2f) : (g / 12.92f);
-        float vB = (bb > 0.04045f) ? Mathf.Pow((bb + 0.055f) / 1.055f, 2.2f) : (bb / 12.92f);
+        float vR = (r > 0.04045f) ? Mathf.Pow((r + 0.055f) / 1.055f, 2.4f) : (r / 12.92f);
+        float vG = (g > 0.04045f) ? Mathf.Pow((g + 0.055f) / 1.055f, 2.4f) : (g / 12.92f);
+        float vB = (bb > 0.04045f) ? Mathf.Pow((bb + 0.055f) / 1.055f, 2.4f) : (bb / 12.92f);
 
         float x = vR * 0.4124f + vG * 0.3576f + vB * 0.1805f;
         float y = vR * 0.2126f + vG * 0.7152f + vB * 0.0722f;
