@@ -259,11 +259,18 @@ public class ParcelOpenPanel : BasePanel
         {
             if (item.ItemId == this.modelToOpenName)
             {
-                // Every inventory instance matching the name is consumed, not just one, and no
-                // match leaves the waiting flag set.
+                // Only the first inventory instance matching the name is consumed; no match
+                // clears the waiting flag.
                 PlayfabWrapper.ConsumeContainer(item.ItemInstanceId, this.modelToOpenCatalog, this.ProcessConsumeContainer, this.ProcessConsumeContainerError);
+                return;
             }
         }
+        PlayerParcelsKeeper.SetWaitingParcel(false);
+        if (this.gameObject == null || this.gameObject.activeInHierarchy == false)
+        {
+            return;
+        }
+        MainController.ShowConfirmPopup(StringKey.FAILED_TO_OPEN_PARCEL_TITLE, StringKey.FAILED_TO_OPEN_PARCEL_DESCRIPTION).AddCloseActions(this.Close);
     }
 
     private void ProcessPlayerInventoryFailed(PlayFabError error)
@@ -286,6 +293,17 @@ public class ParcelOpenPanel : BasePanel
         {
             InventoryManager.ConvertPlayfabInventoryItem(item, ProcessConsumingItem);
             grantedIds.Add(item.ItemId);
+        }
+        if (_grantedContainer.GrantedItems.Count == 0)
+        {
+            PlayerParcelsKeeper.SetWaitingParcel(false);
+            if (this != null && this.gameObject != null)
+            {
+                StartCoroutine(this.ShowRewards(this.openedModels, this.CheckToShowOpenNextParcelButton));
+                this.stateIndex = ParcelOpenState.ParcelItemsAdded;
+                this.SetParcelState(this.stateIndex);
+                this.SetParcelForegroundState(this.stateIndex);
+            }
         }
         // Granted items are processed even when no currency came with the container.
         if (_grantedContainer.VirtualCurrency == null)
