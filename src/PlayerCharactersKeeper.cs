@@ -27,8 +27,8 @@ public class PlayerCharactersKeeper
     }
 
     /// <summary>
-    /// Merges a loaded page. A known Id replaces the dictionary entry but leaves the old model in
-    /// Characters, so the two can diverge.
+    /// Merges a loaded page. A known Id replaces the model in both the dictionary entry and
+    /// Characters, so the two stay in step.
     /// </summary>
     public void AddPartOfPlayfabNode(List<CharacterModel> partOfCharacterList)
     {
@@ -39,6 +39,12 @@ public class PlayerCharactersKeeper
                 CharacterModel characterModel = partOfCharacterList[i];
                 if (charactersDictionary.ContainsKey(characterModel.ID))
                 {
+                    CharacterModel oldModel = charactersDictionary[characterModel.ID];
+                    int oldIndex = Characters.FindIndex(c => object.ReferenceEquals(c, oldModel));
+                    if (oldIndex >= 0)
+                    {
+                        Characters[oldIndex] = characterModel;
+                    }
                     charactersDictionary[characterModel.ID] = characterModel;
                 }
                 else
