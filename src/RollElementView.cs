@@ -183,11 +183,10 @@ public class RollElementView : MonoBehaviour
                 // depend on frame rate or time scale.
                 currentRollSpeedPixelsInSecond += ROLL_VELOCITY_PIXELS_IN_SECONDS * Time.fixedUnscaledDeltaTime;
 
-                // Speeds are negative, so this limit holds only if maxSpeed is set at or above
-                // zero.
-                if (currentRollSpeedPixelsInSecond >= maxSpeed)
+                // Speeds are negative, so the limit is applied to the magnitude of maxSpeed.
+                if (currentRollSpeedPixelsInSecond <= -Mathf.Abs(maxSpeed))
                 {
-                    currentRollSpeedPixelsInSecond = maxSpeed;
+                    currentRollSpeedPixelsInSecond = -Mathf.Abs(maxSpeed);
                 }
 
                 // The speed is added per frame as a pixel offset, not scaled by frame time.
@@ -205,10 +204,10 @@ public class RollElementView : MonoBehaviour
     /// </summary>
     private void MoveRollElementToNewPosition(float newPosition)
     {
-        // A single wrap only; a value below minus one full reel length stays negative.
+        // Negative values of any size wrap back into the reel length.
         if (newPosition < 0)
         {
-            newPosition = this.rollMaxHeight + newPosition;
+            newPosition = Mathf.Repeat(newPosition, this.rollMaxHeight);
         }
 
         if (newPosition > this.rollMaxHeight)
