@@ -29,7 +29,14 @@ namespace Scripts.Core.Async
                 {
                     if (actions[i] != null)
                     {
-                        actions[i].Invoke();
+                        try
+                        {
+                            actions[i].Invoke();
+                        }
+                        catch (Exception e)
+                        {
+                            UnityEngine.Debug.LogException(e);
+                        }
                     }
                 }
                 actions.Clear();
