@@ -88,6 +88,7 @@ namespace Scripts.Core.Types.Lottery
                     itemsList.Remove(randomItem);
                 }
             }
+            Initialize(Items);
             return output;
         }
     }
