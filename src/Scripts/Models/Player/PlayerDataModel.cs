@@ -189,6 +189,7 @@ public class PlayerDataModel
                             // told about the loaded wallet at once, before the remaining keys are
                             // read.
                             newPlayerDataModelCommon = UnityEngine.JsonUtility.FromJson<PlayerDataModelCommon>(keyValuePair.Value);
+                            newPlayerDataModelCommon.ConvertToDictionary();
                             WalletUpdatedEvent(newPlayerDataModelCommon.Cash, newPlayerDataModelCommon.Tickets);
                             break;
                         case PARCELS_KEY:
