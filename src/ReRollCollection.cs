@@ -14,7 +14,7 @@ public class ReRollCollection
     public Cash GetReRollTryPrice(int _tryCount)
     {
         int priceIndex = _tryCount - 1;
-        if (ReRollCoinPrice != null)
+        if (ReRollCoinPrice != null && ReRollCoinPrice.Length > 0)
         {
             if (priceIndex < ReRollCoinPrice.Length)
             {

@@ -108,7 +108,7 @@ namespace Scripts.Models.Settings.PayToContinue
         /// </summary>
         public Cash GetPrice(int tryCount)
         {
-            if (Prices != null)
+            if (Prices != null && Prices.Length > 0)
             {
                 if (tryCount < Prices.Length)
                 {
