@@ -28,7 +28,7 @@ namespace UnityEngine.Networking
         public static UnityWebRequest GetTexture(string uri) => new UnityWebRequest(uri) { downloadHandler = new DownloadHandlerTexture() };
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         private static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
         private AsyncOperation m_Operation;
@@ -99,6 +99,8 @@ namespace UnityEngine.Networking
             isHttpError = r.code >= 400;
             if (downloadHandler != null) downloadHandler.m_Data = r.body;
         }
+
+        public void Dispose() => downloadHandler = null;
     }
 }
 
@@ -106,7 +108,7 @@ namespace UnityEngine
 {
     using UnityEngine.Networking;
 
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         private readonly UnityWebRequest m_Request;
 
@@ -131,6 +133,8 @@ namespace UnityEngine
         }
 
         public void LoadImageIntoTexture(Texture2D texture) => texture.Decode(Bytes);
+
+        public void Dispose() => m_Request.Dispose();
     }
 
     public sealed class Ping

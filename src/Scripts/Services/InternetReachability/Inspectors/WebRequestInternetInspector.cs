@@ -38,6 +38,7 @@ namespace Scripts.Services.InternetReachability.Inspectors
                 IsInternetReachable = !webRequest.isNetworkError && successCode && !webRequest.isHttpError;
             }
 
+            webRequest.Dispose();
             yield return null;
         }
     }
