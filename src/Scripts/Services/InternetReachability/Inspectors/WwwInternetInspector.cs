@@ -18,6 +18,7 @@ namespace Scripts.Services.InternetReachability.Inspectors
 
             // Any non-empty error counts as unreachable, and the HTTP status is not inspected.
             IsInternetReachable = string.IsNullOrEmpty(www.error);
+            www.Dispose();
             yield return null;
         }
     }
