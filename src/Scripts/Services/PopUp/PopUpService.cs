@@ -14,6 +14,7 @@ namespace Scripts.Services.PopUp
             else
             {
                 ShowNotEnoughCash(cash);
+                failCallback?.Invoke();
             }
         }
         
