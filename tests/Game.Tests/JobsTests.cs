@@ -63,6 +63,7 @@ namespace Game.Tests
         public void ClaimingAFinishedJobOnTheBoardPaysItsRewardAndCoolsTheSlot()
         {
             RunAtLevel2(Claim);
+            RunAtLevel2(ClaimTwoAtOnce);
         }
 
         [Fact]
@@ -197,6 +198,27 @@ namespace Game.Tests
             Assert.Empty(Keeper.ActiveJobs);
             Assert.Equal(1, Keeper.GetCompleteCount("JOB_FIRST_DEFEAT"));
             Assert.InRange(Keeper.GetSlotByIndex(0).EndCoolDownTime - Now, 55, 60);
+            Assert.Empty(Engine.LoggedErrors);
+        }
+
+        /// <summary>Two finished jobs claimed in one frame both leave the board.</summary>
+        private static void ClaimTwoAtOnce()
+        {
+            Start();
+            JobsService.Instance.UnlockSlot(Settings().GetSlotByIndex(1));
+            ActiveJobModel[] jobs = { Keeper.GetActiveJobInSlot(0), Keeper.GetActiveJobInSlot(1) };
+            foreach (ActiveJobModel job in jobs)
+            {
+                job.AddProgress(job.ObjectiveValue);
+            }
+            JobsPanel board = OpenBoard();
+            JobInformationView[] views = board.GetComponentsInChildren<JobInformationView>();
+            foreach (ActiveJobModel job in jobs)
+            {
+                views.Single(_v => _v.ContextData == job).OnClickClaim();
+            }
+            Engine.RunFrames(600);
+            Assert.DoesNotContain(board.GetComponentsInChildren<JobItemView>(), _row => jobs.Contains(_row.ActiveJob) || _row.IsWaitAnimation);
             Assert.Empty(Engine.LoggedErrors);
         }
 

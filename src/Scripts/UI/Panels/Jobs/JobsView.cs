@@ -176,7 +176,7 @@ namespace Scripts.UI.Panels.Jobs
             var items = viewSpawner.ActiveItems;
             for (int i = 0; i < items.Count; i++) {
                 if (items[i].JobSlot != null && jobsSortingHelper.RemovedSlots.Contains(items[i].JobSlot.Index)) {
-                    int index = i;
+                    var item = items[i];
 
                     if (items[i].ActiveJob != null) {
                         jobsSortingHelper.AddAnimatedJob(items[i].ActiveJob);
@@ -186,23 +186,23 @@ namespace Scripts.UI.Panels.Jobs
                     }
                     
                     waitingCompleteAnimations++;
-                    // index is copied so each callback keeps its own row and not the loop's last
-                    // value.
+                    // The row is copied so each callback keeps its own row even after the list
+                    // shifts.
                     items[i].PlayClaimAnimation(() =>
                     {
-                        CompleteClaimAnimation(items[index]);
+                        CompleteClaimAnimation(item);
                     });
 
                     continue;
                 }
 
                 if (items[i].ActiveJob != null && jobsSortingHelper.RemovedJobs.Contains(items[i].ActiveJob.Id)) {
-                    int index = i;
+                    var item = items[i];
                     waitingCompleteAnimations++;
                     jobsSortingHelper.AddAnimatedJob(items[i].ActiveJob);
                     items[i].PlayClaimAnimation(() =>
                     {
-                        CompleteClaimAnimation(items[index]);
+                        CompleteClaimAnimation(item);
                     });
 
                     continue;
