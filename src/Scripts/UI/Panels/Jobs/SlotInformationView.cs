@@ -103,6 +103,7 @@ namespace Scripts.UI.Panels.Jobs
 
         private void UpdateView()
         {
+            StopTimerCoroutine();
             // A null result means the slot is not yet available to the player, which selects the
             // locked branch below.
             availableSlot = Singleton<PlayerData>.Instance.DataModel.Jobs.GetSlotByIndex(ContextData.Index);
