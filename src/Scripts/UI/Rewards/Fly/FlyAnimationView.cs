@@ -48,7 +48,7 @@ namespace Scripts.UI.Rewards.Fly
 
             // A null sprite or a zero target position skips the flight and completes at once, so
             // callers waiting on IsCompleted are never left hanging.
-            if (sprite == null || position == Vector3.zero)
+            if (sprite == null || position == Vector3.zero || spawnCount <= 0)
             {
                 IsCompleted = true;
                 onCompleteCallback.SafeInvoke();
