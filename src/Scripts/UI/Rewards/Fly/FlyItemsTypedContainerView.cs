@@ -44,7 +44,8 @@ namespace Scripts.UI.Rewards.Fly
         public void ClaimReward(RewardItemType type, Vector3 position, Action<int> addCountAction, Action onComplete)
         {
             onCompleteAction = onComplete;
-            counter = 0;
+            // Starts at one so the chain cannot complete while items are still being claimed.
+            counter = 1;
 
             // Looping backwards keeps the indices valid while matching items are removed.
             for (var i = items.Count - 1; i >= 0; i--)
@@ -60,7 +61,8 @@ namespace Scripts.UI.Rewards.Fly
                 }
             }
 
-            // No matching items: complete at once so the caller's chain goes on.
+            // All matching items done (or none matched): complete so the caller's chain goes on.
+            counter--;
             if (counter == 0)
             {
                 var action = onCompleteAction;
