@@ -89,6 +89,12 @@ namespace Scripts.UI.Rewards
             AccountManager.OnLoadRemoteAccount += Initialize;
         }
 
+        private void OnDestroy()
+        {
+            AccountManager.OnLoadLocalAccount -= Initialize;
+            AccountManager.OnLoadRemoteAccount -= Initialize;
+        }
+
         public void Show(Action onComplete)
         {
             SetShowState(true);
