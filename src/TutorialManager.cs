@@ -167,14 +167,17 @@ public static class TutorialManager
     }
 
     /// <summary>
-    /// This always rereads PlayerPrefs instead of the cache. It resumes step 2 only when a session
-    /// left it Started but not completed.
+    /// This reads PlayerPrefs only when the cache is not yet loaded. It resumes step 2 only when a
+    /// session left it Started but not completed.
     /// </summary>
     public static bool CheckForceStartESportStep2Tutorial()
     {
         IsTutorialStep2ForceStart = false;
-        tutorialStep2Showed          = UnityEngine.PlayerPrefs.GetInt(TUTORIAL_STEP2_PREFS_KEY, 0);
-        tutorialStep2Current = UnityEngine.PlayerPrefs.GetString(TUTORIAL_STEP2_CURRENT_PREFS_KEY, TUTORIAL_STEP2_READY);
+        if (tutorialStep2Showed < 0)
+        {
+            tutorialStep2Showed          = UnityEngine.PlayerPrefs.GetInt(TUTORIAL_STEP2_PREFS_KEY, 0);
+            tutorialStep2Current = UnityEngine.PlayerPrefs.GetString(TUTORIAL_STEP2_CURRENT_PREFS_KEY, TUTORIAL_STEP2_READY);
+        }
         if (tutorialStep2Showed == 0 && tutorialStep2Current == TUTORIAL_STEP2_STARTED)
         {
             tutorialStep2Showed = 1;
@@ -209,9 +212,9 @@ public static class TutorialManager
         {
             DateTime.TryParse(@string, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out value);
         }
-        // TimeSpan.Seconds is only the 0–59 seconds component, not the total. For 90 s left this
-        // returns 30, and an overdue time gives a negative result.
-        return (value - TimeUtil.UtcNow).Seconds;
+        // TotalSeconds is the whole remaining time truncated to seconds. For 90 s left this
+        // returns 90, and an overdue time gives a negative result.
+        return (int)(value - TimeUtil.UtcNow).TotalSeconds;
     }
 
     /// <summary>
