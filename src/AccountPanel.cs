@@ -122,8 +122,8 @@ public class AccountPanel : BasePanel
 		SoundsPlayer.Instance.OnButtonClick();
 		if (AccountManager.UserLogedIn)
 		{
-			bool flag = Singleton<PlayerData>.Instance.AccountManager.AccountLinkedWithGoogle();
-			if (flag)
+			bool linkedWithGoogle = Singleton<PlayerData>.Instance.AccountManager.AccountLinkedWithGoogle();
+			if (linkedWithGoogle)
 			{
 				ConfirmPopupPanel confirmPopupPanel = MainController.ShowConfirmPopup(ResourcesManager.GetSprite("title_unlink account"), string.Format(LocalizationProvider.GetString(StringKey.ACCOUNT_UNLINK_WARNING), googleConnectManager.Name), new Callbacks.EmptyCallback(this.OnUnlinkGoogleAccountClick), LocalizationProvider.GetString(StringKey.ACCOUNT_UNLINK), null, LocalizationProvider.GetString(StringKey.CANCEL));
 				confirmPopupPanel.AddDescriptionIcon(ResourcesManager.GetSprite("icon_desc_warning"));
@@ -174,8 +174,8 @@ public class AccountPanel : BasePanel
 		SoundsPlayer.Instance.OnButtonClick();
 		if (AccountManager.UserLogedIn)
 		{
-			bool flag = Singleton<PlayerData>.Instance.AccountManager.AccountLinkedWithGameCenter();
-			if (flag)
+			bool linkedWithGameCenter = Singleton<PlayerData>.Instance.AccountManager.AccountLinkedWithGameCenter();
+			if (linkedWithGameCenter)
 			{
 				ConfirmPopupPanel confirmPopupPanel = MainController.ShowConfirmPopup(ResourcesManager.GetSprite("title_unlink account"), string.Format(LocalizationProvider.GetString(StringKey.ACCOUNT_UNLINK_WARNING), gameCenterConnectManager.Name), new Callbacks.EmptyCallback(this.OnUnlinkGamecenterAccountClick), LocalizationProvider.GetString(StringKey.ACCOUNT_UNLINK), null, LocalizationProvider.GetString(StringKey.CANCEL));
 				confirmPopupPanel.AddDescriptionIcon(ResourcesManager.GetSprite("icon_desc_warning"));
@@ -321,8 +321,8 @@ public class AccountPanel : BasePanel
 		// The Google button is always shown and the Game Center button is always hidden, on every
 		// platform.
 		googleButton.gameObject.SetActive(true);
-		bool flag = Singleton<PlayerData>.Instance.AccountManager.AccountLinkedWithGoogle();
-		if (flag)
+		bool linkedWithGoogle = Singleton<PlayerData>.Instance.AccountManager.AccountLinkedWithGoogle();
+		if (linkedWithGoogle)
 		{
 			googleText.text = Singleton<PlayerData>.Instance.AccountManager.GetLinkedGoogleEmail();
 		}
@@ -331,12 +331,12 @@ public class AccountPanel : BasePanel
 			googleText.text = string.Format(LocalizationProvider.GetString(StringKey.LOGIN_TO), LocalizationProvider.GetString(StringKey.GOOGLE));
 		}
 		gameCenterButton.gameObject.SetActive(false);
-		bool flag2 = Singleton<PlayerData>.Instance.AccountManager.AccountLinkedWithGameCenter();
-		if (flag2)
+		bool linkedWithGameCenter = Singleton<PlayerData>.Instance.AccountManager.AccountLinkedWithGameCenter();
+		if (linkedWithGameCenter)
 		{
 			// Only the first 7 characters of the linked Game Center id are shown.
-			string text = Singleton<PlayerData>.Instance.AccountManager.GetLinkedGameCenterId().Substring(0, 7);
-			gameCenterText.text = string.Format(LocalizationProvider.GetString(StringKey.LOGIN_TO), text);
+			string shortGameCenterId = Singleton<PlayerData>.Instance.AccountManager.GetLinkedGameCenterId().Substring(0, 7);
+			gameCenterText.text = string.Format(LocalizationProvider.GetString(StringKey.LOGIN_TO), shortGameCenterId);
 		}
 		else
 		{
