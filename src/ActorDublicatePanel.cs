@@ -59,12 +59,12 @@ public class ActorDublicatePanel : BasePanel
 		leftActorView.SetNewTextures(characterModel.SettingsActorModel);
 		rightActorView.SetNewTextures(characterModel.SettingsActorModel);
 		// Read before the counters are set. This decides which animation branch runs.
-		bool flag = _characterModel.MaxLevelReached();
+		bool maxLevelReached = _characterModel.MaxLevelReached();
 		characterLevelView.NeedDublicates = characterModel.SettingsActorModel.DuplicatesAmountRequired;
 		// The level view shows progress toward the next level, so it uses Level + 1.
 		characterLevelView.Level = characterModel.Level + 1;
 		characterDublicatesText.text = $"+{_newDublicatesCount}";
-		if (flag)
+		if (maxLevelReached)
 		{
 			characterLevelView.CurrentDublicates = characterModel.DublicatesCount();
 			// At max level each new duplicate is worth SellPrice. For example, 3 duplicates with a
@@ -87,12 +87,12 @@ public class ActorDublicatePanel : BasePanel
 			// value and counts up.
 			characterLevelView.CurrentDublicates = characterModel.DublicatesCount() - newDublicatesCount;
 			animator.SetTrigger("ShowAddDublicates");
-			StateCallbackAddDublicates behaviour2 = animator.GetBehaviour<StateCallbackAddDublicates>();
-			if (behaviour2 != null)
+			StateCallbackAddDublicates behaviour = animator.GetBehaviour<StateCallbackAddDublicates>();
+			if (behaviour != null)
 			{
-				StateMachineBehaviourCallbackEvent stateMachineBehaviourCallbackEvent2 = new StateMachineBehaviourCallbackEvent();
-				stateMachineBehaviourCallbackEvent2.SetOnStateEnter(OnShowdDublicatesFinish);
-				behaviour2.stateMachineBehaviourCallbackEvent = stateMachineBehaviourCallbackEvent2;
+				StateMachineBehaviourCallbackEvent stateMachineBehaviourCallbackEvent = new StateMachineBehaviourCallbackEvent();
+				stateMachineBehaviourCallbackEvent.SetOnStateEnter(OnShowdDublicatesFinish);
+				behaviour.stateMachineBehaviourCallbackEvent = stateMachineBehaviourCallbackEvent;
 			}
 		}
 		return this;

@@ -117,11 +117,11 @@ public class AwardView : MonoBehaviour
 	private SubInventoryElementView AddAwardElement(RewardItemType type, Sprite elementSprite, Sprite rewardSprite, int count, Callbacks.EmptyCallback onElementClick = null)
 	{
 		// The template may be inactive in the scene, so each clone is activated explicitly.
-		GameObject gameObject = Instantiate<GameObject>(objectToClone, rewardRectTransformObject);
+		GameObject rowObject = Instantiate<GameObject>(objectToClone, rewardRectTransformObject);
 
-		gameObject.SetActive(true);
+		rowObject.SetActive(true);
 
-		SubInventoryElementView subInventoryElementView = gameObject.GetComponent<SubInventoryElementView>();
+		SubInventoryElementView subInventoryElementView = rowObject.GetComponent<SubInventoryElementView>();
 
 		// Every award row is created with Odd false, so rows do not alternate.
 		bool odd = false;

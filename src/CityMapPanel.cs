@@ -242,22 +242,22 @@ public class CityMapPanel : BasePanel
         SoundsPlayer.Instance.OnButtonClick();
 
         Debug.Log("OnExpoClick");
-        Social.LoadAchievements((IAchievement[] callback) =>
+        Social.LoadAchievements((IAchievement[] achievements) =>
         {
-            foreach (IAchievement ac in callback)
+            foreach (IAchievement achievement in achievements)
             {
                 Scripts.Services.Achievements.AchievementType type = Scripts.Services.Achievements.AchievementType.First;
                 for (int t = 1; t < 16; t++)
                 {
-                    var temp = Scripts.Services.Achievements.AchievementManager.GetAchievemnentIDByType((Scripts.Services.Achievements.AchievementType)t);
-                    if (temp.Equals(ac.id))
+                    var achievementId = Scripts.Services.Achievements.AchievementManager.GetAchievemnentIDByType((Scripts.Services.Achievements.AchievementType)t);
+                    if (achievementId.Equals(achievement.id))
                     {
                         type = (Scripts.Services.Achievements.AchievementType)t;
                         break;
                     }
                 }
-                Debug.LogFormat("{0} : {1} : {2} : {3} type = {4}", ac.id,
-                    ac.percentCompleted, ac.completed, ac.lastReportedDate, type);
+                Debug.LogFormat("{0} : {1} : {2} : {3} type = {4}", achievement.id,
+                    achievement.percentCompleted, achievement.completed, achievement.lastReportedDate, type);
 
             }
 
