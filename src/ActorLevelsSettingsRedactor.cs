@@ -59,9 +59,9 @@ public class ActorLevelsSettingsRedactor : MonoBehaviour
 		dropdown.ClearOptions();
 		actorsBodyHeadToBeSelected=new List<string>();
 		// Atlas file names without extension become the choices for BodyAtlasId and HeadAtlasId.
-		foreach (var VARIABLE in Directory.GetFiles(Application.dataPath + "/Art/Resources/Personages/Atlases/", "*.png"))
+		foreach (var atlasPath in Directory.GetFiles(Application.dataPath + "/Art/Resources/Personages/Atlases/", "*.png"))
 		{
-			actorsBodyHeadToBeSelected.Add(Path.GetFileNameWithoutExtension(VARIABLE));
+			actorsBodyHeadToBeSelected.Add(Path.GetFileNameWithoutExtension(atlasPath));
 		}
 		OnButtonLoad();
 	}
@@ -139,15 +139,15 @@ public class ActorLevelsSettingsRedactor : MonoBehaviour
 	/// </summary>
 	private void MakeLinker()
 	{
-		foreach (var VARIABLE in records)
+		foreach (var record in records)
 		{
-			Destroy(VARIABLE.gameObject);
+			Destroy(record.gameObject);
 		}
 
 		records.Clear();
-		foreach (var VARIABLE in levelRecords.Values)
+		foreach (var row in levelRecords.Values)
 		{
-			Destroy(VARIABLE.gameObject);
+			Destroy(row.gameObject);
 		}
 
 		levelRecords.Clear();
@@ -402,11 +402,11 @@ public class ActorLevelsSettingsRedactor : MonoBehaviour
 	private List<String> GetNames(List<ActorModel> _actors)
 	{
 		List<String> names = new List<string>();
-		foreach (var ability in _actors)
+		foreach (var actor in _actors)
 		{
-			if (!names.Contains(ability.ID))
+			if (!names.Contains(actor.ID))
 			{
-				names.Add(ability.ID);
+				names.Add(actor.ID);
 			}
 		}
 		return names;

@@ -50,9 +50,9 @@ public class ActorSettingsRedactor : MonoBehaviour
 
 		dropdown.ClearOptions();
 		actorsBodyHeadToBeSelected=new List<string>();
-		foreach (var VARIABLE in Directory.GetFiles(Application.dataPath + "/Art/Resources/Personages/Atlases/", "*.png"))
+		foreach (var atlasPath in Directory.GetFiles(Application.dataPath + "/Art/Resources/Personages/Atlases/", "*.png"))
 		{
-			actorsBodyHeadToBeSelected.Add(Path.GetFileNameWithoutExtension(VARIABLE));
+			actorsBodyHeadToBeSelected.Add(Path.GetFileNameWithoutExtension(atlasPath));
 		}
 		OnButtonLoad();
 	}
@@ -160,9 +160,9 @@ public class ActorSettingsRedactor : MonoBehaviour
 	/// </summary>
 	private void MakeLinker()
 	{
-		foreach (var VARIABLE in records)
+		foreach (var record in records)
 		{
-			Destroy(VARIABLE.gameObject);
+			Destroy(record.gameObject);
 		}
 
 		records.Clear();
@@ -312,11 +312,11 @@ public class ActorSettingsRedactor : MonoBehaviour
 	private List<String> GetNames(List<ActorModel> _actors)
 	{
 		List<String> names = new List<string>();
-		foreach (var ability in _actors)
+		foreach (var actor in _actors)
 		{
 			// One option per entry as "ID-Level", in list order, which must match the order
 			// OnButtonRemove and OnActorSelected rely on.
-			names.Add(string.Format("{0}-{1}",ability.ID,ability.Level));
+			names.Add(string.Format("{0}-{1}",actor.ID,actor.Level));
 		}
 		return names;
 	}

@@ -33,11 +33,11 @@ public class ActorsPackResolver
     {
         IsInitialized = true;
         
-        ActorsCollection easyMatchActorCollection;
-        if (SerializationUtils.TryParse(json, out easyMatchActorCollection))
+        ActorsCollection parsedActors;
+        if (SerializationUtils.TryParse(json, out parsedActors))
         {
-            easyMatchActorCollection.ConvertListToDictionary();
-            Actors = easyMatchActorCollection;
+            parsedActors.ConvertListToDictionary();
+            Actors = parsedActors;
         }
         UnityEngine.Debug.Log("Actors: " + Actors);
     }
@@ -46,10 +46,10 @@ public class ActorsPackResolver
     {
         IsInitialized = true;
         
-        ActorsCollection easyMatchActorCollection;
-        if (SerializationUtils.TryParse(json, out easyMatchActorCollection))
+        ActorsCollection parsedActors;
+        if (SerializationUtils.TryParse(json, out parsedActors))
         {
-            actorsPacks.Add(easyMatchActorCollection);
+            actorsPacks.Add(parsedActors);
         }
     }
 
