@@ -68,18 +68,18 @@ public class AccountPanel : BasePanel
 	/// </summary>
 	private void OnEnable()
 	{
-		this.googleConnectManager.OnSuccessLinkToCallback += new Callbacks.IAccounManagerCallback(this.OnSuccessLinkToAccount);
-		this.googleConnectManager.OnFailLinkToCallback += new Callbacks.IAccounManagerErrorCallback(this.OnFailLinkToAccount);
-		this.googleConnectManager.OnSuccessUnlinkFromCallback += new Callbacks.IAccounManagerCallback(this.OnSuccessUnlinkFromAccount);
-		this.googleConnectManager.OnFailUnlinkFromCallback += new Callbacks.IAccounManagerErrorCallback(this.OnFailUnlinkFromAccount);
-		this.googleConnectManager.OnSuccessLoadAccounCallback += new Callbacks.IAccounManagerCallback(this.OnSuccessLoadAccount);
-		this.googleConnectManager.OnFailLoadAccountCallback += new Callbacks.IAccounManagerCallback(this.OnFailLoadAccount);
-		this.gameCenterConnectManager.OnSuccessLinkToCallback += new Callbacks.IAccounManagerCallback(this.OnSuccessLinkToAccount);
-		this.gameCenterConnectManager.OnFailLinkToCallback += new Callbacks.IAccounManagerErrorCallback(this.OnFailLinkToAccount);
-		this.gameCenterConnectManager.OnSuccessUnlinkFromCallback += new Callbacks.IAccounManagerCallback(this.OnSuccessUnlinkFromAccount);
-		this.gameCenterConnectManager.OnFailUnlinkFromCallback += new Callbacks.IAccounManagerErrorCallback(this.OnFailUnlinkFromAccount);
-		this.gameCenterConnectManager.OnSuccessLoadAccounCallback += new Callbacks.IAccounManagerCallback(this.OnSuccessLoadAccount);
-		this.gameCenterConnectManager.OnFailLoadAccountCallback += new Callbacks.IAccounManagerCallback(this.OnFailLoadAccount);
+		this.googleConnectManager.OnSuccessLinkToCallback += this.OnSuccessLinkToAccount;
+		this.googleConnectManager.OnFailLinkToCallback += this.OnFailLinkToAccount;
+		this.googleConnectManager.OnSuccessUnlinkFromCallback += this.OnSuccessUnlinkFromAccount;
+		this.googleConnectManager.OnFailUnlinkFromCallback += this.OnFailUnlinkFromAccount;
+		this.googleConnectManager.OnSuccessLoadAccounCallback += this.OnSuccessLoadAccount;
+		this.googleConnectManager.OnFailLoadAccountCallback += this.OnFailLoadAccount;
+		this.gameCenterConnectManager.OnSuccessLinkToCallback += this.OnSuccessLinkToAccount;
+		this.gameCenterConnectManager.OnFailLinkToCallback += this.OnFailLinkToAccount;
+		this.gameCenterConnectManager.OnSuccessUnlinkFromCallback += this.OnSuccessUnlinkFromAccount;
+		this.gameCenterConnectManager.OnFailUnlinkFromCallback += this.OnFailUnlinkFromAccount;
+		this.gameCenterConnectManager.OnSuccessLoadAccounCallback += this.OnSuccessLoadAccount;
+		this.gameCenterConnectManager.OnFailLoadAccountCallback += this.OnFailLoadAccount;
 	}
 
 	/// <summary>
@@ -89,18 +89,18 @@ public class AccountPanel : BasePanel
 	/// </summary>
 	private void OnDisable()
 	{
-		this.googleConnectManager.OnSuccessLinkToCallback -= new Callbacks.IAccounManagerCallback(this.OnSuccessLinkToAccount);
-		this.googleConnectManager.OnFailLinkToCallback -= new Callbacks.IAccounManagerErrorCallback(this.OnFailLinkToAccount);
-		this.googleConnectManager.OnSuccessUnlinkFromCallback -= new Callbacks.IAccounManagerCallback(this.OnSuccessUnlinkFromAccount);
-		this.googleConnectManager.OnFailUnlinkFromCallback -= new Callbacks.IAccounManagerErrorCallback(this.OnFailUnlinkFromAccount);
-		this.googleConnectManager.OnSuccessLoadAccounCallback -= new Callbacks.IAccounManagerCallback(this.OnSuccessLoadAccount);
-		this.googleConnectManager.OnFailLoadAccountCallback -= new Callbacks.IAccounManagerCallback(this.OnFailLoadAccount);
-		this.gameCenterConnectManager.OnSuccessLinkToCallback -= new Callbacks.IAccounManagerCallback(this.OnSuccessLinkToAccount);
-		this.gameCenterConnectManager.OnFailLinkToCallback -= new Callbacks.IAccounManagerErrorCallback(this.OnFailLinkToAccount);
-		this.gameCenterConnectManager.OnSuccessUnlinkFromCallback -= new Callbacks.IAccounManagerCallback(this.OnSuccessUnlinkFromAccount);
-		this.gameCenterConnectManager.OnFailUnlinkFromCallback -= new Callbacks.IAccounManagerErrorCallback(this.OnFailUnlinkFromAccount);
-		this.gameCenterConnectManager.OnSuccessLoadAccounCallback -= new Callbacks.IAccounManagerCallback(this.OnSuccessLoadAccount);
-		this.gameCenterConnectManager.OnFailLoadAccountCallback -= new Callbacks.IAccounManagerCallback(this.OnFailLoadAccount);
+		this.googleConnectManager.OnSuccessLinkToCallback -= this.OnSuccessLinkToAccount;
+		this.googleConnectManager.OnFailLinkToCallback -= this.OnFailLinkToAccount;
+		this.googleConnectManager.OnSuccessUnlinkFromCallback -= this.OnSuccessUnlinkFromAccount;
+		this.googleConnectManager.OnFailUnlinkFromCallback -= this.OnFailUnlinkFromAccount;
+		this.googleConnectManager.OnSuccessLoadAccounCallback -= this.OnSuccessLoadAccount;
+		this.googleConnectManager.OnFailLoadAccountCallback -= this.OnFailLoadAccount;
+		this.gameCenterConnectManager.OnSuccessLinkToCallback -= this.OnSuccessLinkToAccount;
+		this.gameCenterConnectManager.OnFailLinkToCallback -= this.OnFailLinkToAccount;
+		this.gameCenterConnectManager.OnSuccessUnlinkFromCallback -= this.OnSuccessUnlinkFromAccount;
+		this.gameCenterConnectManager.OnFailUnlinkFromCallback -= this.OnFailUnlinkFromAccount;
+		this.gameCenterConnectManager.OnSuccessLoadAccounCallback -= this.OnSuccessLoadAccount;
+		this.gameCenterConnectManager.OnFailLoadAccountCallback -= this.OnFailLoadAccount;
 	}
 
 	/// <summary>
@@ -125,7 +125,7 @@ public class AccountPanel : BasePanel
 			bool linkedWithGoogle = Singleton<PlayerData>.Instance.AccountManager.AccountLinkedWithGoogle();
 			if (linkedWithGoogle)
 			{
-				ConfirmPopupPanel confirmPopupPanel = MainController.ShowConfirmPopup(ResourcesManager.GetSprite("title_unlink account"), string.Format(LocalizationProvider.GetString(StringKey.ACCOUNT_UNLINK_WARNING), googleConnectManager.Name), new Callbacks.EmptyCallback(this.OnUnlinkGoogleAccountClick), LocalizationProvider.GetString(StringKey.ACCOUNT_UNLINK), null, LocalizationProvider.GetString(StringKey.CANCEL));
+				ConfirmPopupPanel confirmPopupPanel = MainController.ShowConfirmPopup(ResourcesManager.GetSprite("title_unlink account"), string.Format(LocalizationProvider.GetString(StringKey.ACCOUNT_UNLINK_WARNING), googleConnectManager.Name), this.OnUnlinkGoogleAccountClick, LocalizationProvider.GetString(StringKey.ACCOUNT_UNLINK), null, LocalizationProvider.GetString(StringKey.CANCEL));
 				confirmPopupPanel.AddDescriptionIcon(ResourcesManager.GetSprite("icon_desc_warning"));
 				confirmPopupPanel.SetConfirmButtonSprite(ResourcesManager.GetSprite("buttons_vi"));
 				confirmPopupPanel.SetCancelButtonSprite(ResourcesManager.GetSprite("buttons_gr"));
@@ -177,7 +177,7 @@ public class AccountPanel : BasePanel
 			bool linkedWithGameCenter = Singleton<PlayerData>.Instance.AccountManager.AccountLinkedWithGameCenter();
 			if (linkedWithGameCenter)
 			{
-				ConfirmPopupPanel confirmPopupPanel = MainController.ShowConfirmPopup(ResourcesManager.GetSprite("title_unlink account"), string.Format(LocalizationProvider.GetString(StringKey.ACCOUNT_UNLINK_WARNING), gameCenterConnectManager.Name), new Callbacks.EmptyCallback(this.OnUnlinkGamecenterAccountClick), LocalizationProvider.GetString(StringKey.ACCOUNT_UNLINK), null, LocalizationProvider.GetString(StringKey.CANCEL));
+				ConfirmPopupPanel confirmPopupPanel = MainController.ShowConfirmPopup(ResourcesManager.GetSprite("title_unlink account"), string.Format(LocalizationProvider.GetString(StringKey.ACCOUNT_UNLINK_WARNING), gameCenterConnectManager.Name), this.OnUnlinkGamecenterAccountClick, LocalizationProvider.GetString(StringKey.ACCOUNT_UNLINK), null, LocalizationProvider.GetString(StringKey.CANCEL));
 				confirmPopupPanel.AddDescriptionIcon(ResourcesManager.GetSprite("icon_desc_warning"));
 				confirmPopupPanel.SetConfirmButtonSprite(ResourcesManager.GetSprite("buttons_vi"));
 				confirmPopupPanel.SetCancelButtonSprite(ResourcesManager.GetSprite("buttons_gr"));
