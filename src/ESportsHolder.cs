@@ -439,7 +439,7 @@ public class ESportsHolder
             return Mathf.CeilToInt(100f * roundModel.PowerLevel / (tournament.statPower + roundModel.PowerLevel));
         }
 
-        return -Mathf.CeilToInt(100 * tournament.statPower / ((float)1 * (tournament.statPower + roundModel.PowerLevel)));
+        return -Mathf.CeilToInt(100 * tournament.statPower / (tournament.statPower + roundModel.PowerLevel));
     }
 }
 
