@@ -226,11 +226,9 @@ public class ESportsHolder
         // 2 each use 6 tickets.
         PlayerData.Instance.DataModel.Tickets.UseTickets(_model.TicketTypeRequired, _tournaments * _model.TicketCountRequiredPerLanch);
 
-        var achiveEvent1 = new EsportLaunchedStatisticEvent() { ESportId = _model.ID };
-        EventsSystem.ProccessEvent(achiveEvent1);
+        EventsSystem.ProccessEvent(new EsportLaunchedStatisticEvent() { ESportId = _model.ID });
 
-        var achiveEvent2 = new EsportStartJobEvent() { ESportId = _model.ID, Characters = _actors};
-        EventsSystem.ProccessEvent(achiveEvent2);
+        EventsSystem.ProccessEvent(new EsportStartJobEvent() { ESportId = _model.ID, Characters = _actors});
         
         string evntName = "eSport_start";
         Dictionary<string, System.Object> evntData = new Dictionary<string, System.Object>() {
@@ -395,8 +393,7 @@ public class ESportsHolder
     /// </summary>
     public int GetNumberPendingTournaments()
     {
-        int complitedESportTournaments = EsportsRecords.Count(x => x.endsAt != 0 && TimeUtil.LongToTime(x.endsAt) < TimeUtil.UtcNow);
-        return complitedESportTournaments;
+        return EsportsRecords.Count(x => x.endsAt != 0 && TimeUtil.LongToTime(x.endsAt) < TimeUtil.UtcNow);
     }
 
     /// <summary>
