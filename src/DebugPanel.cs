@@ -53,8 +53,7 @@ public class DebugPanel : BasePanel
 
 	public void OnSliderValueChange()
 	{
-		string stringValue = string.Format("add xp = {0}", (int)slider.value);
-		xpButtonText.text = stringValue;
+		xpButtonText.text = string.Format("add xp = {0}", (int)slider.value);
 	}
 
 	public void AddXp()

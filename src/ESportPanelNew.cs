@@ -284,8 +284,7 @@ public class ESportPanelNew : BasePanel
     if (locked)
     {
       int reqiuredLvl = Scripts.Core.Types.Singleton<SettingsProvider>.Instance.LevelRestrictions.GetESportTabRequiredLevel(tabEnum);
-      string desc = string.Format(LocalizationProvider.GetString(StringKey.ESPORT_REQUIRED_LEVEL), reqiuredLvl);
-      lockDescription.text = desc;
+      lockDescription.text = string.Format(LocalizationProvider.GetString(StringKey.ESPORT_REQUIRED_LEVEL), reqiuredLvl);
     }
     else
     {
