@@ -142,7 +142,7 @@ public class ActorSelectPanel : BasePanel
         this.SetupControlElements();
         // Index 2 is taken to be the Rarity entry, since the dropdown options follow the enum's
         // name order.
-        this.orderByDropdown.value = 2; // Rarity.
+        this.orderByDropdown.value = (int)ActorOrderBySettings.ActorOrderBy.Rarity; // Rarity.
         this.categoryDropdown.value = 0;
 
         this.UpdateItems();
