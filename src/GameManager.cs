@@ -292,20 +292,20 @@ public class GameManager : MonoBehaviour
 
         // The summary is built after the defeat cut, so it carries the reduced counts and the
         // scaled ticket info.
-        EndGameModel eg = GetEndGameModel(isVictory);
+        EndGameModel endGameModel = GetEndGameModel(isVictory);
         
         GameMode.GameObject.SetActive(false);
 
-        EventsSystem.ProccessEvent(new BattleEndEvent() { EndGameModel = eg, Count = 1 });
+        EventsSystem.ProccessEvent(new BattleEndEvent() { EndGameModel = endGameModel, Count = 1 });
         
         LevelRollModel rollModel = GameMode.Settings.RollModel;
         // Match victory XP is added only to the summary model after BattleEndEvent has been sent,
         // so listeners of that event see the XP total without it, and xpCollected itself never
         // includes it.
         int matchVictoryXp = Singleton<SettingsProvider>.Instance.XpRewardsConfig.GetMatchVictoryXp(rollModel.GameObjective, rollModel.GameDifficult, isVictory);
-        eg.XpCount += matchVictoryXp;
+        endGameModel.XpCount += matchVictoryXp;
 
-        ScreenController.Instance.Show<EndGameplayPanel>(true).Initialize(eg, rollModel, OnCloseEndScreen);
+        ScreenController.Instance.Show<EndGameplayPanel>(true).Initialize(endGameModel, rollModel, OnCloseEndScreen);
 
         if (MainController.Instance.gameModeSettings.RollModel.GameLoot != null)
         {
@@ -381,11 +381,11 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void ParcelCollected(string parcelName)
     {
-        var rollModel = MainController.Instance.gameModeSettings;
+        var gameModeSettings = MainController.Instance.gameModeSettings;
 
-        if(rollModel != null)
+        if(gameModeSettings != null)
         {
-            var sufix = rollModel.CurrentLevelSetup.GetParcelsSufix();
+            var sufix = gameModeSettings.CurrentLevelSetup.GetParcelsSufix();
 
             if(!string.IsNullOrEmpty(sufix))
             {

@@ -605,15 +605,15 @@ public static class InventoryManager
 			Logger.Log(LogMode.Error, LoggerLogType.Playfab, "bad coins setup ", _itemToAdd.DisplayName);
 			return new ParcelOpenedModel("bad coins setup", ActorRarity.TECHNICAL, 0, ParcelOpenedModelType.ERROR);
 		}
-		int a = 0;
-		int b = 0;
+		int min = 0;
+		int max = 0;
 		int result = 0;
 		// DisplayName holds a "min:max" range. Random.Range with ints excludes the upper bound, so
 		// "10:20" gives 10 to 19. If either part fails to parse, 0 coins are added and the result
 		// is still reported as Coins.
-		if(int.TryParse(data[0], out a) && int.TryParse(data[1], out b))
+		if(int.TryParse(data[0], out min) && int.TryParse(data[1], out max))
 		{
-			result = UnityEngine.Random.Range(a, b);
+			result = UnityEngine.Random.Range(min, max);
 		}
 		Logger.Log(LogMode.Normal, LoggerLogType.Playfab, "coins added ", result);
 		Singleton<PlayerData>.Instance.DataModel.AddCash(new Cash(result, 0), AddRewardReason.OpenParcel);
@@ -629,14 +629,14 @@ public static class InventoryManager
 			Logger.Log(LogMode.Error, LoggerLogType.Playfab, "bad gems setup ", _itemToAdd.DisplayName);
 			return new ParcelOpenedModel("bad gems setup", ActorRarity.TECHNICAL, 0, ParcelOpenedModelType.ERROR);
 		}
-		int a = 0;
-		int b = 0;
+		int min = 0;
+		int max = 0;
 		int result = 0;
 		// Same "min:max" rule as coins, with the upper bound excluded. An unparsable range grants
 		// 0 gems.
-		if(int.TryParse(data[0], out a) && int.TryParse(data[1], out b))
+		if(int.TryParse(data[0], out min) && int.TryParse(data[1], out max))
 		{
-			result = UnityEngine.Random.Range(a, b);
+			result = UnityEngine.Random.Range(min, max);
 		}
 		Logger.Log(LogMode.Normal, LoggerLogType.Playfab, "gems added ", result);
 		Singleton<PlayerData>.Instance.DataModel.AddCash(new Cash(0, result), AddRewardReason.OpenParcel);
@@ -724,11 +724,11 @@ public static class InventoryManager
 	public static void ConvertPlayfabInventoryCharacterToPlayerData(ItemInstance _item,
 		Callbacks.ItemInstanceCallback instanceReceived, Callbacks.StringCallback onFail)
 	{
-		AccountManager.ConsumeItem(_item, (callback) =>
+		AccountManager.ConsumeItem(_item, (consumedItem) =>
 		{
 			if(instanceReceived != null)
 			{
-				instanceReceived(callback);
+				instanceReceived(consumedItem);
 			}
 		}, (error) =>
 		{
