@@ -286,11 +286,11 @@ public class EndGameplayPanel : BasePanel
 
   private void ShowCommon()
   {
-    var ed = EveryplayWraper.Instance;
+    var everyplay = EveryplayWraper.Instance;
     bool isReplayReady = false;
-    if (ed != null)
+    if (everyplay != null)
     {
-      isReplayReady = ed.IsReplayVideoReady;
+      isReplayReady = everyplay.IsReplayVideoReady;
     }
 
     // Replay button appears only when a wrapper instance exists and reports a ready video.

@@ -70,12 +70,12 @@ public class GachaRewardItem : MonoBehaviour
             this.actorView.gameObject.SetActive(true);
             this.actorView.SetNewTextures(item.SettingsActorModel);
             // Only a newly obtained character gets the red localized NEW line above its name.
-            var newForHozeString = _isNew ? "<color=red>" + LocalizationProvider.GetString(StringKey.NEW) + "</color>\n" : string.Empty;
+            var newLabel = _isNew ? "<color=red>" + LocalizationProvider.GetString(StringKey.NEW) + "</color>\n" : string.Empty;
             // Rich text: NEW line, name, line break, then the job in white; the whole text takes
             // the rarity colour except the white job part.
             this.rewardText.text = string.Format(
                   "{0}{1}{2}<color=white>{3}</color>"
-                  , newForHozeString
+                  , newLabel
                   , item.SettingsActorModel.GetName()
                   , Environment.NewLine
                   , item.SettingsActorModel.GetJobName());

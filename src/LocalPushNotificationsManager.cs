@@ -47,9 +47,9 @@ public class LocalPushNotificationsManager : UnityEngine.MonoBehaviour
 
 			InitNotification(localPushNotificationsModel, delay);
 
-			var deltaToMilliseconds = DateTime.UtcNow.AddMilliseconds((double)delay);
+			var fireTimeUtc = DateTime.UtcNow.AddMilliseconds((double)delay);
 
-			UnityEngine.Debug.Log("<color=red>Add push notification:" + localPushNotificationsModel.LocalPushNotificationType + " duration: " + delay + " in UTC: " + deltaToMilliseconds + "</color>");
+			UnityEngine.Debug.Log("<color=red>Add push notification:" + localPushNotificationsModel.LocalPushNotificationType + " duration: " + delay + " in UTC: " + fireTimeUtc + "</color>");
 		}
 	}
 
@@ -61,12 +61,12 @@ public class LocalPushNotificationsManager : UnityEngine.MonoBehaviour
 		var color = UnityEngine.Color.black;
 		var type = (int)model.LocalPushNotificationType;
 		// Packs the RGB channels into one integer. Channels are 0 to 1 floats, so black gives 0.
-		var c = (int)(color.r * 65536f + color.g * 256f + color.b);
+		var packedColor = (int)(color.r * 65536f + color.g * 256f + color.b);
 
 
 		// Each notification is keyed by its type, so scheduling a type again targets the same ID.
 		using (var javaClass = new UnityEngine.AndroidJavaObject(MainActivity))
-			javaClass.CallStatic("SetNotification", type, delay, title, content, content, 1, 1, 1, "app_icon", "notify_icon_small", c, "com.zalretia.squadrivals");
+			javaClass.CallStatic("SetNotification", type, delay, title, content, content, 1, 1, 1, "app_icon", "notify_icon_small", packedColor, "com.zalretia.squadrivals");
 	}
 
 

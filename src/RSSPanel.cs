@@ -57,7 +57,7 @@ public class RSSPanel : BasePanel
         // The replays button appears only where recording is supported.
         showReplayGameObjects.SetActive(EveryplayWraper.Instance.RecordIsSuported);
         UpdateGrid(UIRoot.Instance.CurrentOrientation);
-        AccountManager.LoadRssTheatre((TitleData) =>
+        AccountManager.LoadRssTheatre((titleData) =>
         {
             loadingText.HideLoading();
 
@@ -65,7 +65,7 @@ public class RSSPanel : BasePanel
 
             // A missing key does nothing more after the loading text is hidden, so no message
             // appears; only an empty value shows the no-videos text.
-            if(TitleData.Data.TryGetValue("RSSTheater", out str))
+            if(titleData.Data.TryGetValue("RSSTheater", out str))
             {
                 if(string.IsNullOrEmpty(str))
                 {
