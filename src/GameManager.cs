@@ -550,8 +550,8 @@ public class DamagablesHolder
                 continue;
             }
 
-            var damagablePosition = (Vector3)damagable.Position;
-            var attackerPosition = (Vector3)_attacker.position;
+            var damagablePosition = damagable.Position;
+            var attackerPosition = _attacker.position;
 
             var damagableSquareDistance = Vector2.SqrMagnitude(damagablePosition - attackerPosition);
 
@@ -589,8 +589,8 @@ public class DamagablesHolder
                 continue;
             }
 
-            var damagablePosition = (Vector3)damagable.Position;
-            var centerPosition = (Vector3)_rangeCenterPosition;
+            var damagablePosition = damagable.Position;
+            var centerPosition = _rangeCenterPosition;
 
             var damagableSquareDistance = Vector2.SqrMagnitude(damagablePosition - centerPosition);
 
