@@ -179,7 +179,7 @@ public class EndGameplayPanel : BasePanel
 
     ParcelOpenPanel panel = ScreenController.Instance.Show<ParcelOpenPanel>(false);
     // OnParcelsOpen runs after each parcel is opened, and Close runs when the opener is dismissed.
-    panel.Init(parcelsReceived, new Callbacks.EmptyCallback(OnParcelsOpen), new Callbacks.EmptyCallback(Close));
+    panel.Init(parcelsReceived, OnParcelsOpen, Close);
   }
 
   private void OnParcelsOpen()
