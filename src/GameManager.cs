@@ -345,7 +345,7 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        var result = new EndGameModel()
+        return new EndGameModel()
         {
             Parcels = parcels,
 
@@ -358,8 +358,6 @@ public class GameManager : MonoBehaviour
             DeadCharacters = GameMode.GetDeadCharacters(),
             ColectedLootInfo = GameMode.ColectedLootInfo
         };
-
-        return result;
     }
 
     void OnCloseEndScreen()

@@ -77,9 +77,7 @@ public class InventoryPanel : BasePanel
     {
         var cash = PlayerData.Instance.DataModel.Cash;
         // Zero-padded to six digits, so 1234 shows as "001234 Coins".
-        var cachedString = cash.Coins.ToString("000000");
-        var str = string.Format("{0} Coins", cachedString);
-        coinsCountText.text = str;
+        coinsCountText.text = string.Format("{0} Coins", cash.Coins.ToString("000000"));
 
         if (currentTab != null)
         {

@@ -9,8 +9,7 @@ public static class PublicVariables
     public static string ClientVersion {
         get 
         {
-            string recievedVersion = ClientVersionShort;
-            return recievedVersion;
+            return ClientVersionShort;
         }
     }
 
