@@ -62,7 +62,7 @@ public abstract class MeshLootFieldComponent : BaseMeshFieldComponent
 
             // For example, at distance 800 and 60 fps the loot closes about 17% of the gap per
             // frame.
-            transform.position = Vector3.Lerp(transform.position, playerPos, 8000f * Time.deltaTime / distanceToPlayer);
+            transform.position = Vector3.Lerp(transform.position, playerPos, PublicVariables.LOOT_MAGNET_SPEED * Time.deltaTime / distanceToPlayer);
         }
 
         if (meshRenderer == null)
@@ -83,7 +83,7 @@ public abstract class MeshLootFieldComponent : BaseMeshFieldComponent
             RemoveFromMap(DeadReason.OutOfTimeOnField);
 
         // Handle flashing effect when close to the end of its lifespan
-        if (!collected && timeAlive >= lifespan - 2 && Time.time >= nextFlashTime)
+        if (!collected && timeAlive >= lifespan - PublicVariables.LOOT_BLINK_TIME && Time.time >= nextFlashTime)
         {
             meshRenderer.enabled = !(meshRenderer.enabled);  // Toggle visibility
             nextFlashTime = Time.time + flashDuration;

@@ -126,7 +126,7 @@ public class RollElementView : MonoBehaviour
         // Half-second linear slide to the target; the position wraps inside
         // MoveRollElementToNewPosition.
         var i = 0f;
-        var time = 0.5f;
+        var time = PublicVariables.ROLL_STOP_TIME_IN_SECONDS_FOR_ELEMENT;
         var rate = 1.0f / time;
 
         while (i < 1.0f)
@@ -148,7 +148,7 @@ public class RollElementView : MonoBehaviour
     private IEnumerator BounceAnimation(float endPosition)
     {
         var i = 0f;
-        var time = 0.5f;
+        var time = PublicVariables.ROLL_BOUNCE_TIME_IN_SECONDS_FOR_ELEMENT;
         var rate = 1.0f / time;
         // The random depth makes each reel settle a little differently.
         var bounceRadius = UnityEngine.Random.Range(49f, 98f);

@@ -175,17 +175,17 @@ public class RollPanel : BasePanel
 
         // A 0.2 s stagger between reel starts, then a random 1.2–1.4 s spin, so each reel stops in
         // turn.
-        yield return new WaitForSeconds(0.2f);
+        yield return new WaitForSeconds(PublicVariables.ROLL_START_DIFF_TIME);
 
         var rollSound2 = SoundsPlayer.Instance.PlaySoundLoop(roolSound);
         modeRollElementView.StartRoll();
 
-        yield return new WaitForSeconds(0.2f);
+        yield return new WaitForSeconds(PublicVariables.ROLL_START_DIFF_TIME);
 
         var rollSound3 = SoundsPlayer.Instance.PlaySoundLoop(roolSound);
         lootRollElementView.StartRoll();
 
-        yield return new WaitForSeconds(Random.Range(1.2f, 1.4f));
+        yield return new WaitForSeconds(Random.Range(PublicVariables.START_ROLL_CHANGE_TIME, PublicVariables.END_ROLL_CHANGE_TIME));
 
         // Each StopRoll is yielded so reels halt one after another, left to right, each with its
         // own sound stop.
