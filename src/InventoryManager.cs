@@ -337,15 +337,15 @@ public static class InventoryManager
 		switch(rarity)
 		{
 			case ActorRarity.Basic:
-				return 3 * 60;
+				return PublicVariables.VIDEO_REDUCTION_VALUE_IN_SECONDS_BASIC;
 			case ActorRarity.LowKey:
-				return 5 * 60;
+				return PublicVariables.VIDEO_REDUCTION_VALUE_IN_SECONDS_LOWKEY;
 			case ActorRarity.Boujee:
-				return 20 * 60;
+				return PublicVariables.VIDEO_REDUCTION_VALUE_IN_SECONDS_BOUJEE;
 			case ActorRarity.GOAT:
-				return 60 * 60;
+				return PublicVariables.VIDEO_REDUCTION_VALUE_IN_SECONDS_GOAT;
 		}
-		return 3 * 60;
+		return PublicVariables.VIDEO_REDUCTION_VALUE_IN_SECONDS_BASIC;
 	}
 
 
