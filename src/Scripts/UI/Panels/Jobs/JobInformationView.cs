@@ -198,13 +198,13 @@ namespace Scripts.UI.Panels.Jobs
             }
 
             bool isCompleted = this.ContextData.IsCompleted;
-            // isTimerCompleted is true while the job is still running and not completed.
-            // isUnlocked means the job is neither completed nor running, so its time has run out.
-            bool isTimerCompleted = !isCompleted && this.ContextData.IsActive(ServerTimeService.Instance.UtcCurrentTime);
-            bool isUnlocked = !isCompleted && !isTimerCompleted;
+            // isRunning is true while the job is still running and not completed.
+            // isExpired means the job is neither completed nor running, so its time has run out.
+            bool isRunning = !isCompleted && this.ContextData.IsActive(ServerTimeService.Instance.UtcCurrentTime);
+            bool isExpired = !isCompleted && !isRunning;
 
             // An expired job can only be dismissed.
-            if (isUnlocked)
+            if (isExpired)
             {
                 bool value = this.isActive && this.ContextData.AnimationState == ClaimAnimationState.Idle;
 
@@ -217,7 +217,7 @@ namespace Scripts.UI.Panels.Jobs
             {
                 // Claim is interactive only for completed jobs, never while the timer is still
                 // running.
-                bool value = this.isActive && !isTimerCompleted && this.ContextData.AnimationState == ClaimAnimationState.Idle;
+                bool value = this.isActive && !isRunning && this.ContextData.AnimationState == ClaimAnimationState.Idle;
 
                 this.claimButton.gameObject.SetActive(true);
                 this.dismissButton.gameObject.SetActive(false);
@@ -226,7 +226,7 @@ namespace Scripts.UI.Panels.Jobs
             }
 
             // Skip is offered only for regular jobs that are still running.
-            this.skipButton.gameObject.SetActive(isTimerCompleted && this.ContextData.Type == JobType.Regular);
+            this.skipButton.gameObject.SetActive(isRunning && this.ContextData.Type == JobType.Regular);
             this.skipButton.gameObject.SetEnableUI(this.ContextData.AnimationState == ClaimAnimationState.Idle);
         }
     }
