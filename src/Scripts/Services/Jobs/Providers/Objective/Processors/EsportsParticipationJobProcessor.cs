@@ -15,13 +15,13 @@ namespace Scripts.Services.Jobs.Providers.Objective.Processors
 
         public override void ProccessEvent(BaseEvent eventToProcess)
         {
-            EsportStartJobEvent battleStartJobEvent = (EsportStartJobEvent) eventToProcess;
-            if (battleStartJobEvent == null) return;
+            EsportStartJobEvent esportStartJobEvent = (EsportStartJobEvent) eventToProcess;
+            if (esportStartJobEvent == null) return;
             var activeJobs = GetActiveJobs();
             // The id check runs first; a job with an empty eSport field matches any tournament.
-            activeJobs = EsportActorsFilter.Filter(activeJobs, battleStartJobEvent.ESportId);
-            activeJobs = EsportActorsFilter.Filter(activeJobs, battleStartJobEvent.Characters);
-            UpdateActiveJobs(activeJobs, battleStartJobEvent);
+            activeJobs = EsportActorsFilter.Filter(activeJobs, esportStartJobEvent.ESportId);
+            activeJobs = EsportActorsFilter.Filter(activeJobs, esportStartJobEvent.Characters);
+            UpdateActiveJobs(activeJobs, esportStartJobEvent);
         }
     }
 }

@@ -16,14 +16,14 @@ namespace Scripts.Services.Jobs.Providers.Objective.Processors
 
         public override void ProccessEvent(BaseEvent eventToProcess)
         {
-            EsportCompleteJobEvent battleCompleteJobEvent = (EsportCompleteJobEvent) eventToProcess;
-            if (battleCompleteJobEvent == null) return;
-            if (battleCompleteJobEvent.AllRoundsCompleted)
+            EsportCompleteJobEvent esportCompleteJobEvent = (EsportCompleteJobEvent) eventToProcess;
+            if (esportCompleteJobEvent == null) return;
+            if (esportCompleteJobEvent.AllRoundsCompleted)
             {
                 var activeJobs = GetActiveJobs();
-                activeJobs = EsportActorsFilter.Filter(activeJobs, battleCompleteJobEvent.ESportId);
-                activeJobs = EsportActorsFilter.Filter(activeJobs, battleCompleteJobEvent.Characters);
-                UpdateActiveJobs(activeJobs, battleCompleteJobEvent);
+                activeJobs = EsportActorsFilter.Filter(activeJobs, esportCompleteJobEvent.ESportId);
+                activeJobs = EsportActorsFilter.Filter(activeJobs, esportCompleteJobEvent.Characters);
+                UpdateActiveJobs(activeJobs, esportCompleteJobEvent);
             }
         }
     }

@@ -44,9 +44,9 @@ namespace Scripts.Services.Jobs.Providers.Objective.Processors
 				Singleton<JobsService>.Instance.SetInProgressJobs(setInProgressJobs, true);
 			}
 
-			var battleStateEvent = eventToProcess as BattleEndEvent;
+			var battleEndEvent = eventToProcess as BattleEndEvent;
 
-			if (battleStateEvent != null)
+			if (battleEndEvent != null)
 			{
 				List<ActiveJobModel> activeJobs = GetActiveJobs();
 
@@ -54,9 +54,9 @@ namespace Scripts.Services.Jobs.Providers.Objective.Processors
 
 				// A victory advances the streak. Any other end state resets progress on every
 				// matching job.
-				if (battleStateEvent.EndGameModel.EndGameState == EndGameState.Victory)
+				if (battleEndEvent.EndGameModel.EndGameState == EndGameState.Victory)
 				{
-					UpdateActiveJobs(activeJobs, battleStateEvent);
+					UpdateActiveJobs(activeJobs, battleEndEvent);
 				}
 				else
 				{
