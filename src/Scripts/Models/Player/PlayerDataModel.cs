@@ -166,8 +166,8 @@ public class PlayerDataModel
                         // Each chunk is merged into the same keeper, so the order of chunks in the
                         // dictionary changes only the order they are appended. A chunk that fails
                         // to parse is logged and skipped; the other chunks still load.
-                        var tut = UnityEngine.JsonUtility.FromJson<PlayerCharactersKeeperPart>(keyValuePair.Value);
-                        newPlayerCharacterKeeper.AddPartOfPlayfabNode(tut.CharactersPart);
+                        var charactersPart = UnityEngine.JsonUtility.FromJson<PlayerCharactersKeeperPart>(keyValuePair.Value);
+                        newPlayerCharacterKeeper.AddPartOfPlayfabNode(charactersPart.CharactersPart);
                     }
                 }
                 catch (Exception e)

@@ -14,9 +14,9 @@ namespace Scripts.Services.LevelRestrictions
 		/// </summary>
 		protected override bool PassRestriction<TEnum>(TEnum element)
 		{
-			var temp = (ESportTabEnum)Enum.ToObject(typeof(EsportState), element);
+			var esportTab = (ESportTabEnum)Enum.ToObject(typeof(EsportState), element);
 
-			return CurrentLevel >= Singleton<SettingsProvider>.Instance.LevelRestrictions.GetESportTabRequiredLevel(temp);
+			return CurrentLevel >= Singleton<SettingsProvider>.Instance.LevelRestrictions.GetESportTabRequiredLevel(esportTab);
 		}
 	}
 }

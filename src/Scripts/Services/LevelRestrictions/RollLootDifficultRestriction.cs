@@ -16,9 +16,9 @@ namespace Scripts.Services.LevelRestrictions
 		/// </summary>
 		protected override bool PassRestriction<TEnum>(TEnum element)
 		{
-			var temp = (GameDifficulty)Enum.ToObject(typeof(GameDifficulty), element);
+			var difficulty = (GameDifficulty)Enum.ToObject(typeof(GameDifficulty), element);
 
-			return CurrentLevel >= Singleton<SettingsProvider>.Instance.LevelRestrictions.GetGameDiffucultRequiredLevel(temp);
+			return CurrentLevel >= Singleton<SettingsProvider>.Instance.LevelRestrictions.GetGameDiffucultRequiredLevel(difficulty);
 		}
 	}
 }

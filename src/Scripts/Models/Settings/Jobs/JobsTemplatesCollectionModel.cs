@@ -25,13 +25,13 @@ namespace Scripts.Models.Settings.Jobs
         public void ConvertToDictionary()
         {
             JobTemplatesCollection = new Dictionary<string, JobTemplateModel>();
-            foreach (var roomModel in JobTemplates)
+            foreach (var template in JobTemplates)
             {
                 // A duplicate template ID keeps the last one; Requirements must be non-null or
                 // this throws.
-                JobTemplatesCollection[roomModel.ID] = roomModel;
+                JobTemplatesCollection[template.ID] = template;
                 
-                roomModel.Requirements.Initialize();
+                template.Requirements.Initialize();
             }
         }
 
