@@ -24,9 +24,9 @@ namespace Scripts.Services.XPCalculation
             for (int i = prevLevel + 1; i <= nextLevel; i++)
             {
                 XpLevelConfigModel xpLevelConfigModel = Singleton<SettingsProvider>.Instance.XpLevelsConfig.GetLevel(i);
-                foreach (var sRewardModel in xpLevelConfigModel.Rewards)
+                foreach (var rewardModel in xpLevelConfigModel.Rewards)
                 {
-                    awardModel.AddRewardModel(sRewardModel);
+                    awardModel.AddRewardModel(rewardModel);
                 }
             }
 

@@ -102,7 +102,7 @@ namespace Scripts.UI.Rewards.Fly
             }
         }
 
-        private void OnMoveComplete(Transform trns)
+        private void OnMoveComplete(Transform iconTransform)
         {
             if (soundSettings != null)
             {
@@ -114,7 +114,7 @@ namespace Scripts.UI.Rewards.Fly
                 }
             }
 
-            Destroy(trns.gameObject);
+            Destroy(iconTransform.gameObject);
 
             // Completion fires only when the last icon lands; a count of zero or less never
             // reaches this point.

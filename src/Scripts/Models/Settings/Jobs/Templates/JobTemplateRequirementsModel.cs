@@ -45,17 +45,17 @@ namespace Scripts.Models.Settings.Jobs.Templates
             var lottery = new LotteryModel<CharacterRequirementModel>();
             lottery.Initialize(characters);
             
-            var charactersRequirements = lottery.GetRandomList(charactersCount);
+            var drawnCharacters = lottery.GetRandomList(charactersCount);
 
             var characterRequirements =
                 new List<ActiveJobCharacterRequirementsModel>();
 
-            for (var i = 0; i < charactersRequirements.Count; i++)
+            for (var i = 0; i < drawnCharacters.Count; i++)
             {
                 characterRequirements.Add(new ActiveJobCharacterRequirementsModel
                 {
-                    Type = charactersRequirements[i].Type,
-                    Value = charactersRequirements[i].Value
+                    Type = drawnCharacters[i].Type,
+                    Value = drawnCharacters[i].Value
                 });
             }
 
