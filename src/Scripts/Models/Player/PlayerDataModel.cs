@@ -265,7 +265,7 @@ public class PlayerDataModel
         // Number of 25-character chunks, rounded up. For example, 51 characters gives ceil(2.04) =
         // 3 chunks, starting at offsets 0, 25 and 50. With no characters, no chunk keys are
         // written.
-        int maxDictionaryCount = UnityEngine.Mathf.CeilToInt(playerToSave.Characters.Characters.Count / 25f);
+        int maxDictionaryCount = UnityEngine.Mathf.CeilToInt(playerToSave.Characters.Characters.Count / (float)PlayerCharactersKeeper.CHARACTERS_IN_PLAYFAB_NODE);
         var toSave = new Dictionary<string, string>();
 
         for (int i = 0; i < maxDictionaryCount; i++)
@@ -275,7 +275,7 @@ public class PlayerDataModel
             string key = string.Format("{0}{1}", CHARACTERS_KEY, i);
             var obj = new PlayerCharactersKeeperPart
             {
-                CharactersPart = playerToSave.Characters.GetPartOfPlayfabNode(i * 25)
+                CharactersPart = playerToSave.Characters.GetPartOfPlayfabNode(i * PlayerCharactersKeeper.CHARACTERS_IN_PLAYFAB_NODE)
             };
             string value = UnityEngine.JsonUtility.ToJson(obj);
             toSave.Add(key, value);
