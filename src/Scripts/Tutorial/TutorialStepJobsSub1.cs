@@ -38,17 +38,13 @@ namespace Scripts.Tutorial
 			// is shown.
 			TutorialManager.CheckToSendTutorialEvent("tutorial_jobs_started");
 			TutorialPanel panel = GetPanel();
-			GameObject obj = cityMap.JobsRect.gameObject;
 			Callbacks.EmptyCallback onButtonClick = delegate
 			{
 				// The map's handler opens the jobs panel, which Sub2 then needs.
 				cityMap.OnJobsButtonClicked();
 				CompliteSubStep();
 			};
-			ArrowPosition arrow = ArrowPosition.Top;
-			TutorialState state = TutorialState.StateA;
-			string text = LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_JOBS_SUB1_TEXT);
-			panel.Init(obj, onButtonClick, arrow, state, true, 0.2f, text);
+			panel.Init(cityMap.JobsRect.gameObject, onButtonClick, ArrowPosition.Top, TutorialState.StateA, true, 0.2f, LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_JOBS_SUB1_TEXT));
 		}
 	}
 }

@@ -42,10 +42,7 @@ namespace Scripts.Tutorial
 						completedJobSlot.ClickClaim();
 						CompliteSubStep();
 					};
-					ArrowPosition arrow = ArrowPosition.Top;
-					TutorialState state = TutorialState.StateA;
-					string text = LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_JOBS_SUB2_TEXT);
-					tutorialPanel.Init(claimButton, onButtonClick, arrow, state, true, 0.2f, text);
+					tutorialPanel.Init(claimButton, onButtonClick, ArrowPosition.Top, TutorialState.StateA, true, 0.2f, LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_JOBS_SUB2_TEXT));
 				}
 				base.PrepareRequirements();
 			}

@@ -42,12 +42,9 @@ namespace Scripts.Tutorial
 			// above.
 			GameObject obj = PlayerRewardsPanel.PlayerExperience.TutorialTarget.gameObject;
 			Callbacks.EmptyCallback onButtonClick = base.CompliteSubStep;
-			ArrowPosition arrow = ArrowPosition.Top;
-			TutorialState state = TutorialState.StateC;
 			// No continue button, so only tapping the highlighted bar advances.
 			bool showContinueButton = false;
-			string text = LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_XP_SUB1_TEXT);
-			panel.Init(obj, onButtonClick, arrow, state, showContinueButton, 0.2f, text);
+			panel.Init(obj, onButtonClick, ArrowPosition.Top, TutorialState.StateC, showContinueButton, 0.2f, LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_XP_SUB1_TEXT));
 		}
 	}
 }
