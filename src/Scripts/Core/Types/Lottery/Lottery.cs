@@ -46,8 +46,7 @@ namespace Scripts.Core.Types.Lottery
             {
                 var prevSum = chanceSum;
                 chanceSum = chanceSum + Items[i].Chance;
-                var newSum = chanceSum;
-                Items[i].Initialize(prevSum, newSum);
+                Items[i].Initialize(prevSum, chanceSum);
             }
         }
 

@@ -281,8 +281,7 @@ namespace Scripts.Models.Player.Jobs
         /// </summary>
         public bool IsJobCompleted(string jobTemplateId)
         {
-            var count = GetCompleteCount(jobTemplateId);
-            return count > 0;
+            return GetCompleteCount(jobTemplateId) > 0;
         }
 
         public bool IsJobActive(string jobTemplateId)

@@ -219,8 +219,7 @@ namespace Scripts.Services.Jobs.Providers
 			}
 
 			if (jobPresets.Count > 0) {
-				JobPresetModel jobPreset = jobPresets.GetRandom ();
-				return CreateActiveJob (jobPreset);
+				return CreateActiveJob (jobPresets.GetRandom ());
 			}
 
 			// Returns null here, and callers set SlotIndex on the result without checking.

@@ -34,9 +34,7 @@ namespace Scripts.Models.Settings.Jobs.Loot
         {
             var rewardCount = RewardCount.GetRandom();
 
-            var results = lottery.GetRandomList(rewardCount);
-
-            return results;
+            return lottery.GetRandomList(rewardCount);
         }
     }
 }

@@ -37,16 +37,12 @@ namespace Scripts.Services.Jobs.Providers.Objective.Processors.Abstract
         /// </summary>
         protected List<ActiveJobModel> GetActiveJobsWithSnakeActorsFilter(T eventToProcess)
         {
-            var activeJobs = GetActiveJobs();
-
-            return SnakeActorsFilter.Filter(activeJobs);
+            return SnakeActorsFilter.Filter(GetActiveJobs());
         }
 
         protected List<ActiveJobModel> GetActiveJobsWithInitActorsFilter(T eventToProcess)
         {
-            var activeJobs = GetActiveJobs();
-
-            return InitActorsFilter.Filter(activeJobs);
+            return InitActorsFilter.Filter(GetActiveJobs());
         }
     }
 }
