@@ -46,20 +46,15 @@ namespace Scripts.Services.LevelRestrictions
 				switch (type)
 				{
 					case RestrictionType.RollLootDifficult:
-						var rollLootDifficultRestriction = new RollLootDifficultRestriction();
-						return rollLootDifficultRestriction.PassRestriction(element);
+						return new RollLootDifficultRestriction().PassRestriction(element);
 					case RestrictionType.RollLootGameMode:
-						var rollLootGameModeRestriction = new RollLootGameModeRestriction();
-						return rollLootGameModeRestriction.PassRestriction(element);
+						return new RollLootGameModeRestriction().PassRestriction(element);
 					case RestrictionType.ESportTab:
-						var esportTabRestriction = new EsportTabRestriction();
-						return esportTabRestriction.PassRestriction(element);
+						return new EsportTabRestriction().PassRestriction(element);
 					case RestrictionType.Location:
-						var locationRestriction = new LocationRestriction();
-						return locationRestriction.PassRestriction(element);
+						return new LocationRestriction().PassRestriction(element);
 					default:
-						var defaultRestriction = new LocationRestriction();
-						return defaultRestriction.PassRestriction(element);
+						return new LocationRestriction().PassRestriction(element);
 				}
 			}
 			// A non-enum type argument always passes, and the level is not read in that case.
@@ -79,11 +74,9 @@ namespace Scripts.Services.LevelRestrictions
 			switch (type)
 			{
 				case RestrictionType.LootQuality:
-					var lootQualityRestriction = new LootQualityRestriction();
-					return lootQualityRestriction.PassIdRestriction(id);
+					return new LootQualityRestriction().PassIdRestriction(id);
 				default:
-					var defaultRestriction = new LootQualityRestriction();
-					return defaultRestriction.PassIdRestriction(id);
+					return new LootQualityRestriction().PassIdRestriction(id);
 			}
 		}
 	}

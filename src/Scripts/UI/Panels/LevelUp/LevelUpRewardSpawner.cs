@@ -44,10 +44,9 @@ namespace Scripts.UI.Panels.LevelUp
                 rewardsList[i].gameObject.SetActive(false);
             }
 
-            var rb = GetComponent<RectTransform>();
             // Forces the layout to rebuild now, so the slots' positions are correct in the same
             // frame after they are shown or hidden.
-            LayoutRebuilder.ForceRebuildLayoutImmediate(rb);
+            LayoutRebuilder.ForceRebuildLayoutImmediate(GetComponent<RectTransform>());
         }
 
         public void ClaimReward(Action onComplete)
