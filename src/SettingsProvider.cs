@@ -122,7 +122,7 @@ public class SettingsProvider : Singleton<SettingsProvider>
     /// </summary>
     public void CheckAppVersionOffline(Callbacks.BoolCallback onNeedLoadNewAppCallback)
     {
-        bool flag = ReadFromPlayerPrefs("ServerVersion", delegate (string json)
+        bool hasSavedServerVersion = ReadFromPlayerPrefs("ServerVersion", delegate (string json)
         {
             ParseServerVersion(json);
             if (ServerVersion != null && onNeedLoadNewAppCallback != null)
@@ -130,7 +130,7 @@ public class SettingsProvider : Singleton<SettingsProvider>
                 onNeedLoadNewAppCallback(ServerVersion.CheckNeedDownloadNewApp());
             }
         });
-        if (!flag && onNeedLoadNewAppCallback != null)
+        if (!hasSavedServerVersion && onNeedLoadNewAppCallback != null)
         {
             onNeedLoadNewAppCallback(false);
         }
@@ -149,12 +149,12 @@ public class SettingsProvider : Singleton<SettingsProvider>
         {
             if (settings.Data.ContainsKey("ServerVersion"))
             {
-                string text = settings.Data["ServerVersion"];
+                string serverVersionJson = settings.Data["ServerVersion"];
                 // Saved and flushed before parsing, so a later offline start through
                 // CheckAppVersionOffline sees the same answer.
-                SaveToPlayerPrefs("ServerVersion", text);
+                SaveToPlayerPrefs("ServerVersion", serverVersionJson);
                 PlayerPrefs.Save();
-                ParseServerVersion(text);
+                ParseServerVersion(serverVersionJson);
                 if (ServerVersion != null && onNeedLoadNewAppCallback != null)
                 {
                     onNeedLoadNewAppCallback(ServerVersion.CheckNeedDownloadNewApp());
@@ -186,13 +186,13 @@ public class SettingsProvider : Singleton<SettingsProvider>
                 {
                     case "VersionNumber":
                         SettingsVersion settingsNumberFromServer = new SettingsVersion();
-                        var serial = SerializationUtils.TryParse(item.Value, out settingsNumberFromServer);
+                        var parsed = SerializationUtils.TryParse(item.Value, out settingsNumberFromServer);
                         // The comparison runs even if parsing failed, against a default
-                        // SettingsVersion. The serial check below keeps that result from being
+                        // SettingsVersion. The parsed check below keeps that result from being
                         // used.
                         var streamsToUpdate = Version.Compare(settingsNumberFromServer, false);
-                        Logger.Log(LogMode.Normal, LoggerLogType.Settings, "Playfab load settings complete. Success:", serial);
-                        if (serial && streamsToUpdate.Count > 0)
+                        Logger.Log(LogMode.Normal, LoggerLogType.Settings, "Playfab load settings complete. Success:", parsed);
+                        if (parsed && streamsToUpdate.Count > 0)
                         {
                             LoadFullSettings(streamsToUpdate, settingsNumberFromServer, onLoaded);
                         }
@@ -271,18 +271,18 @@ public class SettingsProvider : Singleton<SettingsProvider>
                     CharacterCollectionList = actorsPackResolver.CharacterCollectionList;
                     Actors = actorsPackResolver.Actors;
                     actorsPackResolver.ConvertCharacteListToDictionary();
-                    string text = SerializationUtils.TrySerialize(CharacterCollectionList);
-                    string text2 = SerializationUtils.TrySerialize(Actors);
+                    string collectionJson = SerializationUtils.TrySerialize(CharacterCollectionList);
+                    string actorsJson = SerializationUtils.TrySerialize(Actors);
                     // Version is advanced only once both actor blobs have serialized. This keeps
                     // the saved version from claiming data that was never stored.
-                    if (!string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(text2))
+                    if (!string.IsNullOrEmpty(collectionJson) && !string.IsNullOrEmpty(actorsJson))
                     {
-                        SaveToPlayerPrefs("CharacterCollectionList", text);
-                        SaveToPlayerPrefs("Actors", text2);
-                        string text3 = SerializationUtils.TrySerialize(settingsVersion);
-                        if (!string.IsNullOrEmpty(text3))
+                        SaveToPlayerPrefs("CharacterCollectionList", collectionJson);
+                        SaveToPlayerPrefs("Actors", actorsJson);
+                        string versionJson = SerializationUtils.TrySerialize(settingsVersion);
+                        if (!string.IsNullOrEmpty(versionJson))
                         {
-                            SaveToPlayerPrefs("VersionNumber", text3);
+                            SaveToPlayerPrefs("VersionNumber", versionJson);
                         }
                         Version = settingsVersion;
                         Logger.Log(LogMode.Normal, LoggerLogType.Settings, "Save actors");
@@ -292,10 +292,10 @@ public class SettingsProvider : Singleton<SettingsProvider>
             }
             else
             {
-                string text4 = SerializationUtils.TrySerialize(settingsVersion);
-                if (!string.IsNullOrEmpty(text4))
+                string versionJson = SerializationUtils.TrySerialize(settingsVersion);
+                if (!string.IsNullOrEmpty(versionJson))
                 {
-                    SaveToPlayerPrefs("VersionNumber", text4);
+                    SaveToPlayerPrefs("VersionNumber", versionJson);
                 }
                 Version = settingsVersion;
             }
@@ -393,9 +393,9 @@ public class SettingsProvider : Singleton<SettingsProvider>
             // Compares the bundled Version with the saved one. The true flag's meaning lies in
             // Compare. Only the streams it lists are read back from PlayerPrefs, and the rest keep
             // their bundled values.
-            List<string> list = Version.Compare(settings, true);
+            List<string> streamsToRead = Version.Compare(settings, true);
             ActorsPackResolver actorsPackResolver = new ActorsPackResolver();
-            foreach (string item in list)
+            foreach (string item in streamsToRead)
             {
                 if (parsingMap.ContainsKey(item))
                 {
@@ -450,11 +450,11 @@ public class SettingsProvider : Singleton<SettingsProvider>
     /// </summary>
     private bool ReadFromPlayerPrefs(string key, Action<string> parseAction)
     {
-        string @string = PlayerPrefs.GetString("SettingsProvider_" + key, string.Empty);
-        if (!string.IsNullOrEmpty(@string) && parseAction != null)
+        string savedJson = PlayerPrefs.GetString("SettingsProvider_" + key, string.Empty);
+        if (!string.IsNullOrEmpty(savedJson) && parseAction != null)
         {
             Logger.Log(LogMode.Normal, LoggerLogType.Settings, "Read from playerprefs complete. Key: ", key);
-            parseAction(@string);
+            parseAction(savedJson);
             return true;
         }
         return false;
