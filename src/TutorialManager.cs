@@ -206,15 +206,15 @@ public static class TutorialManager
     /// </summary>
     public static int GetESportTime()
     {
-        string @string = UnityEngine.PlayerPrefs.GetString(TUTORIAL_STEP2_TIME_PREFS_KEY, string.Empty);
-        DateTime value = TimeUtil.UtcNow.AddSeconds(60.0);
-        if (!string.IsNullOrEmpty(@string))
+        string savedTime = UnityEngine.PlayerPrefs.GetString(TUTORIAL_STEP2_TIME_PREFS_KEY, string.Empty);
+        DateTime endTime = TimeUtil.UtcNow.AddSeconds(60.0);
+        if (!string.IsNullOrEmpty(savedTime))
         {
-            DateTime.TryParse(@string, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out value);
+            DateTime.TryParse(savedTime, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out endTime);
         }
         // TotalSeconds is the whole remaining time truncated to seconds. For 90 s left this
         // returns 90, and an overdue time gives a negative result.
-        return (int)(value - TimeUtil.UtcNow).TotalSeconds;
+        return (int)(endTime - TimeUtil.UtcNow).TotalSeconds;
     }
 
     /// <summary>
@@ -429,30 +429,30 @@ public static class TutorialManager
         BasePanel lastPanel = ScreenController.Instance.GetTop();
         if (lastPanel is CityMapPanel)
         {
-            bool isSome = false;
+            bool tutorialStarted = false;
 
-            isSome = CheckToStartXpTutorial();
+            tutorialStarted = CheckToStartXpTutorial();
 
             // Esport step 1 also needs four basic characters, and it is skipped after being shown
             // once this session.
-            if (!isSome && !AlreadyShownInSessionStep1 && Singleton<PlayerData>.Instance.DataModel.Characters.Has4BasicCharacters())
+            if (!tutorialStarted && !AlreadyShownInSessionStep1 && Singleton<PlayerData>.Instance.DataModel.Characters.Has4BasicCharacters())
             {
-                isSome = CheckToStartESportTutorial();
+                tutorialStarted = CheckToStartESportTutorial();
             }
 
-            if (!isSome)
+            if (!tutorialStarted)
             {
-                isSome = CheckForceStartESportStep2Tutorial();
+                tutorialStarted = CheckForceStartESportStep2Tutorial();
             }
 
-            if (!isSome)
+            if (!tutorialStarted)
             {
-                isSome = CheckToStartJobsTutorial();
+                tutorialStarted = CheckToStartJobsTutorial();
             }
 
 
 
-            if (!isSome)
+            if (!tutorialStarted)
             {
                 CheckToStartStoreTutorial();
             }
