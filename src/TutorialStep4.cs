@@ -161,8 +161,8 @@ public class TutorialStep4Sub0 : BaseTutorialSubStep
 {
     public override void PrepareRequirements()
     {
-        var hangie = Singleton<PlayerData>.Instance.DataModel.Characters.GetCharacterById("AARAV_BARISTA");
-        if (!hangie.IsDead())
+        var character = Singleton<PlayerData>.Instance.DataModel.Characters.GetCharacterById("AARAV_BARISTA");
+        if (!character.IsDead())
         {
             mainStep.TutorialComplited();
             return;
@@ -202,8 +202,8 @@ public class TutorialStep4Sub1 : BaseTutorialSubStep
         TutorialManager.CheckToSendTutorialEvent("tutorial_gacha_ended");
         GetPanel().Init(cityMap.HomeRect.gameObject, delegate
         {
-            var hangie = Singleton<PlayerData>.Instance.DataModel.Characters.GetCharacterById("AARAV_BARISTA");
-            if (hangie.IsDead())
+            var character = Singleton<PlayerData>.Instance.DataModel.Characters.GetCharacterById("AARAV_BARISTA");
+            if (character.IsDead())
             {
                 cityMap.OnInventoryButtonClicked();
                 CompliteSubStep();
@@ -235,8 +235,8 @@ public class TutorialStep4Sub2 : BaseTutorialSubStep
         TutorialManager.CheckToSendTutorialEvent("tutorial_home_clicked");
         GetPanel().Init(panel.CorrectActorToSelect.gameObject, delegate
         {
-            var hangie = Singleton<PlayerData>.Instance.DataModel.Characters.GetCharacterById("AARAV_BARISTA");
-            if (hangie.IsDead())
+            var character = Singleton<PlayerData>.Instance.DataModel.Characters.GetCharacterById("AARAV_BARISTA");
+            if (character.IsDead())
             {
                 panel.CorrectActorToSelect.OnCharacterClick();
                 CompliteSubStep();
@@ -274,8 +274,8 @@ public class TutorialStep4Sub3 : BaseTutorialSubStep
             // of that click, and the tutorial must not rewind then.
             panel.RemoveCloseAction(RestartTutorialStep);
 
-            var hangie = Singleton<PlayerData>.Instance.DataModel.Characters.GetCharacterById("AARAV_BARISTA");
-            if (hangie.IsDead())
+            var character = Singleton<PlayerData>.Instance.DataModel.Characters.GetCharacterById("AARAV_BARISTA");
+            if (character.IsDead())
             {
                 panel.OnUseDeathTicketButtonClick();
                 CompliteSubStep();
@@ -344,8 +344,8 @@ public class TutorialStep4Sub4 : BaseTutorialSubStep
         {
             panel.RemoveCloseAction(RestartTutorialStep);
 
-            var hangie = Singleton<PlayerData>.Instance.DataModel.Characters.GetCharacterById("AARAV_BARISTA");
-            if (hangie.IsDead())
+            var character = Singleton<PlayerData>.Instance.DataModel.Characters.GetCharacterById("AARAV_BARISTA");
+            if (character.IsDead())
             {
                 panel.characterModel.Resurrect();
 
