@@ -37,13 +37,7 @@ public class TutorialStep6Sub4 : BaseTutorialSubStep
 
 	public override void ProcessSubStep()
 	{
-		TutorialPanel panel = GetPanel();
-		GameObject obj = cityMap.StoreRect.gameObject;
-		Callbacks.EmptyCallback onButtonClick = base.CompliteSubStep;
-		ArrowPosition arrow = ArrowPosition.Top;
-		TutorialState state = TutorialState.StateA;
 		bool showContinueButton = false;
-		string text = LocalizationProvider.GetString(StringKey.TUTORIAL_STEP6_SUB4_TEXT);
-		panel.Init(obj, onButtonClick, arrow, state, showContinueButton, 0.2f, text);
+		GetPanel().Init(cityMap.StoreRect.gameObject, base.CompliteSubStep, ArrowPosition.Top, TutorialState.StateA, showContinueButton, 0.2f, LocalizationProvider.GetString(StringKey.TUTORIAL_STEP6_SUB4_TEXT));
 	}
 }

@@ -37,13 +37,7 @@ public class TutorialStep6Sub5 : BaseTutorialSubStep
 
 	public override void ProcessSubStep()
 	{
-		TutorialPanel panel = GetPanel();
-		GameObject obj = cityMap.OfficeRect.gameObject;
-		Callbacks.EmptyCallback onButtonClick = CompliteSubStep;
-		ArrowPosition arrow = ArrowPosition.Top;
-		TutorialState state = TutorialState.StateA;
-		string text = LocalizationProvider.GetString(StringKey.TUTORIAL_STEP6_SUB5_TEXT);
-		panel.Init(obj, onButtonClick, arrow, state, true, 0.2f, text);
+		GetPanel().Init(cityMap.OfficeRect.gameObject, CompliteSubStep, ArrowPosition.Top, TutorialState.StateA, true, 0.2f, LocalizationProvider.GetString(StringKey.TUTORIAL_STEP6_SUB5_TEXT));
 	}
 
 	public override void CompliteSubStep()

@@ -38,17 +38,12 @@ public class TutorialStepEsport2Sub0 : BaseTutorialSubStep
 		// flag is true.
 		if (TutorialManager.IsTutorialStep2ForceStart)
 		{
-			TutorialPanel panel = GetPanel();
-			GameObject obj = cityMap.EsportRect.gameObject;
 			Callbacks.EmptyCallback onButtonClick = delegate
 			{
 				cityMap.OnESportButtonClicked();
 				CompliteSubStep();
 			};
-			ArrowPosition arrow = ArrowPosition.Top;
-			TutorialState state = TutorialState.StateA;
-			string text = LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_ESPORT_FORGE_COMPLETE_TEXT);
-			panel.Init(obj, onButtonClick, arrow, state, true, 0.2f, text);
+			GetPanel().Init(cityMap.EsportRect.gameObject, onButtonClick, ArrowPosition.Top, TutorialState.StateA, true, 0.2f, LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_ESPORT_FORGE_COMPLETE_TEXT));
 		}
 		else
 		{

@@ -31,12 +31,7 @@ public class TutorialStepEsport2Sub2 : BaseTutorialSubStep
 
 	public override void ProcessSubStep()
 	{
-		TutorialPanel panel = GetPanel();
-		GameObject startButtonGO = this.panel.SelectedESportTab.StartButtonGO;
-		ArrowPosition arrow = ArrowPosition.Top;
-		TutorialState state = TutorialState.StateB;
-		string text = LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_ESPORT2_SUB2_TEXT);
-		panel.Init(startButtonGO, CompliteSubStep, arrow, state, true, 0.2f, text);
+		GetPanel().Init(panel.SelectedESportTab.StartButtonGO, CompliteSubStep, ArrowPosition.Top, TutorialState.StateB, true, 0.2f, LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_ESPORT2_SUB2_TEXT));
 	}
 
 	public override void CompliteSubStep()

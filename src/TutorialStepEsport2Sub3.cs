@@ -42,13 +42,7 @@ public class TutorialStepEsport2Sub3 : BaseTutorialSubStep
 	{
 		this.tutorialPanel = GetPanel();
 		// Init is called on the field; the coroutine reuses that field later to swap the target.
-		TutorialPanel tutorialPanel = this.tutorialPanel;
-		GameObject o = panel.SelectedESportTab.SpeedupButton.gameObject;
-		Callbacks.EmptyCallback onButtonClick = OnSpeedUpClick;
-		ArrowPosition arrow = ArrowPosition.Top;
-		TutorialState state = TutorialState.StateB;
-		string text = LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_ESPORT2_SUB3_CLICK_TEXT);
-		tutorialPanel.Init(o, onButtonClick, arrow, state, true, 0.2f, text);
+		tutorialPanel.Init(panel.SelectedESportTab.SpeedupButton.gameObject, OnSpeedUpClick, ArrowPosition.Top, TutorialState.StateB, true, 0.2f, LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_ESPORT2_SUB3_CLICK_TEXT));
 	}
 
 	private IEnumerator EWaitTillTimeEnds()
@@ -66,17 +60,9 @@ public class TutorialStepEsport2Sub3 : BaseTutorialSubStep
 		// A click before the timer ends leaves the target unchanged.
 		if (!alreadyClicked)
 		{
-			TutorialPanel tutorialPanel = this.tutorialPanel;
-			{
-				GameObject o = panel.SelectedESportTab.CollectButton.gameObject;
-				// Collect uses the same handler as speed-up, so either button finishes the step
-				// the same way.
-				Callbacks.EmptyCallback onButtonClick = OnSpeedUpClick;
-				ArrowPosition arrow = ArrowPosition.Top;
-				TutorialState state = TutorialState.StateB;
-				string text = LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_ESPORT2_SUB3_COLLECT_TEXT);
-				tutorialPanel.Init(o, onButtonClick, arrow, state, true, 0.2f, text);
-			}
+			// Collect uses the same handler as speed-up, so either button finishes the step the
+			// same way.
+			tutorialPanel.Init(panel.SelectedESportTab.CollectButton.gameObject, OnSpeedUpClick, ArrowPosition.Top, TutorialState.StateB, true, 0.2f, LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_ESPORT2_SUB3_COLLECT_TEXT));
 		}
 	}
 

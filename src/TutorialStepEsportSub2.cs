@@ -32,8 +32,6 @@ public class TutorialStepEsportSub2 : BaseTutorialSubStep
 
 	public override void ProcessSubStep()
 	{
-		TutorialPanel panel = GetPanel();
-		GameObject obj = cityMap.EsportRect.gameObject;
 		// The map's own click handler is called before completing, so the esport panel opens
 		// before the next sub-step.
 		Callbacks.EmptyCallback onButtonClick = delegate
@@ -41,9 +39,6 @@ public class TutorialStepEsportSub2 : BaseTutorialSubStep
 			cityMap.OnESportButtonClicked();
 			CompliteSubStep();
 		};
-		ArrowPosition arrow = ArrowPosition.Top;
-		TutorialState state = TutorialState.StateA;
-		string text = LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_ESPORT_SUB2_TEXT);
-		panel.Init(obj, onButtonClick, arrow, state, true, 0.2f, text);
+		GetPanel().Init(cityMap.EsportRect.gameObject, onButtonClick, ArrowPosition.Top, TutorialState.StateA, true, 0.2f, LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_ESPORT_SUB2_TEXT));
 	}
 }

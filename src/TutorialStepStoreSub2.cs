@@ -33,12 +33,6 @@ public class TutorialStepStoreSub2 : BaseTutorialSubStep
 
 	public override void ProcessSubStep()
 	{
-		TutorialPanel panel = GetPanel();
-		GameObject obj = cityMap.StoreRect.gameObject;
-		Callbacks.EmptyCallback onButtonClick = base.CompliteSubStep;
-		ArrowPosition arrow = ArrowPosition.Top;
-		TutorialState state = TutorialState.StateA;
-		string text = LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_STORE_SUB2_TEXT);
-		panel.Init(obj, onButtonClick, arrow, state, true, 0.2f, text);
+		GetPanel().Init(cityMap.StoreRect.gameObject, base.CompliteSubStep, ArrowPosition.Top, TutorialState.StateA, true, 0.2f, LocalizationProvider.GetString(StringKey.TUTORIAL_STEP_STORE_SUB2_TEXT));
 	}
 }
