@@ -98,7 +98,7 @@ public class TutorialStep2Sub1 : BaseTutorialSubStep
 	{
 		// A missing RollPanel ends the whole lesson rather than leaving the player stuck on a
 		// prompt with no target.
-		panel = ScreenController.Instance.GetExistPanel<RollPanel>() as RollPanel;
+		panel = ScreenController.Instance.GetExistPanel<RollPanel>();
 
 		if (panel == null)
 		{
@@ -146,7 +146,7 @@ public class TutorialStep2Sub2 : BaseTutorialSubStep
 
 	public override void PrepareRequirements()
 	{
-		panel = ScreenController.Instance.GetExistPanel<SelectSquadPanel>() as SelectSquadPanel;
+		panel = ScreenController.Instance.GetExistPanel<SelectSquadPanel>();
 
 		if (panel == null)
 		{
@@ -168,7 +168,7 @@ public class TutorialStep2Sub2 : BaseTutorialSubStep
 
 		panel.StartTutorialBattle();
 
-		BattlePanel battlePanel = ScreenController.Instance.GetExistPanel<BattlePanel>() as BattlePanel;
+		BattlePanel battlePanel = ScreenController.Instance.GetExistPanel<BattlePanel>();
 
 		if (battlePanel != null)
 		{
@@ -489,7 +489,7 @@ public class TutorialStep2Sub13 : BaseTutorialSubStep
 
 	public override void ProcessSubStep()
 	{
-		panel = ScreenController.Instance.GetExistPanel<BattlePanel>() as BattlePanel;
+		panel = ScreenController.Instance.GetExistPanel<BattlePanel>();
 
 		if (panel == null)
 		{
@@ -603,7 +603,7 @@ public class TutorialStep2Sub16 : BaseTutorialSubStep
 		TutorialManager.CheckToSendTutorialEvent("tutorial_gameplay_ended");
 		GameManager.OnGameFinished -= OnGameFinished;
 
-		panel = ScreenController.Instance.GetExistPanel<EndGameplayPanel>() as EndGameplayPanel;
+		panel = ScreenController.Instance.GetExistPanel<EndGameplayPanel>();
 
 		if (panel == null)
 		{

@@ -50,7 +50,7 @@ public class TutorialStep3Sub1 : BaseTutorialSubStep
 
 	public override void PrepareRequirements()
 	{
-		panel = ScreenController.Instance.GetExistPanel<CityMapPanel>() as CityMapPanel;
+		panel = ScreenController.Instance.GetExistPanel<CityMapPanel>();
 
 		if (panel == null)
 		{
@@ -86,7 +86,7 @@ public class TutorialStep3Sub2 : BaseTutorialSubStep
 
 	public override void PrepareRequirements()
 	{
-		panel = ScreenController.Instance.GetExistPanel<ParcelOpenPanel>() as ParcelOpenPanel;
+		panel = ScreenController.Instance.GetExistPanel<ParcelOpenPanel>();
 
 		if (panel == null)
 		{
@@ -129,7 +129,7 @@ public class TutorialStep3Sub3 : BaseTutorialSubStep
 
 	public override void PrepareRequirements()
 	{
-		panel = ScreenController.Instance.GetExistPanel<ParcelOpenPanel>() as ParcelOpenPanel;
+		panel = ScreenController.Instance.GetExistPanel<ParcelOpenPanel>();
 
 		if (panel == null)
 		{
@@ -166,7 +166,7 @@ public class TutorialStep3Sub4 : BaseTutorialSubStep
 
 	public override void PrepareRequirements()
 	{
-		panel = ScreenController.Instance.GetExistPanel<ParcelOpenPanel>() as ParcelOpenPanel;
+		panel = ScreenController.Instance.GetExistPanel<ParcelOpenPanel>();
 
 		if (panel == null)
 		{
@@ -204,7 +204,7 @@ public class TutorialStep3Sub4 : BaseTutorialSubStep
 	{
 		TutorialManager.CheckToSendTutorialEvent("tutorial_parcel_tapped3");
 
-		ActorDublicatePanel panel = ScreenController.Instance.GetExistPanel<ActorDublicatePanel>() as ActorDublicatePanel;
+		ActorDublicatePanel panel = ScreenController.Instance.GetExistPanel<ActorDublicatePanel>();
 		// Assumes ShowTutorialRewards has opened an ActorDublicatePanel by the time this callback
 		// runs. Its OK button is disabled, so the panel is expected to close through its other
 		// close paths, and the sub-step completes when it does.
@@ -231,7 +231,7 @@ public class TutorialStep3Sub6 : BaseTutorialSubStep
 
 	public override void PrepareRequirements()
 	{
-		panel = ScreenController.Instance.GetExistPanel<ParcelOpenPanel>() as ParcelOpenPanel;
+		panel = ScreenController.Instance.GetExistPanel<ParcelOpenPanel>();
 
 		if (panel == null)
 		{
