@@ -48,7 +48,7 @@ public class ShopCategoryBlockView : MonoBehaviour
 					// Position arguments are ignored by the card; layout comes from the grid group
 					// on the root.
 					component.InvalidateModel(shopItemModel, 0f, 0f);
-					component.InitElement(new Callbacks.ShopItemModelCallback(this.OnBuyClicked));
+					component.InitElement(this.OnBuyClicked);
 				}
 			}
 			// An empty category hides the whole block, header included, rather than showing a bare

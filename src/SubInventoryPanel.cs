@@ -79,11 +79,11 @@ public class SubInventoryPanel : MonoBehaviour
 	private void UpdateUI(AddRewardReason reason)
 	{
 		this.counter = 0;
-		this.parcelsModelView = this.AddSubElement(this.parcelSprite, Singleton<PlayerData>.Instance.DataModel.Parcels.Count.ToString(), new Callbacks.EmptyCallback(this.OnParcelElementClick));
+		this.parcelsModelView = this.AddSubElement(this.parcelSprite, Singleton<PlayerData>.Instance.DataModel.Parcels.Count.ToString(), this.OnParcelElementClick);
 		// Uses the sprite at index 7, so the array needs at least 8 entries.
-		this.ticketsModelView = this.AddSubElement(this.ticketsSprite[7], Singleton<PlayerData>.Instance.DataModel.Tickets.GetTicketsCount(TicketType.ESport_1).ToString(), new Callbacks.EmptyCallback(this.OnPlusElementClick));
-		this.coinsModelView = this.AddSubElement(this.dollarsSprite, Singleton<PlayerData>.Instance.DataModel.Cash.Coins.ToString(), new Callbacks.EmptyCallback(this.OnPlusElementClick));
-		this.gemsModelView = this.AddSubElement(this.gemSprite, Singleton<PlayerData>.Instance.DataModel.Cash.Gems.ToString(), new Callbacks.EmptyCallback(this.OnPlusElementClick));
+		this.ticketsModelView = this.AddSubElement(this.ticketsSprite[7], Singleton<PlayerData>.Instance.DataModel.Tickets.GetTicketsCount(TicketType.ESport_1).ToString(), this.OnPlusElementClick);
+		this.coinsModelView = this.AddSubElement(this.dollarsSprite, Singleton<PlayerData>.Instance.DataModel.Cash.Coins.ToString(), this.OnPlusElementClick);
+		this.gemsModelView = this.AddSubElement(this.gemSprite, Singleton<PlayerData>.Instance.DataModel.Cash.Gems.ToString(), this.OnPlusElementClick);
 	}
 	private SubInventoryElementView AddSubElement(Sprite _sprite, string _text, Callbacks.EmptyCallback _onElementClick = null)
 	{
