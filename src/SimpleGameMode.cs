@@ -202,7 +202,7 @@ public class SimpleGameMode : MonoBehaviour
 
     private void SetupMainEnemies(int _count)
     {
-        AddSnakes((int) _count);
+        AddSnakes(_count);
     }
 
     private void SetupLevelObjective()
