@@ -164,10 +164,10 @@ public class SimpleGameMode : MonoBehaviour
 
         // The first model becomes the head; the remaining models are appended in list order.
         // Throws when the list is empty.
-        ActorModel reduced = setting.ActorModelsToInit[0].CopyInitial();
+        ActorModel headModel = setting.ActorModelsToInit[0].CopyInitial();
         if (setting.SquadBonusMatchModel != null)
         {
-            setting.SquadBonusMatchModel.ApplyBonusToActor(reduced);
+            setting.SquadBonusMatchModel.ApplyBonusToActor(headModel);
             var update = setting.SquadBonusMatchModel.LootUpdateBonusModel;
             if (update != null)
             {
@@ -187,7 +187,7 @@ public class SimpleGameMode : MonoBehaviour
             }
         }
 
-        head.SetModel(reduced);
+        head.SetModel(headModel);
         MainSnake.InitFirst(head, _camerafolower, spawnPos);
 
         // This is re-subscribed on every setup; OnMainSnakeDead removes it first, so each life

@@ -140,7 +140,7 @@ namespace Scripts.UI.Rewards
             XpLevelConfigModel config = SettingsProvider.Instance.XpLevelsConfig.GetLevel(CurrentLevel);
 
             var endXp = config.EndXp;
-            var currentXp = this.currentXp;
+            var xpInLevel = this.currentXp;
 
             // The bar shows progress within the current level, counted from the end XP of the
             // previous level. For example, end XP of 100 and 250 with 130 total XP shows 30/150.
@@ -151,11 +151,11 @@ namespace Scripts.UI.Rewards
                 var prevConfig = SettingsProvider.Instance.XpLevelsConfig.GetLevel(prevLevel);
 
                 endXp -= prevConfig.EndXp;
-                currentXp -= prevConfig.EndXp;
+                xpInLevel -= prevConfig.EndXp;
             }
 
             slider.maxValue = endXp;
-            SliderXpValue = currentXp;
+            SliderXpValue = xpInLevel;
 
             SetExperianceText(SliderXpValue, endXp);
         }
