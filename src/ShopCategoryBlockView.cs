@@ -41,14 +41,14 @@ public class ShopCategoryBlockView : MonoBehaviour
 			for (int i = 0; i < this.categoryShopItems.Count; i++)
 			{
 				ShopItemModel shopItemModel = this.categoryShopItems[i];
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.shopItemPrefab, this.rootRectTransform);
-				ShopItemCard component = gameObject.GetComponent<ShopItemCard>();
-				if (component != null)
+				GameObject cardObject = UnityEngine.Object.Instantiate<GameObject>(this.shopItemPrefab, this.rootRectTransform);
+				ShopItemCard card = cardObject.GetComponent<ShopItemCard>();
+				if (card != null)
 				{
 					// Position arguments are ignored by the card; layout comes from the grid group
 					// on the root.
-					component.InvalidateModel(shopItemModel, 0f, 0f);
-					component.InitElement(this.OnBuyClicked);
+					card.InvalidateModel(shopItemModel, 0f, 0f);
+					card.InitElement(this.OnBuyClicked);
 				}
 			}
 			// An empty category hides the whole block, header included, rather than showing a bare

@@ -75,19 +75,19 @@ public class ShopItemCard : MonoBehaviour, IScrollRectElementModel<ShopItemModel
 		this.itemImage.overrideSprite = this.shopItemModel.Sprite;
 		this.priceText.text = this.shopItemModel.Price;
 		this.countText.text = this.shopItemModel.AwardAmount.ToString();
-		string text = string.Empty;
+		string localizedPrice = string.Empty;
 		// A store-localized price overrides the model price when one exists for the bundle ID.
-		if (StoreManager.Instance.localizaedPrices.TryGetValue(this.shopItemModel.BundleID, out text))
+		if (StoreManager.Instance.localizaedPrices.TryGetValue(this.shopItemModel.BundleID, out localizedPrice))
 		{
 			// When the TMP font lacks glyphs for the localized string, the legacy Text field shows
 			// it instead and the TMP label is hidden.
-			if (!this.priceText.font.HasCharacters(text))
+			if (!this.priceText.font.HasCharacters(localizedPrice))
 			{
-				this.cyrrilicPriceText.text = text;
+				this.cyrrilicPriceText.text = localizedPrice;
 				this.cyrrilicPriceText.gameObject.SetActive(true);
 				this.priceText.gameObject.SetActive(false);
 			}
-			this.priceText.text = text;
+			this.priceText.text = localizedPrice;
 		}
 		// A non-empty external sprite name is fetched as a URL, and the downloaded texture
 		// replaces the sprite image.
