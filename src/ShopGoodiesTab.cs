@@ -7,7 +7,6 @@ public class ShopGoodiesTab : BaseShopTab
 {
 	public override List<ShopItemModel> GetItemsList()
 	{
-		List<ShopItemModel> list = new List<ShopItemModel>();
-		return list;
+		return new List<ShopItemModel>();
 	}
 }
