@@ -292,9 +292,7 @@ public class SimpleGameMode : MonoBehaviour
             actors.Add(head);
         }
 
-        var snake = AddAISnake<T>(actors, _initialPosition, _onSnakeDead);
-
-        return snake;
+        return AddAISnake<T>(actors, _initialPosition, _onSnakeDead);
     }
 
     public T AddAISnake<T>(List<BaseActor> _actorsForSnake, Vector2 _initialPosition, Callbacks.SnakeDeadCallback _onSnakeDead) where T : AISnake, new()
