@@ -136,9 +136,9 @@ public class SelectSquadPanel : BasePanel
         List<CharacterModel> trueSelectedCharacters = GetSelectedListCharacters(selectedCharacters);
         // The slot list may hold nulls, so the three-fighter minimum is checked on the filtered
         // list.
-        if (trueSelectedCharacters.Count < 3)
+        if (trueSelectedCharacters.Count < PublicVariables.MIN_ACTORS_GO_BATTLE_COUNT)
         {
-            MainController.ShowConfirmPopup(LocalizationProvider.GetString(StringKey.SQUAD_FAIL_CONFIRM_TITLE), LocalizationProvider.GetString(StringKey.SQUADIES_MIN_ACTOR, 3));
+            MainController.ShowConfirmPopup(LocalizationProvider.GetString(StringKey.SQUAD_FAIL_CONFIRM_TITLE), LocalizationProvider.GetString(StringKey.SQUADIES_MIN_ACTOR, PublicVariables.MIN_ACTORS_GO_BATTLE_COUNT));
             return;
         }
         // Reaching here means at least three fighters, so a false result can only come from a dead
@@ -444,7 +444,7 @@ public class SelectSquadPanel : BasePanel
                     }
                 }
             }
-            if (existedSlots < 3)
+            if (existedSlots < PublicVariables.MIN_ACTORS_GO_BATTLE_COUNT)
             {
                 return false;
             }

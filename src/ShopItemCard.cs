@@ -122,8 +122,8 @@ public class ShopItemCard : MonoBehaviour, IScrollRectElementModel<ShopItemModel
 	/// </summary>
 	public void Hide()
 	{
-		this.cachedPosition.x = -this.Width * 30f;
-		this.cachedPosition.y = -this.Height * 30f;
+		this.cachedPosition.x = -this.Width * HideOffset;
+		this.cachedPosition.y = -this.Height * HideOffset;
 		this.cachedRectTransform.localPosition = this.cachedPosition;
 	}
 	public void OnBuyItemClick()
