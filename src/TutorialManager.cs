@@ -207,7 +207,7 @@ public static class TutorialManager
     public static int GetESportTime()
     {
         string savedTime = UnityEngine.PlayerPrefs.GetString(TUTORIAL_STEP2_TIME_PREFS_KEY, string.Empty);
-        DateTime endTime = TimeUtil.UtcNow.AddSeconds(60.0);
+        DateTime endTime = TimeUtil.UtcNow.AddSeconds(PublicVariables.TUTORIAL_ESPORT_TIME);
         if (!string.IsNullOrEmpty(savedTime))
         {
             DateTime.TryParse(savedTime, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out endTime);
@@ -256,7 +256,7 @@ public static class TutorialManager
         }
         
         // Shown only when the player has 20 coins or fewer.
-        if (Singleton<PlayerData>.Instance.DataModel.Cash.Coins > 20)
+        if (Singleton<PlayerData>.Instance.DataModel.Cash.Coins > PublicVariables.TUTORIAL_MIN_COINTS_TO_SHOW_STORE_TUTORIAL)
         {
             return false;
         }

@@ -38,8 +38,8 @@ public class TutorialStepEsport2Sub2 : BaseTutorialSubStep
 	{
 		// The same 60-second duration goes to both the manager and the tab so the two timers
 		// agree.
-		TutorialManager.StartESport(60f);
-		this.panel.SelectedESportTab.StartEsportTutorial(60f);
+		TutorialManager.StartESport(PublicVariables.TUTORIAL_ESPORT_TIME);
+		this.panel.SelectedESportTab.StartEsportTutorial(PublicVariables.TUTORIAL_ESPORT_TIME);
 		base.CompliteSubStep();
 	}
 }
