@@ -204,9 +204,10 @@ namespace Host
             Trigger(Resources.Load<YOLOPowerUpActor>("Prefabs/Collectables/PowerUp_YOLO").gameObject, 32);
             Resources.Load<DestroyedObjectLootFieldComponent>("Prefabs/Collectables/DamagableDestroyedVFX");
             // The roll panel's reels speed up to 60 pixels a frame.
+            RollPanel roll = Resources.Load<RollPanel>("Panels/RollPanel");
             foreach (string reel in new[] { "difficultyRollElementView", "modeRollElementView", "lootRollElementView" })
             {
-                Set(Get<RollElementView>(Resources.Load<RollPanel>("Panels/RollPanel"), reel), "maxSpeed", 60f);
+                Set(Get<RollElementView>(roll, reel), "maxSpeed", 60f);
             }
             // The battle panel's effect icon template is an icon view.
             GameObject effect = Get<GameObject>(Get<EffectsGridView>(Resources.Load<BattlePanel>("Panels/BattlePanel"), "effectsGrid"), "effectElement");

@@ -73,6 +73,4 @@ public class CurrentSnakeModidierAbilityComponent : BaseAbilityComponent
         if (card != null)
             card.SelfDestroy();
     }
-
-    bool ContainsAllTags(string s) => tagsToContain.All(s.Contains);
 }
