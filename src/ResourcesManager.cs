@@ -99,7 +99,8 @@ public static class ResourcesManager
 
     public static GameObject GetBoss(string _name)
     {
-        return Resources.Load<BaseBoss>(BOSSES_PATH + _name).gameObject;
+        BaseBoss boss = Resources.Load<BaseBoss>(BOSSES_PATH + _name);
+        return boss != null ? boss.gameObject : null;
     }
 
     /// <summary>

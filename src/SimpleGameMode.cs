@@ -279,8 +279,8 @@ public class SimpleGameMode : MonoBehaviour
             BaseActor head = actor.GetComponent<BaseActor>();
 
             // Swaps the attack and damage groups between Enemies and Player. Any other value
-            // becomes Enemies. This writes to the model from settings, not to a copy, so calling
-            // it again on the same squad flips the groups back.
+            // becomes Enemies. ActorModels hands out fresh copies on each call, so every spawn of
+            // a squad flips its own copy.
             actorModel.groupAttackId = ( actorModel.groupAttackId == AttackGroupId.Enemies ? AttackGroupId.Player : AttackGroupId.Enemies );
             actorModel.groupDamageId = ( actorModel.groupDamageId == AttackGroupId.Enemies ? AttackGroupId.Player : AttackGroupId.Enemies );
 
@@ -348,7 +348,7 @@ public class SimpleGameMode : MonoBehaviour
 
     public void AddBoss(string bossName)
     {
-        var bossPrefab = Instantiate(ResourcesManager.GetBoss(bossName), ActorsHolder);
+        var bossPrefab = ResourcesManager.GetBoss(bossName);
 
         // If the boss prefab cannot be found, the round is completed instead.
         if (bossPrefab == null)
@@ -362,7 +362,7 @@ public class SimpleGameMode : MonoBehaviour
             Logger.Log(LogMode.Warning, LoggerLogType.Settings, "boss added " + bossName);
         }
 
-        BaseBoss boss = bossPrefab.GetComponent<BaseBoss>();
+        BaseBoss boss = Instantiate(bossPrefab, ActorsHolder).GetComponent<BaseBoss>();
         boss.Init(GameManager.Instance.SpawnZonesHolder.GetBossSpawnPosition());
         boss.SetRadarmarker(RadarSystem.Instance.AddRadarPoint(Color.blue,
                                                                boss));
