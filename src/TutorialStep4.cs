@@ -23,10 +23,14 @@ public class TutorialStep4 : BaseTutorialStep
         SubSteps.Add(new TutorialStep4Sub4());
     }
 
+    /// <summary>
+    /// Polling starts first, so a sub-step that completes the step during the base start also
+    /// stops it.
+    /// </summary>
     public override void StartTutorial()
     {
-        base.StartTutorial();
         StartWaitingCoroutine();
+        base.StartTutorial();
     }
 
     /// <summary>
@@ -53,7 +57,7 @@ public class TutorialStep4 : BaseTutorialStep
         coroutine = MainController.Instance.StartCoroutine(WaitingCoroutine());
     }
 
-    private void StopWaitingCoroutine()
+    public void StopWaitingCoroutine()
     {
         if (coroutine != null)
         {
@@ -381,8 +385,8 @@ public class TutorialStep4Sub4 : BaseTutorialSubStep
     }
 
     /// <summary>
-    /// Records both revive events and saves. It then unhooks the state handler so the revive does
-    /// not also complete the step from there.
+    /// Records both revive events and saves. It then unhooks the state handler and stops the
+    /// polling so the revive does not also complete the step from there.
     /// </summary>
     public override void CompliteSubStep()
     {
@@ -392,6 +396,7 @@ public class TutorialStep4Sub4 : BaseTutorialSubStep
         Singleton<PlayerData>.Instance.SaveAll();
 
         ((TutorialStep4)mainStep).UnassignToCharacterBeenRevived();
+        ((TutorialStep4)mainStep).StopWaitingCoroutine();
 
         MainController.Instance.StartCoroutine(CompliteInTime());
     }

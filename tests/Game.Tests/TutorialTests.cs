@@ -31,6 +31,9 @@ namespace Game.Tests
             string folder = World.NewDataFolder();
             World.Run(MainTutorial, folder);
             World.Run(NoMainTutorialOnTheNextStart, folder);
+            string resumed = World.NewDataFolder();
+            World.Run(ToTheReviveLesson, resumed);
+            World.Run(TheReviveLessonResumedWithTheCharacterAlive, resumed);
         }
 
         [Fact]
@@ -55,6 +58,7 @@ namespace Game.Tests
             AheadOfTheSquad(Round.secondEnemy);
             Assert.True(Play(() => PlayerPrefs.GetInt("tutorial_completed", 0) == 1, 3000));
             Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, saved.Distinct());
+            Assert.Single(saved, 4);
             Assert.True(survived);
             Assert.True(Data.Characters.HasCharacterById("SCIENTIST"));
             Assert.False(Data.Characters.GetCharacterById("AARAV_BARISTA").IsDead());
@@ -63,6 +67,30 @@ namespace Game.Tests
                 Data.Parcels.Parcels.Select(_parcel => _parcel.ContainerName).Where(_name => _name.StartsWith("CONTAINER_TUTORIAL")));
             Assert.IsType<RollPanel>(ScreenController.Instance.GetTop());
             Assert.Empty(Engine.LoggedErrors);
+        }
+
+        /// <summary>
+        /// The player leaves as the revive lesson starts; the dead character's time runs out before
+        /// the next start.
+        /// </summary>
+        private static void ToTheReviveLesson()
+        {
+            World.StartToMap();
+            Assert.True(Play(() => PlayerPrefs.GetInt("@@tutorial", 0) == 3, 6000));
+            Data.Characters.GetCharacterById("AARAV_BARISTA").Resurrect();
+            Singleton<PlayerData>.Instance.SaveAll();
+        }
+
+        /// <summary>The lesson ends at once, a single time, and hands on to step five.</summary>
+        private static void TheReviveLessonResumedWithTheCharacterAlive()
+        {
+            List<int> saved = new List<int>();
+            TutorialManager.TutorialStepCompleteEvent += () => saved.Add(PlayerPrefs.GetInt("@@tutorial", 0));
+            World.StartToMap();
+            Engine.RunFrames(10);
+            Assert.Equal(new[] { 4 }, saved);
+            Assert.IsType<TutorialStep5>(TutorialManager.Step);
+            Assert.IsType<TutorialPanel>(ScreenController.Instance.GetTop());
         }
 
         private static TutorialGameMode Round => GameManager.Instance?.GameMode as TutorialGameMode;
