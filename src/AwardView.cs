@@ -40,8 +40,10 @@ public class AwardView : MonoBehaviour
 		// A null award leaves the container empty, so ClaimRewards then has nothing to fly.
 		if (awardModel != null)
 		{
-			// This call order fixes the on-screen order: coins, parcels, tickets, then experience.
+			// This call order fixes the on-screen order: coins, gems, parcels, tickets, then
+			// experience.
 			AddCoins(awardModel.coinsAward);
+			AddGems(awardModel.gemsAward);
 			AddParcels(awardModel.parcels);
 			AddTickets(awardModel.tickets);
 			AddXp(awardModel.xp);
@@ -77,6 +79,16 @@ public class AwardView : MonoBehaviour
 			Sprite elementSprite = ResourcesManager.GetRewardSprite("Coins");
 			Sprite rewardSprite = ResourcesManager.GetAnimatedRewardSprite("Coins");
 			AddAwardElement(RewardItemType.Coins, elementSprite, rewardSprite, coinsCount);
+		}
+	}
+
+	private void AddGems(int gemsCount)
+	{
+		if (gemsCount > 0)
+		{
+			Sprite elementSprite = ResourcesManager.GetRewardSprite("Gems");
+			Sprite rewardSprite = ResourcesManager.GetAnimatedRewardSprite("Gems");
+			AddAwardElement(RewardItemType.Gems, elementSprite, rewardSprite, gemsCount);
 		}
 	}
 

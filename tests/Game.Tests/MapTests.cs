@@ -351,9 +351,12 @@ namespace Game.Tests
             Assert.Equal(150, data.Cash.Coins);
 
             // A day later (the last claim moved back a day stands for both clocks moving on): day
-            // 2, 2 gems.
+            // 2, 2 gems, shown on its card.
             data.DailyRewardModel.LastRewardDate = data.DailyRewardModel.LastRewardDate.AddDays(-1);
-            ClaimDailyReward(map);
+            ClaimDailyReward(map, false);
+            Assert.Contains(ScreenController.Instance.GetExistPanel<DailyRewardPanel>().GetComponentsInChildren<FlyItemView>(), _item => (_item.ItemType, _item.MaxCount) == (RewardItemType.Gems, 2));
+            ScreenController.Instance.GetExistPanel<DailyRewardPanel>().OnCollectRewardClicked();
+            Assert.True(Engine.RunUntil(() => !ScreenController.Instance.HasPanel<DailyRewardPanel>(), 600));
             Assert.Equal((2, 12), (data.DailyRewardModel.RewardDayCounter, data.Cash.Gems));
             Engine.RunFrames(2);
             Assert.Equal(2, (int)ServerData(Server(), "##COMMON")["DailyRewardModel"]["RewardDayCounter"]);
