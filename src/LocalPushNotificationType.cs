@@ -6,5 +6,6 @@ public enum LocalPushNotificationType
     ESport,
     Retention,
     DeathTicket,
-    DailyReward
+    DailyReward,
+    HotJob
 }

@@ -102,7 +102,7 @@ public class LocalPushNotificationsManager : UnityEngine.MonoBehaviour
 
 
 	/// <summary>
-	/// Each reminder is scheduled independently. A type used by several reminders shares one ID.
+	/// Each reminder is scheduled independently under its type's ID; hot jobs take one ID each.
 	/// </summary>
 	private void SetAllNotifications()
 	{
@@ -275,7 +275,8 @@ public class LocalPushNotificationsManager : UnityEngine.MonoBehaviour
 				Title = LocalizationProvider.GetString(StringKey.HOT_JOB_PUSH_TITLE),
 				Content = LocalizationProvider.GetString(StringKey.HOT_JOB_PUSH_DESCRIPTION),
 				EventUTCTime = DateTime.UtcNow.AddSeconds((double)(waitingHotJobs[i].StartTime - utcNow)),
-				LocalPushNotificationType = LocalPushNotificationType.DailyReward
+				// HotJob is the last type, so each waiting job takes its own ID from it upward.
+				LocalPushNotificationType = LocalPushNotificationType.HotJob + i
 			});
 		}
 	}
